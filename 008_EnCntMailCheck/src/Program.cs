@@ -4,7 +4,7 @@ using MailKit.Net.Pop3;
 using MailKit.Net.Smtp;
 using MailKit.Security;
 using MimeKit;
-using GalveVia;
+using VALMEVIO;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -17,7 +17,7 @@ using System.Security.Principal;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using static GalveVia.class_GalveVia_Aggregate;
+using static VALMEVIO.class_GalveVia_Aggregate;
 
 
 namespace EnCnt_MailCheck
@@ -29,6 +29,7 @@ namespace EnCnt_MailCheck
 
         public const string SEC_JISHA_HEAD = "MComp";
         public const string SEC_TASYA_HEAD = "OComp";
+        static string ToStr(object obj) => VALMEVIO.class_GalveVia_Aggregate.ToStr(obj);
         public static String msg;
 
         public static NotifyIcon icon;
@@ -327,12 +328,11 @@ namespace EnCnt_MailCheck
                     icon.BalloonTipText = "JalleLioﾒｰﾙﾁｪｯｸ\r\n「メールチェック中です...」";
                     icon.ShowBalloonTip(3000);
 
-                    class_JalleLio_DLL_Declare dll = new class_JalleLio_DLL_Declare();
-                    NetworkCredential credential = new NetworkCredential(ini["MComp1", "Account"], ToStr(dll.str_Decryption_S(ini["MComp1", "Password"])));
+                    NetworkCredential credential = new NetworkCredential(ini["MComp1", "Account"], ToStr(ValdaLor.class_JalleLio_DLL_Declare.str_Decryption_S(ini["MComp1", "Password"])));
                 
                     if (Server.Contains("gmail.com"))
                     {
-                        credential = new NetworkCredential("recent:" + ini["MComp1", "Account"], ToStr(dll.str_Decryption_S(ini["MComp1", "Password"])));
+                        credential = new NetworkCredential("recent:" + ini["MComp1", "Account"], ToStr(ValdaLor.class_JalleLio_DLL_Declare.str_Decryption_S(ini["MComp1", "Password"])));
                     }
 
                     using (client = new Pop3Client())
@@ -839,177 +839,5 @@ namespace EnCnt_MailCheck
             }
         }
 
-        public class class_JalleLio_DLL_Declare
-        {
-            #region EnCnt.DLL
-
-            [DllImport("EnCnt.DLL")]
-            static extern int fnEnCnt_Cert_OImpoert
-            (
-                StringBuilder strb_CertPath,
-                StringBuilder strb_CompanyName
-            );
-
-            [DllImport("EnCnt.DLL")]
-            static extern void fnEnCnt_Cert_Odelete
-            (
-                StringBuilder strb_CompanyName
-            );
-
-            [DllImport("EnCnt.DLL")]
-            static extern void fnEnCnt_Config_EncPasswd
-            (
-                StringBuilder strb_PlainText,
-                StringBuilder ref_strb_Encryption
-            );
-
-            [DllImport("EnCnt.DLL")]
-            static extern void fnEnCnt_Config_DecPasswd
-            (
-                StringBuilder strb_Encryption,
-                StringBuilder ref_strb_PlainText
-            );
-
-            [DllImport("CCCom.DLL")]
-            static extern void fnCCCom_Password_Encrypt
-            (
-                StringBuilder strb_PlainText,
-                StringBuilder ref_strb_Encryption
-            );
-
-            [DllImport("CCCom.DLL")]
-            static extern void fnCCCom_Password_Decrypt
-            (
-                StringBuilder strb_Encryption,
-                StringBuilder ref_strb_PlainText
-            );
-
-
-            #endregion
-
-            /// <summary>
-            /// 証明書の追加
-            /// </summary>
-            public static int int_Cert_Import(string str_CertPath, string str_CompanyName)
-            {
-                try
-                {
-                    return fnEnCnt_Cert_OImpoert
-                    (
-                        new StringBuilder(str_CertPath),
-                        new StringBuilder(str_CompanyName)
-                    );
-                }
-                catch (Exception ex)
-                {
-                    class_Developer_LorviDor.Console_Write("fn_Cert_Import", ex, null);
-                    return -4;
-                }
-            }
-
-            /// <summary>
-            /// 証明書の削除
-            /// </summary>
-            public static void fn_Cert_Delete(string str_CompanyName)
-            {
-                try
-                {
-                    fnEnCnt_Cert_Odelete
-                    (
-                        new StringBuilder(str_CompanyName)
-                    );
-                }
-                catch (Exception ex)
-                {
-                    class_Developer_LorviDor.Console_Write("fn_Cert_Delete", ex, null);
-                }
-            }
-
-            /// <summary>
-            /// パスワードの暗号化
-            /// </summary>
-            public static string str_Encryption_C(string str_PlainText)
-            {
-                try
-                {
-                    StringBuilder str_Encryption = new StringBuilder();
-
-                    fnEnCnt_Config_EncPasswd(
-                        new StringBuilder(str_PlainText),
-                        str_Encryption
-                        );
-
-                    return str_Encryption.ToString();
-                }
-                catch (Exception ex)
-                {
-                    class_Developer_LorviDor.Console_Write("str_Encryption_C", ex, null);
-                    return "";
-                }
-            }
-
-            /// <summary>
-            /// パスワードの復号
-            /// </summary>
-            public string str_Decryption_C(string str_Encryption)
-            {
-                try
-                {
-                    StringBuilder str_PlainText = new StringBuilder();
-
-                    fnEnCnt_Config_DecPasswd(
-                        new StringBuilder(str_Encryption),
-                        str_PlainText
-                        );
-
-                    return str_PlainText.ToString();
-                }
-                catch (Exception ex)
-                {
-                    class_Developer_LorviDor.Console_Write("str_Decryption_C", ex, null);
-                    return "";
-                }
-            }
-
-            public static string str_Encryption_S(string str_PlainText)
-            {
-                try
-                {
-                    StringBuilder str_Encryption = new StringBuilder();
-
-                    fnCCCom_Password_Encrypt(
-                        new StringBuilder(str_PlainText),
-                        str_Encryption
-                        );
-
-                    return str_Encryption.ToString();
-                }
-                catch (Exception ex)
-                {
-                    class_Developer_LorviDor.Console_Write("str_Encryption_S", ex, null);
-                    return "";
-                }
-            }
-
-            public string str_Decryption_S(string str_Encryption)
-            {
-                try
-                {
-                    StringBuilder str_PlainText = new StringBuilder();
-
-                    fnCCCom_Password_Decrypt(
-                        new StringBuilder(str_Encryption),
-                        str_PlainText
-                        );
-
-                    return str_PlainText.ToString();
-                }
-                catch (Exception ex)
-                {
-                    class_Developer_LorviDor.Console_Write("str_Decryption_S", ex, null);
-                    return "";
-                }
-            }
-        }
     }
 }

@@ -5,7 +5,7 @@ using VALMEVIO;
 
 namespace ValdaLor
 {
-    public static class NaviPaths
+    public static class class_Path_And_Name
     {
         #region - メソッド -
         #region - テーブル -
@@ -79,12 +79,12 @@ namespace ValdaLor
             if (str_MiddleDirectory != null)
             {
                 str_FileName
-                    = ValdaLor.NaviPaths.GetRegistory.JalleLio.InstallPath
+                    = ValdaLor.class_Path_And_Name.GetRegistory.JalleLio.InstallPath
                     + VALMEVIO.class_GalveVia_Aggregate.str_EndBackSlash(str_MiddleDirectory.Trim("\\".ToCharArray()[0])) + str_FileName;
             }
             else
             {
-                str_FileName = ValdaLor.NaviPaths.GetRegistory.JalleLio.InstallPath + str_FileName;
+                str_FileName = ValdaLor.class_Path_And_Name.GetRegistory.JalleLio.InstallPath + str_FileName;
             }
         }
         #endregion//テーブル -
@@ -133,7 +133,7 @@ namespace ValdaLor
                 /// Only install-directory values pass true, so callers can append a file name
                 /// directly. Values such as ProgramFolder and Version come back exactly as stored.
                 /// </summary>
-                private static string str_GetRegistory(string str_Key, bool bool_EndBackSlash = false) => ValdaLor.NaviPaths.GetRegistory.str_GetRegistory(strC_JalleLio, str_Key, bool_EndBackSlash);
+                private static string str_GetRegistory(string str_Key, bool bool_EndBackSlash = false) => ValdaLor.class_Path_And_Name.GetRegistory.str_GetRegistory(strC_JalleLio, str_Key, bool_EndBackSlash);
 
                 public static string InstallPath => str_GetRegistory("InstallPath", true);
                 public static string ProgramFolder => str_GetRegistory("ProgramFolder");
@@ -142,14 +142,14 @@ namespace ValdaLor
 
             public static class Contract
             {
-                private static string str_GetRegistory(string str_Key, bool bool_EndBackSlash = false) => ValdaLor.NaviPaths.GetRegistory.str_GetRegistory(strC_Contract, str_Key, bool_EndBackSlash);
+                private static string str_GetRegistory(string str_Key, bool bool_EndBackSlash = false) => ValdaLor.class_Path_And_Name.GetRegistory.str_GetRegistory(strC_Contract, str_Key, bool_EndBackSlash);
 
                 public static string InstallPathName => str_GetRegistory("InstallPathName", true);
             }
 
             public static class SecureWare
             {
-                private static string str_GetRegistory(string str_Key, bool bool_EndBackSlash = false) => ValdaLor.NaviPaths.GetRegistory.str_GetRegistory(strC_SecureWare, str_Key, bool_EndBackSlash);
+                private static string str_GetRegistory(string str_Key, bool bool_EndBackSlash = false) => ValdaLor.class_Path_And_Name.GetRegistory.str_GetRegistory(strC_SecureWare, str_Key, bool_EndBackSlash);
 
                 public static string installdir          => str_GetRegistory("installdir", true);
                 public static string swpenv_getenv       => str_GetRegistory("swpenv_getenv");
@@ -159,8 +159,8 @@ namespace ValdaLor
 
         public static class GetMakContent
         {
-            public static string KikinMyPage => GetMak(ValdaLor.NaviPaths.Mak.KikinMyPage);
-            public static string Remote => GetMak(ValdaLor.NaviPaths.Mak.Remote);
+            public static string KikinMyPage => GetMak(ValdaLor.class_Path_And_Name.Mak.KikinMyPage);
+            public static string Remote => GetMak(ValdaLor.class_Path_And_Name.Mak.Remote);
 
             #region - メソッド -
             /// <summary>
@@ -189,7 +189,7 @@ namespace ValdaLor
         #region - Dir -
         public class Dir
         {
-            private static string str_Cloud(string str_Dir) => ValdaLor.NaviPaths.str_Folder(str_Dir, "Cloud");
+            private static string str_Cloud(string str_Dir) => ValdaLor.class_Path_And_Name.str_Folder(str_Dir, "Cloud");
 
             /// <summary>
             /// The registry value is taken relative to the all-users Start menu Programs folder. A
@@ -197,21 +197,21 @@ namespace ValdaLor
             /// </summary>
             public static string ProgramFolder => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonPrograms), GetRegistory.JalleLio.ProgramFolder) + "\\";
 
-            public static string Cloud => ValdaLor.NaviPaths.str_Folder("Cloud");
+            public static string Cloud => ValdaLor.class_Path_And_Name.str_Folder("Cloud");
             public static string Certs => str_Cloud("Certs");
             public static string GeneConFolders => str_Cloud("GeneConFolders");
             public static string Cloud_Installer => str_Cloud("Installer");
             public static string PatchFile => str_Cloud("PatchFile");
             public static string UpdateFiles => str_Cloud("UpdateFiles");
 
-            public static string CONTRACT       => ValdaLor.NaviPaths.str_Folder("CONTRACT");
-            public static string CONTRACT_Etrade => ValdaLor.NaviPaths.str_Folder("Etrade", "CONTRACT");
-            public static string Etrade         => ValdaLor.NaviPaths.str_Folder("Etrade");
-            public static string GeneCon        => ValdaLor.NaviPaths.str_Folder("GeneCon");
-            public static string NecessaryFile  => ValdaLor.NaviPaths.str_Folder("NecessaryFile");
-            public static string KEYMANAGE      => ValdaLor.NaviPaths.str_Folder("KEYMANAGE");
-            public static string EasyEDI        => ValdaLor.NaviPaths.str_Folder("EasyEDI");
-            public static string HardEDI        => ValdaLor.NaviPaths.str_Folder("HardEDI");
+            public static string CONTRACT       => ValdaLor.class_Path_And_Name.str_Folder("CONTRACT");
+            public static string CONTRACT_Etrade => ValdaLor.class_Path_And_Name.str_Folder("Etrade", "CONTRACT");
+            public static string Etrade         => ValdaLor.class_Path_And_Name.str_Folder("Etrade");
+            public static string GeneCon        => ValdaLor.class_Path_And_Name.str_Folder("GeneCon");
+            public static string NecessaryFile  => ValdaLor.class_Path_And_Name.str_Folder("NecessaryFile");
+            public static string KEYMANAGE      => ValdaLor.class_Path_And_Name.str_Folder("KEYMANAGE");
+            public static string EasyEDI        => ValdaLor.class_Path_And_Name.str_Folder("EasyEDI");
+            public static string HardEDI        => ValdaLor.class_Path_And_Name.str_Folder("HardEDI");
             public static string CreateHardEDI()
             {
                 // The folder name is a local timestamp down to hundred-thousandths of a second.
@@ -223,27 +223,27 @@ namespace ValdaLor
                 // path anyway.
                 return VALMEVIO.class_GalveVia_Aggregate.bol_CreateDirectory(str_Path, true) ? str_Path : null;
             }
-            public static string ENCNTLOG       => ValdaLor.NaviPaths.str_Folder("ENCNTLOG");
-            public static string CONTLOG        => ValdaLor.NaviPaths.str_Folder("CONTLOG");
-            public static string Setup          => ValdaLor.NaviPaths.str_Folder("Setup");
-            public static string Setup_Installer => ValdaLor.NaviPaths.str_Folder("Installer", "Setup");
-            public static string logs            => ValdaLor.NaviPaths.str_Folder("logs", "Setup");
+            public static string ENCNTLOG       => ValdaLor.class_Path_And_Name.str_Folder("ENCNTLOG");
+            public static string CONTLOG        => ValdaLor.class_Path_And_Name.str_Folder("CONTLOG");
+            public static string Setup          => ValdaLor.class_Path_And_Name.str_Folder("Setup");
+            public static string Setup_Installer => ValdaLor.class_Path_And_Name.str_Folder("Installer", "Setup");
+            public static string logs            => ValdaLor.class_Path_And_Name.str_Folder("logs", "Setup");
 
-            public static string Temp           => ValdaLor.NaviPaths.str_Folder("Temp");
-            public static string Temp_Logfile    => ValdaLor.NaviPaths.str_Folder("Logfile", "Temp");
-            public static string Temp_RecvMail   => ValdaLor.NaviPaths.str_Folder("RecvMail", "Temp");
-            public static string Temp_SendMail   => ValdaLor.NaviPaths.str_Folder("SendMail", "Temp");
+            public static string Temp           => ValdaLor.class_Path_And_Name.str_Folder("Temp");
+            public static string Temp_Logfile    => ValdaLor.class_Path_And_Name.str_Folder("Logfile", "Temp");
+            public static string Temp_RecvMail   => ValdaLor.class_Path_And_Name.str_Folder("RecvMail", "Temp");
+            public static string Temp_SendMail   => ValdaLor.class_Path_And_Name.str_Folder("SendMail", "Temp");
 
 
             // - - - 以下、SecureWare ( 秘文 ) - - -
-            public static string _SecureWare  => ValdaLor.NaviPaths.str_Folder("_SecureWare");
-            public static string _swpkiadk    => ValdaLor.NaviPaths.str_Folder("_swpkiadk");
+            public static string _SecureWare  => ValdaLor.class_Path_And_Name.str_Folder("_SecureWare");
+            public static string _swpkiadk    => ValdaLor.class_Path_And_Name.str_Folder("_swpkiadk");
 
-            public static string PKIWORK      => ValdaLor.NaviPaths.str_Folder("PKIWORK");
+            public static string PKIWORK      => ValdaLor.class_Path_And_Name.str_Folder("PKIWORK");
 
 
             // - - - 技術資料 - - -
-            public static string Attach => ValdaLor.NaviPaths.str_Folder("技術資料");
+            public static string Attach => ValdaLor.class_Path_And_Name.str_Folder("技術資料");
         }
         #endregion//Dir -
 
@@ -267,7 +267,7 @@ namespace ValdaLor
             public static string EnCnt_MailCheck        => "EnCnt_MailCheck.exe".str_File();
             public static string rsl_cens_              => "rsl_cens_.exe".str_File();
 
-            public static string JalleLio_VerUp_Installer => ValdaLor.NaviPaths.Dir.Cloud_Installer + "JalleLio_VerUp_Installer.exe";
+            public static string JalleLio_VerUp_Installer => ValdaLor.class_Path_And_Name.Dir.Cloud_Installer + "JalleLio_VerUp_Installer.exe";
         }
         #endregion//Exe -
 
@@ -326,7 +326,7 @@ namespace ValdaLor
             /// Reading Dir.UpdateFiles creates Cloud\UpdateFiles if it is missing. The XML file
             /// itself is neither checked nor created.
             /// </summary>
-            public static string Failure_UpdateFiles           => System.IO.Path.Combine(ValdaLor.NaviPaths.Dir.UpdateFiles, "Failure_UpdateFiles.xml");
+            public static string Failure_UpdateFiles           => System.IO.Path.Combine(ValdaLor.class_Path_And_Name.Dir.UpdateFiles, "Failure_UpdateFiles.xml");
         }
         #endregion//xml -
 

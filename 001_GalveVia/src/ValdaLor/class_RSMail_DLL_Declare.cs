@@ -1,8 +1,7 @@
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
-using GalveVia;
-using GalveVia.Report;
-using GalveVia.db.MR;
+using VALMEVIO;
+using static VALMEVIO.db.MR;
 using System;
 using System.Collections.Generic;
 using System.Data;

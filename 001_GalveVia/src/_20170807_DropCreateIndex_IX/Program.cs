@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
-using GalveVia;
+using VALMEVIO;
 
 namespace _20170807_DropCreateIndex_IX
 {
@@ -50,7 +50,7 @@ namespace _20170807_DropCreateIndex_IX
         [STAThread]
         static void Main()
         {
-            GalveVia.class_GalveVia_Aggregate.p_CurrentDirectory =
+            VALMEVIO.class_GalveVia_Aggregate.p_CurrentDirectory =
                 ValdaLor.class_Path_And_Name.GetRegistory.JalleLio.InstallPath;
 
             DropCreateIndex_IX_20170807(true);
@@ -158,7 +158,7 @@ order by
             {
                 fn_logWrite("処理開始");
 
-                GalveVia.class_SQL class_SQL = new GalveVia.class_SQL(
+                VALMEVIO.class_SQL class_SQL = new VALMEVIO.class_SQL(
                     ValdaLor.class_Share.p_str_Local_JalleLio_ConnectionString, 30);
 
                 var csbSql = new SqlConnectionStringBuilder(ValdaLor.class_Share.p_str_Local_JalleLio_ConnectionString);
@@ -316,25 +316,25 @@ order by
             string str_DataSource = csb.DataSource;
             //SyvoTro.iniからデータソース取得
             string str_SyvoTro_ini_PathName =
-                GalveVia.class_GalveVia_Aggregate.str_ExePath(true) + "SyvoTro.ini";
+                VALMEVIO.class_GalveVia_Aggregate.str_ExePath(true) + "SyvoTro.ini";
             if (System.IO.File.Exists(str_SyvoTro_ini_PathName))
             {
-                using (GalveVia.class_ini class_ini = new GalveVia.class_ini(
+                using (VALMEVIO.class_ini class_ini = new VALMEVIO.class_ini(
                     str_SyvoTro_ini_PathName, "DATABASE"))
                 {
                     str_DataSource = class_ini.str_getValue("SERVER_NAME");
                 }
             }
-            GalveVia.class_SQL class_SQL = new GalveVia.class_SQL(
-                GalveVia.class_SQL.str_SQL_Server_ConnectionString(
+            VALMEVIO.class_SQL class_SQL = new VALMEVIO.class_SQL(
+                VALMEVIO.class_SQL.str_SQL_Server_ConnectionString(
                 str_DataSource,
                 str_Database,
                 "sa",
                 "YOUR_SA_PASSWORD", 30), 30);
             //クエリ実行
-            IEnumerable<string> queryEnumerable = GalveVia.class_SQL.strI_GO_SplitSqlStatements(str_Query);
+            IEnumerable<string> queryEnumerable = VALMEVIO.class_SQL.strI_GO_SplitSqlStatements(str_Query);
             //スクエリ総数
-            string queryMaxCountString = GalveVia.class_GalveVia_Aggregate.str_GetNumericDigit(
+            string queryMaxCountString = VALMEVIO.class_GalveVia_Aggregate.str_GetNumericDigit(
                 queryEnumerable.Count());
             //スクエリカウンター
             int i_subQueryCnt = 0;

@@ -8,13 +8,13 @@ using Microsoft.CSharp;
 
 using ValdaLor;
 
-using GalveVia;
+using VALMEVIO;
 namespace SYVOTRO_M_LAUNCHER {
     static class Program {
         [STAThread]
         static void Main() {
             // Debug builds skip the process scan and the mutex, so several copies may run at once.
-            if(class_Developer_MuRaCaMi.bol_Debug) {
+            if(class_Developer_LorviDor.bol_Debug) {
                 Application.EnableVisualStyles();
                 Application.SetCompatibleTextRenderingDefault(false);
                 Application.Run(new frm_Main());
@@ -36,7 +36,7 @@ namespace SYVOTRO_M_LAUNCHER {
                     // wait, so a second launcher fails at once.
                     using(Mutex mutex = new Mutex(false, "SYVOTRO_M_LAUNCHER")) {
                         if(!mutex.WaitOne(0, false)) {
-                            GalveVia.class_GalveVia_Aggregate.MsgBox_E("多重起動はできません。\r\nプログラムを終了します。");
+                            VALMEVIO.class_GalveVia_Aggregate.MsgBox_E("多重起動はできません。\r\nプログラムを終了します。");
                             Application.Exit();
                             return;
                         }
@@ -45,8 +45,8 @@ namespace SYVOTRO_M_LAUNCHER {
                         Application.Run(new frm_Main());
                     }
                 } catch(Exception ex) {
-                    GalveVia.class_GalveVia_Aggregate.MsgBox_E("予期せぬエラーが発生しました。\r\n\r\n" + ex.Message);
-                    GalveVia.class_GalveVia_Aggregate.MsgBox_E(ex.StackTrace);
+                    VALMEVIO.class_GalveVia_Aggregate.MsgBox_E("予期せぬエラーが発生しました。\r\n\r\n" + ex.Message);
+                    VALMEVIO.class_GalveVia_Aggregate.MsgBox_E(ex.StackTrace);
                     Application.Exit();
                 }
             }
@@ -56,8 +56,8 @@ namespace SYVOTRO_M_LAUNCHER {
         /// </summary>
         static void Application_ThreadException(object sender, ThreadExceptionEventArgs e) {
             try {
-                GalveVia.class_GalveVia_Aggregate.MsgBox_E("予期せぬエラーが発生しました。\r\n\r\n" + e.Exception.Message);
-                GalveVia.class_GalveVia_Aggregate.MsgBox_E(e.Exception.StackTrace);
+                VALMEVIO.class_GalveVia_Aggregate.MsgBox_E("予期せぬエラーが発生しました。\r\n\r\n" + e.Exception.Message);
+                VALMEVIO.class_GalveVia_Aggregate.MsgBox_E(e.Exception.StackTrace);
             } finally {
                 Application.Exit();
             }

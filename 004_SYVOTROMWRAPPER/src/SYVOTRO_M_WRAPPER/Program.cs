@@ -55,11 +55,11 @@ namespace SYVOTRO_M_WRAPPER {
                         break;
                     case "GetKeySerialNumber":
                         if (args.Length == 2) {
-                            Console.WriteLine("会社名:{0}", GalveVia.class_GalveVia_Aggregate.ToWide(args[1]));
+                            Console.WriteLine("会社名:{0}", VALMEVIO.class_GalveVia_Aggregate.ToWide(args[1]));
                             Console.WriteLine("Result:{0}", class_RSMail_DLL_Declare.GetKeySerialNumber(true));
                         } else {
-                            GalveVia.class_Developer_LorviDor.DosFLDM("引数には 会社名 を選択して下さい。");
-                            GalveVia.class_Developer_LorviDor.DosFLDM("日本語の会社名をキーにKEYMANAGEからシリアルナンバーを検索します。");
+                            VALMEVIO.class_Developer_LorviDor.DosFLDM("引数には 会社名 を選択して下さい。");
+                            VALMEVIO.class_Developer_LorviDor.DosFLDM("日本語の会社名をキーにKEYMANAGEからシリアルナンバーを検索します。");
                         }
                         break;
                     case "set_p7":
@@ -161,8 +161,8 @@ namespace SYVOTRO_M_WRAPPER {
                         Console.WriteLine();
                         // With three arguments the last parameter defaults to 4; a fourth argument
                         // overrides it, and any other argument count prints only the blank line.
-                        if (args.Length == 3) Console.WriteLine(class_Share.bol_Insert_NendoM(GalveVia.class_GalveVia_Aggregate.int_Parse(args[1]), GalveVia.class_GalveVia_Aggregate.int_Parse(args[2]), 4));
-                        if (args.Length == 4) Console.WriteLine(class_Share.bol_Insert_NendoM(GalveVia.class_GalveVia_Aggregate.int_Parse(args[1]), GalveVia.class_GalveVia_Aggregate.int_Parse(args[2]), GalveVia.class_GalveVia_Aggregate.int_Parse(args[3])));
+                        if (args.Length == 3) Console.WriteLine(class_Share.bol_Insert_NendoM(VALMEVIO.class_GalveVia_Aggregate.int_Parse(args[1]), VALMEVIO.class_GalveVia_Aggregate.int_Parse(args[2]), 4));
+                        if (args.Length == 4) Console.WriteLine(class_Share.bol_Insert_NendoM(VALMEVIO.class_GalveVia_Aggregate.int_Parse(args[1]), VALMEVIO.class_GalveVia_Aggregate.int_Parse(args[2]), VALMEVIO.class_GalveVia_Aggregate.int_Parse(args[3])));
                         break;
                     case "set_shortcut": {
                             string SPARETOR = "*************************************************";
@@ -189,14 +189,14 @@ namespace SYVOTRO_M_WRAPPER {
                         break;
                     case "backup":
                         if (args.Length == 2) Console.WriteLine(
-                            "Backup : " + new GalveVia.class_SQL(ValdaLor.class_Share.p_str_Local_JalleLio_ConnectionString).bol_BackUp(args[1]));
+                            "Backup : " + new VALMEVIO.class_SQL(ValdaLor.class_Share.p_str_Local_JalleLio_ConnectionString).bol_BackUp(args[1]));
                         break;
                     case "restore":
                         if (args.Length == 2) Console.WriteLine(
-                            "Restore : " + new GalveVia.class_SQL(ValdaLor.class_Share.p_str_Local_JalleLio_ConnectionString).bol_Restore(args[1]));
+                            "Restore : " + new VALMEVIO.class_SQL(ValdaLor.class_Share.p_str_Local_JalleLio_ConnectionString).bol_Restore(args[1]));
                         break;
                     case "get_settings":
-                        if (args.Length == 2) GalveVia.class_GalveVia_Aggregate.Output_SettingsFile(args[1]);
+                        if (args.Length == 2) VALMEVIO.class_GalveVia_Aggregate.Output_SettingsFile(args[1]);
                         break;
                     case "service_run":
                         {
@@ -204,7 +204,7 @@ namespace SYVOTRO_M_WRAPPER {
                             // args[1] is read without a length check, so running "service_run"
                             // with no second argument throws IndexOutOfRangeException, which Main
                             // catches and prints.
-                            GalveVia.class_sXML.fn_Deserialize(args[1], ref c);
+                            VALMEVIO.class_sXML.fn_Deserialize(args[1], ref c);
 
                             System.ServiceProcess.ServiceController[] Array_scController = System.ServiceProcess.ServiceController.GetServices(Environment.MachineName);
                             for (int ecnt = 0; ecnt < Array_scController.Length; ecnt++) {
@@ -227,14 +227,14 @@ namespace SYVOTRO_M_WRAPPER {
                             ValdaLor.class_GlobalIP_XmlArgs c = new ValdaLor.class_GlobalIP_XmlArgs();
                             // args[1] is read without a length check here too, so "global_ip" with
                             // no second argument throws and lands in Main's handler.
-                            GalveVia.class_sXML.fn_Deserialize(args[1], ref c);
+                            VALMEVIO.class_sXML.fn_Deserialize(args[1], ref c);
 
-                            GalveVia.class_SQL clsSQL = new GalveVia.class_SQL(ValdaLor.class_Share.p_str_Cloud_JalleLio_ConnectionString);
+                            VALMEVIO.class_SQL clsSQL = new VALMEVIO.class_SQL(ValdaLor.class_Share.p_str_Cloud_JalleLio_ConnectionString);
                             // The two Insert_Update calls queue column values that
                             // Insert_Update_from then writes to the t_run_log row selected by
                             // run_log_id.
-                            clsSQL.Insert_Update("global_ip", GalveVia.class_InformationGet.p_str_Get_WAN_IP, System.Data.SqlDbType.NVarChar);
-                            clsSQL.Insert_Update("global_ip_host_name", GalveVia.class_InformationGet.str_Get_WAN_IP_HostName, System.Data.SqlDbType.NVarChar);
+                            clsSQL.Insert_Update("global_ip", VALMEVIO.class_InformationGet.p_str_Get_WAN_IP, System.Data.SqlDbType.NVarChar);
+                            clsSQL.Insert_Update("global_ip_host_name", VALMEVIO.class_InformationGet.str_Get_WAN_IP_HostName, System.Data.SqlDbType.NVarChar);
                             // The run_log_id value from the XML file is joined into the where
                             // clause as text.
                             Console.WriteLine("\r\nResult : " + clsSQL.Insert_Update_from("t_run_log", "run_log_id = " + c.p_lng_run_log_id, true));
@@ -242,7 +242,7 @@ namespace SYVOTRO_M_WRAPPER {
                         break;
                     case "attach_replace":
                         {
-                            GalveVia.class_SQL clsSQL = new GalveVia.class_SQL(ValdaLor.class_Share.p_str_Local_JalleLio_ConnectionString);
+                            VALMEVIO.class_SQL clsSQL = new VALMEVIO.class_SQL(ValdaLor.class_Share.p_str_Local_JalleLio_ConnectionString);
                             // The replacement has no where clause, so every row is updated, and
                             // running it again has no further effect.
                             clsSQL.bol_SQL("update 添付技術資料情報 set 送信前対象パス =  REPLACE(送信前対象パス, 'C:\\JalleLio', 'C:\\JalleLio')");

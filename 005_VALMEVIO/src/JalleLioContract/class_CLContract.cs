@@ -58,7 +58,7 @@ namespace JalleLioContract
 
                         // The work folder is deleted only when the constructor was asked to do so,
                         // which is the default.
-                        if (cls_bol_tempDirDelete) VALMEVIO.class_GalveVia_Aggregate.bol_File_And_Directory_Delete(tempDir, bol_InusuAdd: false, bol_DontErase_Exe_Etc: true, bol_Erase_Discript_Exe_Etc_permission: false);
+                        if (cls_bol_tempDirDelete) VALMEVIO.class_GalveVia_Aggregate.bol_File_And_Directory_Delete(tempDir, false, true, false);
                     }
                 }
                 // Set even when disposing is false, so a later Dispose(true) does no cleanup.

@@ -33,14 +33,6 @@ namespace VALMEVIO
             NumericAndAlphabet = 2,
         }
 
-        // 現在日時の書式
-        public enum e_str_GetDateTimeNowType
-        {
-            Japanese = 0,
-            Standard = 1,
-            EasyWrite = 2,
-        }
-
         /// <summary>
         /// コントロールパネル等を開くコマンド
         /// </summary>

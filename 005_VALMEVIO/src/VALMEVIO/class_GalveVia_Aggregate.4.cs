@@ -311,9 +311,7 @@ namespace VALMEVIO
         /// <returns></returns>
         public static void fn_CreateLnkShortCut(string str_CreatePath, string str_TargetPath, string str_WorkingDirectory = null)
         {
-            // WshShell is created late-bound from its CLSID through COM rather than through the
-            // interop constructor.
-            IWshRuntimeLibrary.WshShell wshShell = (IWshRuntimeLibrary.WshShell)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("72C24DD5-D70A-438B-8A42-98424B88AFB8")));
+            IWshRuntimeLibrary.WshShell wshShell = new IWshRuntimeLibrary.WshShell();
             IWshRuntimeLibrary.IWshShortcut shortcut = null;
             try
             {
@@ -340,8 +338,8 @@ namespace VALMEVIO
             finally
             {
                 // Both COM objects are released here, on success and on failure alike.
-                Marshal.FinalReleaseComObject(wshShell);
-                Marshal.FinalReleaseComObject(shortcut);
+                if (Marshal.IsComObject(wshShell)) Marshal.FinalReleaseComObject(wshShell);
+                if (Marshal.IsComObject(shortcut)) Marshal.FinalReleaseComObject(shortcut);
             }
         }
 
@@ -528,8 +526,8 @@ namespace VALMEVIO
             finally
             {
                 // Both COM objects are released whether or not Save succeeded.
-                Marshal.FinalReleaseComObject(shell);
-                Marshal.FinalReleaseComObject(link);
+                if (Marshal.IsComObject(shell)) Marshal.FinalReleaseComObject(shell);
+                if (Marshal.IsComObject(link)) Marshal.FinalReleaseComObject(link);
 
             }
         }

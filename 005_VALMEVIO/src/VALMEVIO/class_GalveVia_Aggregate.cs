@@ -7,7 +7,7 @@ using VALMEVIO.Properties;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.DirectoryServices;
-using class_Standard_Instance;
+using static VALMEVIO.class_Standard_Instance;
 using System.Reflection;
 using System.Linq;
 using System.Collections.Generic;
@@ -186,7 +186,7 @@ namespace VALMEVIO
         /// 指定したメッセージ内容と　Informationアイコンで、メッセージボックスを表示
         /// </summary>
         /// <param name="str_Message"></param>
-        public static void MsgBox_I(string str_Message, params object[] args)
+        public static void MsgBox_I(this string str_Message, params object[] args)
             => fn_MsgBox(string.Format(str_Message, args), class_Developer_LorviDor.APP_Title, MessageBoxIcon.Information);
 
 
@@ -202,7 +202,7 @@ namespace VALMEVIO
         /// 指定したメッセージ内容と　Warningアイコンで、メッセージボックスを表示
         /// </summary>
         /// <param name="str_Message"></param>
-        public static void MsgBox_W(string str_Message)
+        public static void MsgBox_W(this string str_Message)
             => MsgBox_W(str_Message, class_Developer_LorviDor.APP_Title);
 
 
@@ -226,7 +226,7 @@ namespace VALMEVIO
         /// 指定したメッセージ内容と　Errorアイコンで、メッセージボックスを表示
         /// </summary>
         /// <param name="str_Message"></param>
-        public static void MsgBox_E(string str_Message)
+        public static void MsgBox_E(this string str_Message)
             => MsgBox_E(str_Message, class_Developer_LorviDor.APP_Title);
 
 
@@ -644,7 +644,7 @@ namespace VALMEVIO
         /// <param name="str_Target">対象文字列</param>
         /// <param name="str_Search">検索文字列（総数取得）</param>
         /// <returns>個数取得</returns>
-        public static int int_CountString(string str_Target, params string[] str_Search)
+        public static int int_CountString(this string str_Target, params string[] str_Search)
         {
             int int_Count = 0;
             foreach (var _str_Search in str_Search)
@@ -684,10 +684,10 @@ namespace VALMEVIO
             }
             return int_Count;
         }
-        public static int int_CountString(StringBuilder_MR strb_Target, params string[] str_Search) => int_CountString(strb_Target, str_Search);
+        public static int int_CountString(StringBuilder_MR strb_Target, params string[] str_Search) => int_CountString(strb_Target.ToString(), str_Search);
 
 
-        public static int int_CountCharcter(string str_Target, params char[] chrA_Search)
+        public static int int_CountCharcter(this string str_Target, params char[] chrA_Search)
         {
             if (!bol_string_check(nameof(int_CountCharcter), str_Target))
                 return 0;
@@ -837,18 +837,19 @@ namespace VALMEVIO
 
 
             //対象単語の開始位置取得 
-            var int_StartIndex = str_Target.IndexOf(str_Left) + str_Left.Length;
+            var int_StartIndex = str_Target.IndexOf(str_Left);
             if (!classArgsCheck.bol_int_minus_check(int_StartIndex))
                 return null;
+            int_StartIndex += str_Left.Length;
 
             // 右文字の指定がない場合終了 
             if (str_Right == null)
-                return Mid(str_Target, int_StartIndex);
+                return Mid(str_Target, int_StartIndex + 1);
 
             //終了位置取得 
             var int_FinishIndex = str_Target.IndexOf(str_Right, int_StartIndex);
             if (!classArgsCheck.bol_int_minus_check(int_FinishIndex))
-                return Mid(str_Target, int_StartIndex);
+                return Mid(str_Target, int_StartIndex + 1);
 
             // 指定文字列堺取得 
             return Mid(str_Target, int_StartIndex + 1, int_FinishIndex - int_StartIndex);
@@ -1029,7 +1030,7 @@ namespace VALMEVIO
                 var ret = str_RegexNumberOnly(obj_Target.ToString());
                 if (ret.Length > 0)
                 {
-                    foreach (var v in ret.Select((_char, i) => new ap<char, int>(_char, i)))
+                    foreach (var v in ret.Select((_char, i) => new { _char, i }))
                     {
                         // A comma goes before every character whose distance from the end is a
                         // multiple of 3. For "1234567" that is indices 1 and 4, giving

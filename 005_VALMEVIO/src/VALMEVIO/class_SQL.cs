@@ -8,14 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Transactions;
 using System.Reflection;
-using DC = VALMEVIO.class_Developer_LorviDor.class_DeveloperConstant;
-using mb = VALMEVIO.Standard_ConstantMessages;
-using mc = VALMEVIO.Standard_Word_LengthB_ReturnConstant;
 using qm = VALMEVIO.Standard_SQL_Query.QueryMR;
-using sc = VALMEVIO.Standard_SQL_Query.SqlColumnName;
-using st = VALMEVIO.Standard_Sokuhou_Name_Containing;
-using DT = VALMEVIO.class_DataTable_Column_Name_Word_Constant;
-using db = VALMEVIO.struct_DataBase_MR;
 using dc = VALMEVIO.class_GalveVia_Aggregate;
 
 namespace VALMEVIO {
@@ -42,10 +35,10 @@ namespace VALMEVIO {
 				p_bol_Standby = !string.IsNullOrWhiteSpace(value);
 
 				if (p_bol_Standby) {
-					cls_s_DB.p_str_Server = dc.str_Pinch(value, "Server=", ";Database=");
-					cls_s_DB.p_str_DataBase = dc.str_Pinch(value, ";Database=", ";User ID=");
-					cls_s_DB.p_str_User = dc.str_Pinch(value, ";User ID=", ";Password=");
-					cls_s_DB.p_str_Password = dc.str_Pinch(value, ";Password=", ";Connection");
+					cls_s_DB.p_str_Server = scs_Connection.DataSource;
+					cls_s_DB.p_str_DataBase = scs_Connection.InitialCatalog;
+					cls_s_DB.p_str_User = scs_Connection.UserID;
+					cls_s_DB.p_str_Password = scs_Connection.Password;
 				}
 				else
 					cls_s_DB = new struct_DatabaseElement();

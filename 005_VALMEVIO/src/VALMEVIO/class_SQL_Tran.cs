@@ -9,7 +9,6 @@ namespace VALMEVIO
     using System.Collections.Generic;
     using System.Linq;
     using System.Reflection;
-    using MR_Hash;
     using VALMEVIO.Standard_SQL_Query;
 
     public class class_SQL_Tran : IDbTransaction,IDisposable
@@ -167,7 +166,7 @@ namespace VALMEVIO
                             str_Values += " @" + int_idx.ToString(strC_ParameterDigit) + ",";
                         else
                             str_Values += " " + (cls_aryl_Value[int_idx] == null ? "null" : cls_aryl_Value[int_idx].ToString()) + ",";
-                    p_str_SQL = str_Values.Right_Delete() + " )";
+                    p_str_SQL = str_Values.Right_Delete(1) + " )";
                 }
                 else
                 {

@@ -236,7 +236,7 @@ namespace ValdaLor
             }
 
             // 値を挿入する
-            class_ArgsCheck cls_ArgsCheck = new class_ArgsCheck();
+            class_ArgsCheck cls_ArgsCheck = new class_ArgsCheck("Insert_Update_from");
             if (cls_ArgsCheck.bol_DataTable_check(dttb_result))
             {
                 // 挿入してログを記録する

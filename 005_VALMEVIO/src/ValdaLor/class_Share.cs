@@ -97,9 +97,9 @@ namespace ValdaLor
             try
             {
                 // An existing limit file is left untouched.
-                if (!File.Exists(class_Path_And_Name.Ini.RalsarenLimit))
+                if (!File.Exists(class_Path_And_Name.Ini.CensLimit))
                 {
-                    using (StreamWriter sw = new StreamWriter(class_Path_And_Name.Ini.RalsarenLimit, false))
+                    using (StreamWriter sw = new StreamWriter(class_Path_And_Name.Ini.CensLimit, false))
                     {
                         sw.WriteLine("[LIMIT]");
                         sw.WriteLine("BackUp=1");
@@ -115,7 +115,7 @@ namespace ValdaLor
 
         public static void fn_RalsarenLimit_Delete()
         {
-            if (File.Exists(class_Path_And_Name.Ini.RalsarenLimit)) VALMEVIO.class_GalveVia_Aggregate.bol_File_And_Directory_Delete(class_Path_And_Name.Ini.RalsarenLimit, false, true, false);
+            if (File.Exists(class_Path_And_Name.Ini.CensLimit)) VALMEVIO.class_GalveVia_Aggregate.bol_File_And_Directory_Delete(class_Path_And_Name.Ini.CensLimit, false, true, false);
         }
 
         /// <summary>
@@ -496,9 +496,9 @@ namespace ValdaLor
                 if (string.IsNullOrWhiteSpace(installPath)) installPath = "C:\\JalleLio";
                 if (string.IsNullOrWhiteSpace(programFolder)) programFolder = "JalleLio";
 
-                Registry.SetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\CEN Solutions Corp.\\JalleLio", "InstallPath", installPath, RegistryValueKind.String);
-                Registry.SetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\CEN Solutions Corp.\\JalleLio", "ProgramFolder", programFolder, RegistryValueKind.String);
-                Registry.SetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\CEN Solutions Corp.\\JalleLio", "Version", version, RegistryValueKind.String);
+                Registry.SetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\GarroBex Corp.\\JalleLio", "InstallPath", installPath, RegistryValueKind.String);
+                Registry.SetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\GarroBex Corp.\\JalleLio", "ProgramFolder", programFolder, RegistryValueKind.String);
+                Registry.SetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\GarroBex Corp.\\JalleLio", "Version", version, RegistryValueKind.String);
                 Registry.SetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\NEC Soft, Ltd.\\Contract", "InstallPathName", Path.Combine(installPath, "Contract"), RegistryValueKind.String);
                 // DeleteSubKeyTree throws when the key is absent, and the catch turns that into
                 // the returned message after the values above have been written.
@@ -655,7 +655,7 @@ namespace ValdaLor
             // Every value is emitted as a quoted literal with quotes doubled, and string columns
             // get the N prefix. Columns are written in table order, so the target table needs the
             // same column order.
-            DataTable table = new VALMEVIO.class_MicrosoftOffice_Access(class_Path_And_Name.mdb.JALLELIO_Compact, null).dttb_SQL_Execute("select * from " + str_TableName, VALMEVIO.class_MicrosoftOffice_Access.enum_TargetProvider.AnyProvider, 10);
+            DataTable table = new VALMEVIO.class_MicrosoftOffice_Access(class_Path_And_Name.AccessDatabase.JALLELIO_Compact, null).dttb_SQL_Execute("select * from " + str_TableName, VALMEVIO.class_MicrosoftOffice_Access.enum_TargetProvider.AnyProvider, 10);
             StringBuilder sb = new StringBuilder();
 
             if (bol_Delete) sb.AppendLine("delete from " + str_TableName + ";");
@@ -789,8 +789,79 @@ namespace ValdaLor
             }
         }
 
-        public static void bol_Set_p12(string str_p12_Path)
+        /// <summary>
+        /// 自社の秘密鍵(p12)をRSMailへ登録してKEYMANAGEへ置き、証明書Mの自社行を書き換える
+        /// (公開鍵の転記：書換え済=Success_PublicKeyTransfer、自社行無し=Success_PublicKeyNotTransfer、失敗=Suucess_PublicKeyTransferError)
+        /// </summary>
+        /// <param name="str_Issuer">証明書発行機関 (null なら証明書の値)</param>
+        /// <param name="str_Owner">所有者 (null なら証明書の値)</param>
+        public static e_Set_p12_Result bol_Set_p12(string str_p12_Path, string str_PIN, string str_Issuer = null, string str_Owner = null)
         {
+            class_CINET_Cert cert = new class_CINET_Cert(str_p12_Path, str_PIN, true);
+            if (!cert.bol_Standby) return File.Exists(str_p12_Path) ? e_Set_p12_Result.p12_PasswordError : e_Set_p12_Result.p12_DataFileError;
+
+            string result = class_RSMail_DLL_Declare.RSMailImportPKCS12(str_p12_Path, str_PIN);
+            if (result != null)
+            {
+                VALMEVIO.class_Developer_LorviDor.Console_Write("RSMailImportPKCS12 : " + result);
+                return e_Set_p12_Result.p12_RSMailError;
+            }
+            // class_JalleLio が読む名前 (シリアルナンバー.p12)
+            File.Copy(str_p12_Path, class_Path_And_Name.Dir.KEYMANAGE + class_CINET_Cert.str_der_FileName(cert.str_serial_number).Replace(".der", ".p12"), true);
+
+            VALMEVIO.class_SQL sql = new VALMEVIO.class_SQL(p_str_Local_JalleLio_ConnectionString, 30);
+            DataTable jisha = sql.dttb_SQL_SelectWhere("自社M", "自社証明書標準企業CD", cert.str_company_code, System.Data.SqlDbType.NVarChar);
+            if (jisha == null || jisha.Rows.Count == 0 || jisha.Rows[0]["証明書MID"] == DBNull.Value) return e_Set_p12_Result.Success_PublicKeyNotTransfer;
+
+            sql.Insert_Update_ReSet();
+            sql.Insert_Update("更新日", DateTime.Now, System.Data.SqlDbType.DateTime);
+            sql.Insert_Update("更新操作者", "bol_Set_p12", System.Data.SqlDbType.NVarChar);
+            sql.Insert_Update("更新画面ID", "SYVOTRO_M_WRAPPER", System.Data.SqlDbType.NVarChar);
+            sql.Insert_Update("パスフレーズ", class_JalleLio_DLL_Declare.str_Encryption_S(str_PIN), System.Data.SqlDbType.NVarChar);
+            sql.Insert_Update("証明書発行機関", str_Issuer ?? cert.p_str_LocalDB_証明書発行機関, System.Data.SqlDbType.NVarChar);
+            sql.Insert_Update("所有者", str_Owner ?? cert.p_str_LocalDB_所有者, System.Data.SqlDbType.NVarChar);
+            sql.Insert_Update("証明書フィンガプリント", cert.p_str_LocalDB_証明書フィンガプリント, System.Data.SqlDbType.NVarChar);
+            sql.Insert_Update("シリアルナンバー", cert.p_str_LocalDB_シリアルナンバー, System.Data.SqlDbType.NVarChar);
+            sql.Insert_Update("開始有効期限", cert.p_str_LocalDB_開始有効期限, System.Data.SqlDbType.NVarChar);
+            sql.Insert_Update("終了有効期限", cert.p_str_LocalDB_終了有効期限, System.Data.SqlDbType.NVarChar);
+            sql.Insert_Update("備考", cert.str_publickey_algorithm, System.Data.SqlDbType.NVarChar);
+            if (!sql.Insert_Update_from("証明書M", "証明書タイプ = 0 and 証明書MID = " + VALMEVIO.class_GalveVia_Aggregate.int_Parse(jisha.Rows[0]["証明書MID"]), true)) return e_Set_p12_Result.Suucess_PublicKeyTransferError;
+            return sql.cls_dttb_Result.Rows.Count > 0 ? e_Set_p12_Result.Success_PublicKeyTransfer : e_Set_p12_Result.Success_PublicKeyNotTransfer;
+        }
+
+        /// <summary>
+        /// クラウドDBの証明書(契約番号の m_cert：自社はp12、相手先はder)をKEYMANAGEへ置いてRSMailへ登録し、証明書Mを再登録する
+        /// </summary>
+        public static void fn_Cert_Azure_To_Local()
+        {
+            DataTable certs = new VALMEVIO.class_SQL(p_str_Cloud_JalleLio_ConnectionString, 30).dttb_SQL_SelectWhere("m_cert", "censno", new VALMEVIO.class_ini(class_Path_And_Name.Ini.SyvoTro, "Agreement").str_getValue("CensNo"), System.Data.SqlDbType.NVarChar);
+            if (certs == null || certs.Rows.Count == 0)
+            {
+                Console.WriteLine("クラウドから証明書を取得できませんでした。");
+                return;
+            }
+
+            foreach (DataRow row in certs.Rows)
+            {
+                bool bol_Own = Convert.ToInt32(row["cert_type"]) == 0;
+                string name = class_CINET_Cert.str_der_FileName(VALMEVIO.class_GalveVia_Aggregate.ToStr(row["serial_number"], null));
+                if (bol_Own) name = name.Replace(".der", ".p12");
+                // RSMailへは一時フォルダから登録する(登録し直すとRSMailは登録済みのKEYMANAGEのファイルを消すため)
+                string path = class_Path_And_Name.Dir.Certs + name;
+                VALMEVIO.class_GalveVia_Aggregate.Save_byteA_To_BinaryFile((byte[])row["cert_data"], path);
+                if (bol_Own)
+                {
+                    // パスフレーズはクラウドでも証明書Mと同じ str_Encryption_S の形
+                    Console.WriteLine("{0} bol_Set_p12/Result:{1}", row["company_name"], bol_Set_p12(path, class_JalleLio_DLL_Declare.str_Decryption_S(VALMEVIO.class_GalveVia_Aggregate.ToStr(row["passphrase"], null))));
+                }
+                else
+                {
+                    Console.WriteLine("{0} RSMailImportPKCS7/Result:{1}", row["company_name"], class_RSMail_DLL_Declare.RSMailImportPKCS7(path, VALMEVIO.class_GalveVia_Aggregate.TRIM(row["company_name"]), true));
+                    File.Copy(path, class_Path_And_Name.Dir.KEYMANAGE + name, true);
+                }
+                VALMEVIO.class_GalveVia_Aggregate.bol_File_And_Directory_Delete(path, false, true, false);
+            }
+            CertMID_Refresh();
         }
 
         /// <summary>
@@ -880,7 +951,7 @@ namespace ValdaLor
 
                 // The body is prefixed with the contract number, company code and name, and the
                 // POP3 header check result is appended.
-                str_Context = string.Format("差出人 : {0} / {1} / {2}\r\n\r\n{3}\r\n\r\n{4}", new VALMEVIO.class_ini(class_Path_And_Name.Ini.SyvoTro, "Agreement").str_getValue("RalsarenNo"), row["自社CD"], row["自社名"], str_Context, mail.int_POP3(VALMEVIO.class_Mail.e_GetType.HEADER));
+                str_Context = string.Format("差出人 : {0} / {1} / {2}\r\n\r\n{3}\r\n\r\n{4}", new VALMEVIO.class_ini(class_Path_And_Name.Ini.SyvoTro, "Agreement").str_getValue("CensNo"), row["自社CD"], row["自社名"], str_Context, mail.int_POP3(VALMEVIO.class_Mail.e_GetType.HEADER));
 
                 if (VALMEVIO.class_GalveVia_Aggregate.ToStr(row["SMTP認証"], null) == "1")
                 {
@@ -2120,7 +2191,7 @@ namespace ValdaLor
             }
         }
 
-        private enum e_Set_p12_Result : int
+        public enum e_Set_p12_Result : int
         {
             Success_PublicKeyTransfer = 0,
             Success_PublicKeyNotTransfer = 1,

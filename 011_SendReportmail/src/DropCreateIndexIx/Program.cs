@@ -33,7 +33,7 @@ namespace DropCreateIndexIx
         [STAThread]
         static void Main()
         {
-            GalveVia.class_GalveVia_Aggregate.p_CurrentDirectory = ValdaLor.class_Path_And_Name.GetRegistory.JalleLio.InstallPath;
+            VALMEVIO.class_GalveVia_Aggregate.p_CurrentDirectory = ValdaLor.class_Path_And_Name.GetRegistory.JalleLio.InstallPath;
             
             if (DropCreateIndex_IX_20170807(true))
             {
@@ -53,7 +53,7 @@ namespace DropCreateIndexIx
         public static bool DropCreateIndex_IX_20170807(bool bol_LogOutput = false)
         {
             class_LogWrite log = null;
-            log = new class_LogWrite(GalveVia.class_GalveVia_Aggregate.str_ExePath(true) + "20170807_DropCreateIndex_IX.log");
+            log = new class_LogWrite(VALMEVIO.class_GalveVia_Aggregate.str_ExePath(true) + "20170807_DropCreateIndex_IX.log");
             Action<string> fn_Logout = (s) => { if (bol_LogOutput) log.Write(s,true); };
             try
             {
@@ -83,7 +83,7 @@ order by
 
 
                 // SQL処理用
-                GalveVia.class_SQL sql = new GalveVia.class_SQL(ValdaLor.class_Share.p_str_Local_JalleLio_ConnectionString, 30);
+                VALMEVIO.class_SQL sql = new VALMEVIO.class_SQL(ValdaLor.class_Share.p_str_Local_JalleLio_ConnectionString, 30);
 
 
                 // SQLServer接続情報
@@ -91,7 +91,7 @@ order by
                 fn_Logout("DataSource="+ sc.DataSource);
                 fn_Logout("InitialCatalog=" + sc.InitialCatalog);
                 fn_Logout("UserID=" + sc.UserID);
-                fn_Logout("Password(len)=" + GalveVia.class_GalveVia_Aggregate.ToStr(sc.Password.Length));
+                fn_Logout("Password(len)=" + VALMEVIO.class_GalveVia_Aggregate.ToStr(sc.Password.Length));
 
                 // パスワード入ってるかチェック
                 if (!(sc.Password.Length > 0))

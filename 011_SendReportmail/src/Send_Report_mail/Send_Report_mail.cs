@@ -51,16 +51,16 @@ namespace Send_Report_mail
             string[] macAdd = { "" };
             ValdaLor.class_HardEDI log = new ValdaLor.class_HardEDI();
             sm = new class_SuccessMailSend(log);
-            sm.Mail.failure_Title = "【JalleLioインストーラ】実行報告rev" + ValdaLor.AppOptions.GetRegistory.JalleLio.Version;
+            sm.Mail.failure_Title = "【JalleLioインストーラ】実行報告rev" + ValdaLor.class_Path_And_Name.GetRegistory.JalleLio.Version;
             if (inst_kind[0].Equals("UPDATE"))
             {
              sm.Mail.Message = string.Format("JalleLio Version : {0}\r\n\r\n" +
                 "             差分インストーラは終了しました。",
-                ValdaLor.AppOptions.GetRegistory.JalleLio.Version,
+                ValdaLor.class_Path_And_Name.GetRegistory.JalleLio.Version,
                 0, 0, 0
 );
             }
-            sm.Mail.Title = "【JalleLioインストーラ】実行報告rev" + ValdaLor.AppOptions.GetRegistory.JalleLio.Version;
+            sm.Mail.Title = "【JalleLioインストーラ】実行報告rev" + ValdaLor.class_Path_And_Name.GetRegistory.JalleLio.Version;
             if (sm != null) sm.SendMail();
 
         }

@@ -10,7 +10,6 @@ using System.Net.Sockets;
 using System.IO;
 using ValdaLor;
 using VALMEVIO;
-using VALMEVIO_Internet;
 using System.Net.NetworkInformation;
 using MailKit.Net.Smtp;
 using MimeKit;
@@ -134,12 +133,12 @@ namespace Send_Report_mail
         private bool bol_Check()
         {
 
-            class_GalveVia_Aggregate.p_CurrentDirectory = ValdaLor.AppOptions.GetRegistory.JalleLio.InstallPath;
+            class_GalveVia_Aggregate.p_CurrentDirectory = ValdaLor.class_Path_And_Name.GetRegistory.JalleLio.InstallPath;
 
             // センサス番号をアプリ-INIから取得
-            Mail.CensNo = new class_ini(ValdaLor.AppOptions.Ini.SyvoTro, "Agreement").str_getValue("CensNo");
+            Mail.CensNo = new class_ini(ValdaLor.class_Path_And_Name.Ini.SyvoTro, "Agreement").str_getValue("CensNo");
 
-            class_SQL sql = new class_SQL(ValdaLor.AppConnections.p_str_Local_JalleLio_ConnectionString, 30);
+            class_SQL sql = new class_SQL(ValdaLor.class_Share.p_str_Local_JalleLio_ConnectionString, 30);
             //自社Mから自社CD、自社名とメール設定を取得
             DataTable dt_自社M = sql.dttb_SQL_Select(@"
 select
@@ -232,7 +231,7 @@ where
                         SearchWord = "Genecon_Setting";
 
 
-                    string[] files = Directory.GetFiles(ValdaLor.AppOptions.Dir.HardEDI, "*", System.IO.SearchOption.AllDirectories);
+                    string[] files = Directory.GetFiles(ValdaLor.class_Path_And_Name.Dir.HardEDI, "*", System.IO.SearchOption.AllDirectories);
 
                     bool exist = false;
                     foreach (var f in files)
@@ -248,7 +247,7 @@ where
                     if (exist)
                     {
 
-                         var log_list = Directory.EnumerateFiles(ValdaLor.AppOptions.Dir.HardEDI, "*.log", SearchOption.AllDirectories)
+                         var log_list = Directory.EnumerateFiles(ValdaLor.class_Path_And_Name.Dir.HardEDI, "*.log", SearchOption.AllDirectories)
                                  .AsEnumerable()
                                  .Where(w => class_GalveVia_Aggregate.bol_Including(w, SearchWord)) // 検索条件指定
                                  
@@ -305,7 +304,7 @@ where
                         }
                     };
 
-                    if (String.IsNullOrWhiteSpace(ValdaLor.AppOptions.GetRegistory.JalleLio.InstallPath))
+                    if (String.IsNullOrWhiteSpace(ValdaLor.class_Path_And_Name.GetRegistory.JalleLio.InstallPath))
                     {
                         fn_母艦へ送信();
                         return;
@@ -322,15 +321,15 @@ where
                     m.Send.Server = VALMEVIO.class_GalveVia_Aggregate.ToStr(jisha["送信サーバー"]);
                     m.Send.PORT = VALMEVIO.class_GalveVia_Aggregate.int_Parse(jisha["送信ポート"]);
                     m.Account = VALMEVIO.class_GalveVia_Aggregate.ToStr(jisha["メールアカウント"]);
-                    m.Password = ValdaLor.StringCrypto.str_Decryption_S(VALMEVIO.class_GalveVia_Aggregate.ToStr(jisha["メールパスワード"]));
+                    m.Password = ValdaLor.class_JalleLio_DLL_Declare.str_Decryption_S(VALMEVIO.class_GalveVia_Aggregate.ToStr(jisha["メールパスワード"]));
                     m.Address = VALMEVIO.class_GalveVia_Aggregate.ToStr(jisha["メールアドレス"]);
 
                     m.Send.SMTP.Account = VALMEVIO.class_GalveVia_Aggregate.ToStr(jisha["SMTPユーザID"]);
-                    m.Send.SMTP.Password = ValdaLor.StringCrypto.str_Decryption_S(VALMEVIO.class_GalveVia_Aggregate.ToStr(jisha["SMTPパスワード"]));
+                    m.Send.SMTP.Password = ValdaLor.class_JalleLio_DLL_Declare.str_Decryption_S(VALMEVIO.class_GalveVia_Aggregate.ToStr(jisha["SMTPパスワード"]));
 
                     // メール送信後
 
-                    if (MailSendSSL(VALMEVIO.class_GalveVia_Aggregate.ToStr(jisha["SMTPユーザID"]), ValdaLor.StringCrypto.str_Decryption_S(VALMEVIO.class_GalveVia_Aggregate.ToStr(jisha["SMTPパスワード"])),
+                    if (MailSendSSL(VALMEVIO.class_GalveVia_Aggregate.ToStr(jisha["SMTPユーザID"]), ValdaLor.class_JalleLio_DLL_Declare.str_Decryption_S(VALMEVIO.class_GalveVia_Aggregate.ToStr(jisha["SMTPパスワード"])),
                         VALMEVIO.class_GalveVia_Aggregate.ToStr(jisha["送信サーバー"]).Replace("\r","").Replace("\n", ""),
                         VALMEVIO.class_GalveVia_Aggregate.ToStr(jisha["送信ポート"]),
                         VALMEVIO.class_GalveVia_Aggregate.ToStr(jisha["メールアドレス"]),

@@ -281,6 +281,38 @@ namespace ValdaLor.frm
                 }, true);
         }
 
+        /// <summary>
+        /// インポート本体(バックグラウンド)：class_Share.bol_Set_p12 の結果を段階ごとに dttb_Result へ入れる
+        /// </summary>
+        void fb(object ss, DoWorkEventArgs ee)
+        {
+            class_Share.e_Set_p12_Result r;
+            string str_Note = "";
+            try
+            {
+                X509Certificate2 new_Cert = new X509Certificate2(byteA_p12_file, str_PIN);
+                str_Note = string.Format("シリアルナンバー {0}\r\n有効期限 {1}", new_Cert.SerialNumber, VALMEVIO.class_GalveVia_Aggregate.ToString7(new_Cert.NotAfter));
+                r = class_Share.bol_Set_p12(p_str_p12_Path, str_PIN, dataChangeHakko(new_Cert.Issuer), dataChangeOwner(new_Cert.Subject));
+            }
+            catch (Exception ex)
+            {
+                // 発行機関・所有者が想定の形でない証明書など
+                VALMEVIO.class_Developer_LorviDor.Console_Write(ex);
+                r = class_Share.e_Set_p12_Result.p12_DataFileError;
+                str_Note = ex.Message;
+            }
+
+            // 失敗した段階：0 ファイル/PIN、1 RSMail、2 証明書M、3 (なし)
+            int int_Failed = r == class_Share.e_Set_p12_Result.Success_PublicKeyTransfer ? 3 : r == class_Share.e_Set_p12_Result.p12_RSMailError ? 1 : r < class_Share.e_Set_p12_Result.p12_DataFileError ? 2 : 0;
+            string[] strA_Work = { "証明書ファイル・PINの確認", "RSMailへの登録・KEYMANAGEへの保存", "証明書M(自社)の書き換え" };
+            for (int n = 0; n < strA_Work.Length; n++)
+            {
+                e_Result e = n < int_Failed ? e_Result.OK : n > int_Failed ? e_Result.None : r == class_Share.e_Set_p12_Result.Success_PublicKeyNotTransfer ? e_Result.Check : e_Result.NG;
+                if (e == e_Result.NG || e == e_Result.Check) p_int_ProbremCount++;
+                dttb_Result.Rows.Add(strA_Work[n], e.ToString(), (n == int_Failed ? r.ToString() + "\r\n" : "") + (n == 0 ? str_Note : ""));
+            }
+        }
+
         void fc(object sss, RunWorkerCompletedEventArgs eee)
         {
             this.Size = new Size(650, 700);

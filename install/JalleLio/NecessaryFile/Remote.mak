@@ -1,0 +1,1 @@
+https://support.example/remote

@@ -1,0 +1,33 @@
+# 実行用の共通設定 (他のスクリプトが source する)
+#   REPO  リポジトリ、RUN  実行フォルダ (既定 <repo>/.run、JALLELIO_RUN で変更)
+#   RUN/JalleLio がインストール先、RUN/registry が Mono のレジストリ (HKLM)
+REPO=$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)
+RUN=${JALLELIO_RUN:-$REPO/.run}
+INSTALL=$RUN/JalleLio
+CONFIG=${JALLELIO_CONFIG:-Release}
+export MONO_IOMAP=all
+export MONO_REGISTRY_PATH=$RUN/registry
+SQL_PORT=14330
+SQL_SA_PASSWORD='<SA_PASSWORD>'
+
+# プログラム名 → ビルド出力の exe
+exe_path() {
+  local p
+  case $1 in
+    SYVOTRO_M_WRAPPER)            p=004_SYVOTROMWRAPPER/src/SYVOTRO_M_WRAPPER ;;
+    SYVOTRO_M_LAUNCHER)           p=003_JalleLioContract/src/SYVOTRO_M_LAUNCHER ;;
+    JalleLio_CertUpdate_201801|JalleLio_CertUpdate_201801@010) p=010_JalleLioCertUpdate201801/src/JalleLio_CertUpdate_201801; set -- JalleLio_CertUpdate_201801 ;;
+    JalleLio_CertUpdate_201801@005) p=005_VALMEVIO/src/JalleLio_CertUpdate_201801; set -- JalleLio_CertUpdate_201801 ;;
+    EnCnt_MailCheck)              p=008_EnCntMailCheck/src ;;
+    _20170807_DropCreateIndex_IX) p=001_GalveVia/src/_20170807_DropCreateIndex_IX ;;
+    DropCreateIndexIx)            p=011_SendReportmail/src/DropCreateIndexIx ;;
+    certficate_relation_repair)   p=002_certficaterelationrepair/src ;;
+    Send_Report_mail)             p=011_SendReportmail/src/Send_Report_mail ;;
+    Genecon_Setting)              p=010_JalleLioCertUpdate201801/src/Genecon_Setting ;;
+    MailSendRecive_Registration)  p=007_MailSendReciveRegistration/src ;;
+    MailSendRecive_Example)       p=006_MailSendRecive/example ;;
+    SYVOTRO_M_MAIN)               p=stubs/SYVOTRO_M_MAIN ;;
+    *) echo "unknown program: $1" >&2; return 1 ;;
+  esac
+  echo "$REPO/$p/bin/$CONFIG/net48/$1.exe"
+}

@@ -1,0 +1,24 @@
+#!/bin/bash
+# 実行フォルダを用意する: インストールイメージを RUN/JalleLio へ写し、レジストリへインストール先を入れて
+# SYVOTRO_M_WRAPPER SetRegistry (インストーラの手順) を流す。C:\JalleLio を名指しするプログラムのために
+# RUN/C: と RUN/JalleLio/C: を RUN へのリンクにする。   usage: run/prepare.sh [--fresh]
+set -euo pipefail
+source "$(dirname "$0")/common.sh"
+[[ ${1:-} == --fresh ]] && rm -rf "$RUN"
+if [[ ! -d $INSTALL ]]; then
+  mkdir -p "$RUN"
+  cp -r "$REPO/install/JalleLio" "$INSTALL"
+  ln -sfn . "$RUN/C:"
+  ln -sfn .. "$INSTALL/C:"
+  cp "$(exe_path SYVOTRO_M_MAIN)" "$INSTALL/"
+  key="$MONO_REGISTRY_PATH/LocalMachine/software/garrobex corp./jallelio"
+  mkdir -p "$key"
+  printf '<values>\n<value name="InstallPath"\ntype="string">%s</value>\n</values>\n' "$INSTALL" > "$key/values.xml"
+  mkdir -p "$INSTALL/KEYMANAGE" "$INSTALL/HardEDI/shouhizei"
+  # インストーラの手順: レジストリ、iniのパス、自社の秘密鍵と取引先の証明書の登録
+  wrapper() { (cd "$RUN" && mono "$(exe_path SYVOTRO_M_WRAPPER)" "$@" > /dev/null); }
+  wrapper SetRegistry
+  wrapper set_ini
+  wrapper set_p12 "$INSTALL/Setup/JalleLioTest.p12" OwnPin1234
+  wrapper set_p7 "$INSTALL/Setup/TestPartner.der" テスト取引先
+fi

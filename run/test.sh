@@ -13,4 +13,4 @@ run/servers.sh stop >/dev/null 2>&1 || true
 run/prepare.sh --fresh
 run/servers.sh start
 trap 'run/servers.sh stop >/dev/null 2>&1 || true' EXIT
-xvfb-run -a -s "-screen 0 1024x768x24" dotnet test tests/JalleLio.Tests/JalleLio.Tests.csproj -c $CONFIG --no-build
+xvfb-run -a -s "-screen 0 1024x768x24" dotnet test tests/JalleLio.Tests/JalleLio.Tests.csproj -c $CONFIG --no-build "$@"

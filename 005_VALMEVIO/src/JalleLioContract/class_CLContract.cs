@@ -130,7 +130,7 @@ namespace JalleLioContract
                 write_EDI.Write("get_header={0}", args: v.get_header());
 
                 write_EDI.Write("get_recvdate={0}", args: v.get_recvdate());
-                write_EDI.Write("get_HardEDI.Writedate={0}", args: v.get_HardEDI.Writedate());
+                write_EDI.Write("get_writedate={0}", args: v.get_writedate());
 
 
                 write_EDI.Write("get_outputdate={0}", args: v.get_outputdate());

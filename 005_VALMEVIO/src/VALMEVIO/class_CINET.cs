@@ -257,10 +257,13 @@ namespace VALMEVIO
             #region p7sファイルの取り出し(署名)
 
             // This takes the first file from this run (it carries the run stamp) whose name
-            // contains ".p7s", and exports its certificate as DER. If no such file was saved, [0]
+            // contains ".p7s", and exports its signer's certificate as DER (read through SignedCms:
+            // Mono's X509Certificate2 does not read a PKCS#7 file). If no such file was saved, [0]
             // throws.
-            byte[] p_byteA_p7s = new X509Certificate2(Directory.EnumerateFiles(str_DirPath, "*.*", SearchOption.TopDirectoryOnly)
-                                                                   .AsEnumerable().Where(w => !class_GalveVia_Aggregate.bol_Including(w, time) ? false : class_GalveVia_Aggregate.bol_Including(w.ToLower(), ".p7s")).ToList()[0]).Export(X509ContentType.Cert);
+            var p7s = new System.Security.Cryptography.Pkcs.SignedCms();
+            p7s.Decode(File.ReadAllBytes(Directory.EnumerateFiles(str_DirPath, "*.*", SearchOption.TopDirectoryOnly)
+                                                                   .AsEnumerable().Where(w => !class_GalveVia_Aggregate.bol_Including(w, time) ? false : class_GalveVia_Aggregate.bol_Including(w.ToLower(), ".p7s")).ToList()[0]));
+            byte[] p_byteA_p7s = p7s.SignerInfos[0].Certificate.Export(X509ContentType.Cert);
             class_GalveVia_Aggregate.Save_byteA_To_BinaryFile(p_byteA_p7s, str_F0_Path() + "signedData.cer");
             class_GalveVia_Aggregate.Save_byteA_To_BinaryFile(p_byteA_p7s, str_F0_Path() + "signedData.der");
 

@@ -793,9 +793,9 @@ namespace VALMEVIO
                 strBuilder.AppendLine(string.Join(str_separator, fields));
             }
 
-            // Every line, including the last, ends with AppendLine, so 2 characters are cut to
-            // drop the final CR LF.
-            return Right_Delete(strBuilder.ToString(), 2);
+            // Every line, including the last, ends with AppendLine, so the length of one line
+            // break (CR LF on Windows, LF under Mono) is cut to drop the final one.
+            return Right_Delete(strBuilder.ToString(), Environment.NewLine.Length);
         }
 
 

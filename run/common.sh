@@ -26,6 +26,7 @@ exe_path() {
     Genecon_Setting)              p=010_JalleLioCertUpdate201801/src/Genecon_Setting ;;
     MailSendRecive_Registration)  p=007_MailSendReciveRegistration/src ;;
     MailSendRecive_Example)       p=006_MailSendRecive/example ;;
+    VALMEVIO_Example)             p=005_VALMEVIO/example ;;
     SYVOTRO_M_MAIN)               p=stubs/SYVOTRO_M_MAIN ;;
     *) echo "unknown program: $1" >&2; return 1 ;;
   esac

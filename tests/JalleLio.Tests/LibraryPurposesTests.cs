@@ -1,0 +1,276 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Numerics;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Text.RegularExpressions;
+using ValdaLor;
+using VALMEVIO;
+using VALMEVIO.Crypt_MR;
+using Xunit;
+using static VALMEVIO.class_GalveVia_Aggregate;
+
+namespace JalleLio.Tests
+{
+    /// <summary>
+    /// どのプログラムも呼ばないライブラリの用途 (X2): 例題プログラム VALMEVIO_Example と、各用途の規則
+    /// </summary>
+    public class LibraryPurposesTests
+    {
+        static readonly string Keys = Path.Combine(TestEnv.Repo, "tests", "data");
+        const string OwnPin = "OwnPin1234";
+        static readonly string NL = Environment.NewLine;
+
+        public class XmlSample
+        {
+            public string Name { get; set; }
+            public int Port { get; set; }
+            public List<string> Items { get; set; } = new List<string>();
+        }
+
+        public class FormSample : class_derivation_XML
+        {
+            public string txt_Memo { get; set; }
+            public bool chk_On { get; set; }
+        }
+
+        static string NewDir()
+        {
+            string d = Path.Combine(Path.GetTempPath(), "jl_purposes_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(d);
+            return d;
+        }
+
+        static void Put(string dir, string name, string text, double hours = 0)
+        {
+            string f = Path.Combine(dir, name);
+            Directory.CreateDirectory(Path.GetDirectoryName(f));
+            File.WriteAllText(f, text);
+            File.SetLastWriteTime(f, DateTime.Now.AddHours(hours));
+        }
+
+        static byte[] A(string s) => Encoding.ASCII.GetBytes(s);
+
+        static IEnumerable<byte> Rec(IEnumerable<byte> b) { var l = b.ToList(); return l.Concat(Enumerable.Repeat((byte)' ', 251 - l.Count)); }
+
+        [Fact]
+        public void Example_DecryptsCinetMailAndPrintsEachPurpose()
+        {
+            var (code, output, error) = TestEnv.Start("VALMEVIO_Example", Keys);
+            Assert.True(code == 0, output + error);
+            Assert.Contains("\"2\",\"鉄筋\",\"98000\"", output);   // CSV の最後の行が欠けない
+            Assert.Contains("RSA復号化成功", output);
+            Assert.Contains("  CII: [6]工事名称=本社ビル新築工事\n  CII: [7]注文金額=00000012345000", output);
+            Assert.Contains("情報区分 0502: 確定注文 ORDERS02.00", output);
+            Assert.Contains("select sysdate from dual: 0 列 0 行", output);
+            Assert.Matches(@"t_db_log \d+: update m_user by \S+ \[user_company_code=999900000001, user_company_name=例題建設\]", output);
+            Assert.Contains("get_clearfile =注文書 本社ビル新築工事", output);
+            Assert.Contains("共通.txt: 新しい版", output);
+            Assert.Contains("プレビュー: ", output);
+        }
+
+        [Fact]
+        public void Crypt_DesRsaRijndaelAes_RoundTrip()
+        {
+            const string text = "CI-NET 注文書 No.0001";
+            byte[] plain = Encoding.UTF8.GetBytes(text), key = A("Key8Byte");
+            var enc = class_Crypt.e_ED_Type.Encrypt;
+
+            byte[] des = class_Crypt._DES(plain, key, enc);
+            Assert.NotEqual(plain, des);
+            Assert.Equal(text, new class_Decrypt_FromByteOrBase64String_ToPlainText(Convert.ToBase64String(des), null).DES(key));
+            Assert.Null(class_Crypt._DES(plain, new byte[7], enc));   // DES の鍵は 8 バイトだけ
+
+            byte[] rij = class_Crypt._Rijndael(plain, "合言葉", null, 1000, enc);
+            Assert.Equal(text, new class_Decrypt_FromByteOrBase64String_ToPlainText(rij, null).Rijndael("合言葉"));
+
+            byte[] aesKey = new byte[32];
+            byte[] aes1 = class_Crypt._AES(plain, aesKey, enc), aes2 = class_Crypt._AES(plain, aesKey, enc);
+            Assert.NotEqual(aes1, aes2);   // IV は毎回作って先頭に付ける
+            var aes = new class_Decrypt_FromByteOrBase64String_ToPlainText(aes2, null);
+            aes.AES(aesKey);
+            Assert.Equal(text, aes.p_str_CryptTarget);
+
+            string p12 = Path.Combine(Keys, "own.p12");
+            byte[] rsa = class_Crypt._RSA(key, new X509Certificate2(p12, OwnPin).PublicKey.Key.ToXmlString(false), enc);
+            var dec = new class_Decrypt_FromByteOrBase64String_ToPlainText(rsa, null);
+            Assert.False(string.IsNullOrEmpty(dec.RSA(p12, OwnPin)));
+            Assert.Equal(key, dec.p_byteA_CryptTarget);
+        }
+
+        [Fact]
+        public void XmlSettings_SaveAndLoadBack()
+        {
+            string dir = NewDir();
+            var xml = new class_XML(Path.Combine(dir, "s.xml"), typeof(XmlSample));
+            xml.Save(new XmlSample { Name = "テスト建設", Port = 1110, Items = { "a@localhost", "b@localhost" } });
+            var back = (XmlSample)xml.Load();
+            Assert.Equal(("テスト建設", 1110, "a@localhost,b@localhost"), (back.Name, back.Port, string.Join(",", back.Items)));
+            Assert.Null(new class_XML(Path.Combine(dir, "none.xml"), typeof(XmlSample)).Load());
+
+            var form = new FormSample { txt_Memo = "1行目\r\n2行目", chk_On = true };
+            form.fn_InfoSet(Path.Combine(dir, "f.xml"), null);
+            form.Save();
+            var loaded = new FormSample { txt_Memo = "前の値" };
+            loaded.fn_InfoSet_And_Load(Path.Combine(dir, "f.xml"), null);
+            Assert.Equal(("1行目\r\n2行目", true), (loaded.txt_Memo, loaded.chk_On));
+
+            string s = new XmlSample { Name = "smtp", Port = 2525 }.str_Serialize();
+            Assert.Equal(2525, class_sXML.Deserialize<XmlSample>(s).Port);
+            var r = new XmlSample();
+            s.fn_Deserialize(ref r);
+            Assert.Equal("smtp", r.Name);
+            Assert.Null(class_sXML.Deserialize<XmlSample>("<壊れた").Name);   // 読めなければ新しい既定の値
+        }
+
+        [Fact]
+        public void DataTableFiles_CsvTsvAndXmlToCsv()
+        {
+            string dir = NewDir(), csv = Path.Combine(dir, "t.csv"), xml = Path.Combine(dir, "t.xml");
+            var dt = new DataTable("資材");
+            dt.Columns.Add("id", typeof(int));
+            dt.Columns.Add("name", typeof(string));
+            dt.Rows.Add(1, "セメント");
+            dt.Rows.Add(2, "鉄筋");
+            Assert.True(dt.WriteCsv(csv));
+            Assert.Equal("\"id\",\"name\"" + NL + "\"1\",\"セメント\"" + NL + "\"2\",\"鉄筋\"", File.ReadAllText(csv));
+            Assert.Equal("1\tセメント" + NL + "2\t鉄筋", dt.GetTsv(false, false));
+            dt.WriteXml(xml, XmlWriteMode.WriteSchema);
+            Assert.True(bol_XML_To_CSV(xml));
+            Assert.Equal(File.ReadAllText(csv), File.ReadAllText(Path.ChangeExtension(xml, ".csv")));
+        }
+
+        [Fact]
+        public void ZipAndGzip_RoundTrip()
+        {
+            string src = NewDir(), out1 = src + "_out";
+            Put(src, "a.txt", "見積書");
+            Put(src, "sub/b.txt", "注文書");
+            zip_Compression(src, src + ".zip");
+            zip_deCompression(src + ".zip", out1);
+            Assert.Equal("見積書", File.ReadAllText(Path.Combine(out1, "a.txt")));
+            Assert.Equal("注文書", File.ReadAllText(Path.Combine(out1, "sub", "b.txt")));
+
+            string a = Path.Combine(src, "a.txt");
+            gz_Compression(a, a + ".gz");
+            gz_deCompression(a + ".gz", a + ".back");
+            Assert.Equal(File.ReadAllBytes(a), File.ReadAllBytes(a + ".back"));
+            Assert.NotEqual(File.ReadAllBytes(a), File.ReadAllBytes(a + ".gz"));
+        }
+
+        [Fact]
+        public void Asn1_CertificateParsedIntoItsItems()
+        {
+            byte[] der = File.ReadAllBytes(Path.Combine(TestEnv.Repo, "install", "JalleLio", "Setup", "TestPartner.der"));
+            var asn1 = class_Asn1.dttb_Asn1(der);
+            Assert.Equal(("DerSequence", 0), (asn1[0].DataType, asn1[0].Hierarchy));
+            Assert.Equal("Test Partner CI-NET", asn1.GetAsn1Data("2.5.4.3"));
+            Assert.Equal("asp@webcon-cinet.jp", asn1.GetAsn1Data("1.2.840.113549.1.9.1"));
+            // 2つ目の INTEGER がシリアル番号 (補足に全桁)
+            var serial = BigInteger.Parse("0" + new X509Certificate2(der).SerialNumber, System.Globalization.NumberStyles.HexNumber);
+            Assert.Equal(serial.ToString(), asn1.Where(r => r.DataType == "DerInteger").ElementAt(1).SubData);
+            Assert.Equal(256, ((byte[])asn1.Last(r => r.DataType == "DerBitString").Data).Length);   // 署名 (RSA 2048 ビット)
+        }
+
+        [Fact]
+        public void Cii_RecordsParsedIntoTags_AcrossRecordsAndMultiDetails()
+        {
+            // 本文: 1 バイトのタグと長さ、複数明細 (FA 開始・FB 改行・FC 終了) を 20 回、F0 の後は 2 バイトのタグ
+            var body = new List<byte>(A("D00001")) { 0x01, 0x40 };
+            Action<byte[], byte[]> tag = (t, v) => { body.AddRange(t); body.Add((byte)v.Length); body.AddRange(v); };
+            tag(new byte[] { 1 }, A("202401151030"));
+            body.AddRange(new byte[] { 0xFA, (byte)'1' });
+            for (int i = 1; i <= 20; i++)
+            {
+                if (i > 1) body.Add(0xFB);
+                tag(new byte[] { 7 }, A(i.ToString("00000000000000")));
+            }
+            body.AddRange(new byte[] { 0xFC, 0xF0 });
+            byte[] jis = Encoding.GetEncoding(50220).GetBytes("工事");
+            tag(new byte[] { 0, 6 }, jis.Skip(3).Take(jis.Length - 6).ToArray());
+            // 251 バイトのレコード: ヘッダー、本文 (先頭 1 バイトが分割区分)、トレーラー
+            var cii = Rec(A("0A1")).ToList();
+            for (int i = 0; i < body.Count; i += 250) cii.AddRange(Rec(new[] { (byte)'1' }.Concat(body.Skip(i).Take(250))));
+            cii.AddRange(Rec(A("9Z00001")));
+            Assert.Equal(4 * 251, cii.Count);
+
+            Type t = typeof(class_CII).Assembly.GetType("VALMEVIO.class_CII_Format");
+            object cif = Activator.CreateInstance(t, cii.ToArray(), "CII");
+            DataRow[] rows = ((DataTable)t.GetField("dttb_CMN").GetValue(cif)).Select("Tag <> -1", "No");
+            var expected = new[] { "[1]処理日時=202401151030" }
+                .Concat(Enumerable.Range(1, 20).Select(i => "[7][" + i + "回目]注文金額=" + i.ToString("00000000000000")))
+                .Concat(new[] { "[6]工事名称=工事" });
+            Assert.Equal(expected, rows.Select(r => (string)r["view"]));
+            Assert.All(rows.Where(r => (int)r["Tag"] == 7), r => Assert.Equal("1", r["MultiLevel"]));
+        }
+
+        [Fact]
+        public void CloudAuditedWrites_LogOldValues_AndRollbackLeavesNoTrace()
+        {
+            string conn = class_Share.p_str_Cloud_JalleLio_ConnectionString;
+            string censno = "T" + (DateTime.Now.Ticks / 10000 % 1000000).ToString("000000"), where = "censno = N'" + censno + "'";
+            var sql = new class_JalleLio_Cloud_SQL(conn);
+            sql.Insert_Update("censno", censno);
+            sql.Insert_Update("user_company_code", "999900000002");
+            sql.Insert_Update("user_company_name", "旧名");
+            Assert.True(sql.Insert_Update_from("m_user"));
+            using (var tran = new class_JalleLio_Cloud_SQL_Tran(conn))
+            {
+                tran.Insert_Update("user_company_name", "取り消す名");
+                Assert.True(tran.Insert_Update_from("m_user", where));   // Commit しないまま Dispose: 取り消し
+            }
+            using (var tran = new class_JalleLio_Cloud_SQL_Tran(conn))
+            {
+                tran.Insert_Update("user_company_name", "新名");
+                Assert.True(tran.Insert_Update_from("m_user", where));
+                Assert.True(tran.Commit());
+            }
+
+            var q = new class_SQL(conn);
+            Func<DataTable> user = () => q.dttb_SQL_SelectWhere("m_user", "censno", censno, SqlDbType.NVarChar);
+            Func<List<long>> logIds = () => q.dttb_SQL_SelectWhere("t_db_pk_log", "pk_value", censno, SqlDbType.NVarChar).Rows.Cast<DataRow>().Select(r => (long)r["db_log_id"]).ToList();
+            Func<long, string, DataTable> byLog = (id, table) => q.dttb_SQL_SelectWhere(table, "db_log_id", id, SqlDbType.BigInt);
+            Assert.Equal("新名", user().Rows[0]["user_company_name"]);
+            var ids = logIds();
+            Assert.Equal(new[] { "insert", "update" }, ids.Select(id => (string)byLog(id, "t_db_log").Rows[0]["instruction"]));
+            Func<long, Dictionary<string, string>> values = id => byLog(id, "t_db_ntext_log").Rows.Cast<DataRow>().ToDictionary(r => (string)r["column_name"], r => r["ntext_value"] as string);
+            Assert.Equal("旧名", values(ids[0])["user_company_name"]);
+            Assert.Equal("旧名", values(ids[1])["user_company_name"]);   // 更新は変更前の値を残す
+            Assert.Equal("999900000002", values(ids[1])["user_company_code"]);
+
+            Assert.True(sql.Delete_Row("m_user", where));
+            Assert.Equal(0, user().Rows.Count);
+            Assert.Equal("delete", byLog(logIds().Last(), "t_db_log").Rows[0]["instruction"]);
+        }
+
+        [Fact]
+        public void FolderSync_NewerAndMissingFilesGoBothWays_OneWayCopyKeepsExtras()
+        {
+            string a = NewDir(), b = NewDir(), c = NewDir();
+            Put(a, "only_a.txt", "A");
+            Put(b, "sub/only_b.txt", "B");
+            Put(a, "both.txt", "old", -2);
+            Put(b, "both.txt", "new");
+            Put(a, "newer_a.txt", "a new");
+            Put(b, "newer_a.txt", "b old", -2);
+            Assert.True(File_Synchronization(a, b));
+            foreach (string d in new[] { a, b })
+            {
+                Assert.Equal("A", File.ReadAllText(Path.Combine(d, "only_a.txt")));
+                Assert.Equal("B", File.ReadAllText(Path.Combine(d, "sub", "only_b.txt")));
+                Assert.Equal("new", File.ReadAllText(Path.Combine(d, "both.txt")));
+                Assert.Equal("a new", File.ReadAllText(Path.Combine(d, "newer_a.txt")));
+            }
+
+            Put(c, "extra.txt", "x");
+            Put(c, "both.txt", "newest", 1);
+            DirectorySynchronism(a, c, true);
+            Assert.Equal("x", File.ReadAllText(Path.Combine(c, "extra.txt")));
+            Assert.Equal("newest", File.ReadAllText(Path.Combine(c, "both.txt")));
+            Assert.Equal("B", File.ReadAllText(Path.Combine(c, "sub", "only_b.txt")));
+        }
+    }
+}

@@ -119,9 +119,10 @@ namespace certficate_relation_repair
 
         exit_code _034()
         {
-            // The insert runs before the checks so that the check queries can see the demolition
-            // row. It uses its own connection, not con.
+            // The insert and the 証明書M rebuild run before the checks so that the check queries see
+            // their result. They use their own connections, not con.
             CertMID_Refresh(log);
+            ValdaLor.class_Share.CertMID_Refresh(log);
 
             Func<object> call034 = () =>
             {

@@ -25,6 +25,8 @@ CREATE TABLE [dbo].[自社M](
 	[SMTP認証] [nchar](1) NULL,
 	[SMTPユーザID] [nvarchar](256) NULL,
 	[SMTPパスワード] [nvarchar](256) NULL,
+	[SMTPSSL認証] [nchar](1) NULL CONSTRAINT [DF_自社M_SMTPSSL認証] DEFAULT (N'0'),
+	[独自ドメイン署名] [nchar](1) NULL CONSTRAINT [DF_自社M_独自ドメイン署名] DEFAULT (N'0'),
 	[備考] [nvarchar](256) NULL,
  CONSTRAINT [PK_自社M] PRIMARY KEY CLUSTERED ([自社ＣＤ] ASC)
 ) ON [PRIMARY]

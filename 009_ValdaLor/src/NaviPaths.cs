@@ -193,9 +193,10 @@ namespace ValdaLor
 
             /// <summary>
             /// The registry value is taken relative to the all-users Start menu Programs folder. A
-            /// trailing backslash is added because Path.Combine does not add one.
+            /// trailing backslash is added because Path.Combine does not add one. Where that folder is
+            /// reported empty (Mono), the full path puts it under the current directory.
             /// </summary>
-            public static string ProgramFolder => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonPrograms), GetRegistory.JalleLio.ProgramFolder) + "\\";
+            public static string ProgramFolder => Path.GetFullPath(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonPrograms), GetRegistory.JalleLio.ProgramFolder)) + "\\";
 
             public static string Cloud => ValdaLor.class_Path_And_Name.str_Folder("Cloud");
             public static string Certs => str_Cloud("Certs");

@@ -83,6 +83,9 @@ namespace JalleLio_CertUpdate_201801
 			// that contain them also block.
 			foreach (System.Diagnostics.Process process in System.Diagnostics.Process.GetProcesses(Environment.MachineName))
 			{
+				// Mono reads a process name only when asked; a process that ended after the list was
+				// taken then throws, and no longer blocks the run.
+				if (!class_Developer_LorviDor.Try(() => process.ProcessName != null)) continue;
 				string[] array = new string[]
 				{
 					"SYVOTRO_M_MAIN",

@@ -268,6 +268,8 @@ namespace JalleLio_CertUpdate_201801
 
             //プロセスを取得し、名前がEUUCW_M_MAIN or SYVOTRO_M_LAUNCHER or SYVOTRO_C_LAUNCHERだった場合処理を中止,ユーザー向けメッセージボックス
             foreach (Process prc in Process.GetProcesses(Environment.MachineName))
+                //Monoはプロセス名を読む時に取得するため、一覧取得後に終了したプロセスは例外になる(実行中ではないので飛ばす)
+                if (VALMEVIO.class_Developer_LorviDor.Try(() => prc.ProcessName != null))
                 foreach (string str_Element in new string[] { "SYVOTRO_M_MAIN", "SYVOTRO_M_LAUNCHER", "SYVOTRO_C_LAUNCHER" })
                     if (prc.ProcessName.ToUpper().IndexOf(str_Element) >= 0)
                     {

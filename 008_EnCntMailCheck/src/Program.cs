@@ -263,6 +263,7 @@ namespace EnCnt_MailCheck
 
             private void Close_Click(object sender, EventArgs e)
             {
+                icon.Visible = false;
                 Application.Exit();
             }
 

@@ -296,9 +296,9 @@ namespace ValdaLor.frm
             }
             catch (Exception ex)
             {
-                // 発行機関・所有者が想定の形でない証明書など
+                // PINが違う(証明書を開けない)、発行機関・所有者が想定の形でない証明書など
                 VALMEVIO.class_Developer_LorviDor.Console_Write(ex);
-                r = class_Share.e_Set_p12_Result.p12_DataFileError;
+                r = ex is System.Security.Cryptography.CryptographicException ? class_Share.e_Set_p12_Result.p12_PasswordError : class_Share.e_Set_p12_Result.p12_DataFileError;
                 str_Note = ex.Message;
             }
 

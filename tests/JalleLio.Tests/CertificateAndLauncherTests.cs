@@ -28,7 +28,7 @@ namespace JalleLio.Tests
         public void SetP12_ImportsOwnKey_SerialAndPassphraseReadBack_WrongPinAndMissingFileRefused()
         {
             Assert.Contains("RSMailImportPKCS12/Result:\n", Wrapper("set_p12", OwnP12, Pin));
-            Assert.Contains("Result:" + OwnSerial + "\n", Wrapper("GetKeySerialNumber", "JalleLioテスト建設"));
+            Assert.Equal(OwnSerial, class_RSMail_DLL_Declare.GetKeySerialNumber());
             // RSMail が鍵と一緒に持つパスフレーズ (RSMail形式) も、証明書Mの自社行のパスフレーズ (CCCom形式) も PIN に戻る
             string rsmail = File.ReadAllLines(Path.Combine(TestEnv.Install, "KEYMANAGE", "RSMailPass.def")).Single(l => l.StartsWith(OwnSerial + "=")).Substring(OwnSerial.Length + 1);
             Assert.StartsWith(Pin + "\n", Wrapper("RSMailDecryptPasswd", rsmail));
@@ -37,7 +37,7 @@ namespace JalleLio.Tests
             Assert.Contains("ErrMsg:CryptographicException", Wrapper("set_p12", OwnP12, "WrongPin"));
             Assert.Contains("ErrMsg:IOException", Wrapper("set_p12", OwnP12 + ".none", Pin));
             // 取り込めないときは登録済みの鍵を消さない
-            Assert.Contains("Result:" + OwnSerial + "\n", Wrapper("GetKeySerialNumber", "JalleLioテスト建設"));
+            Assert.Equal(OwnSerial, class_RSMail_DLL_Declare.GetKeySerialNumber());
         }
 
         [Fact]
@@ -45,7 +45,7 @@ namespace JalleLio.Tests
         {
             string p7b = Path.Combine(TestEnv.Repo, "010_JalleLioCertUpdate201801", "src", "JalleLio_CertUpdate_201801", "Resources", "_117330000000_FUJITSUMARKETING.p7b");
             Assert.Contains("RSMailImportPKCS7/Result:\n", Wrapper("set_p7", p7b, "テスト取引先"));
-            Assert.Equal(PartnerSerial, class_RSMail_DLL_Declare.GetKeySerialNumber("テスト取引先"));
+            Assert.Contains("Result:" + PartnerSerial + "\n", Wrapper("GetKeySerialNumber", "テスト取引先"));
             Assert.True(File.Exists(Path.Combine(TestEnv.Install, "KEYMANAGE", PartnerSerial + ".der")));
         }
 

@@ -56,7 +56,7 @@ namespace SYVOTRO_M_WRAPPER {
                     case "GetKeySerialNumber":
                         if (args.Length == 2) {
                             Console.WriteLine("会社名:{0}", VALMEVIO.class_GalveVia_Aggregate.ToWide(args[1]));
-                            Console.WriteLine("Result:{0}", class_RSMail_DLL_Declare.GetKeySerialNumber(true));
+                            Console.WriteLine("Result:{0}", class_RSMail_DLL_Declare.GetKeySerialNumber(args[1], true));
                         } else {
                             VALMEVIO.class_Developer_LorviDor.DosFLDM("引数には 会社名 を選択して下さい。");
                             VALMEVIO.class_Developer_LorviDor.DosFLDM("日本語の会社名をキーにKEYMANAGEからシリアルナンバーを検索します。");

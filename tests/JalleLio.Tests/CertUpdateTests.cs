@@ -198,7 +198,7 @@ namespace JalleLio.Tests
             {
                 for (var sw = Stopwatch.StartNew(); sw.ElapsedMilliseconds < ms && !(p?.HasExited ?? false); Thread.Sleep(200))
                 {
-                    string id = X("search --name \"" + name + "\"").Split('\n')[0];
+                    string id = X("search --onlyvisible --name \"" + name + "\"").Split('\n')[0];
                     if (id != "") return id;
                 }
                 return null;
@@ -219,8 +219,8 @@ namespace JalleLio.Tests
                 int count = 0;
                 for (string box; (box = Wait("^JalleLio$", untilExit ? 120000 : 5000, p)) != null; count++)
                 {
-                    X("key Return");
-                    for (int i = 0; i < 50 && X("search --name \"^JalleLio$\"").Split('\n').Contains(box); i++) Thread.Sleep(100);
+                    TestEnv.ClickOk();
+                    for (int i = 0; i < 50 && X("search --onlyvisible --name \"^JalleLio$\"").Split('\n').Contains(box); i++) Thread.Sleep(100);
                 }
                 if (untilExit) Assert.True(Exited(60000), output.ToString());
                 return count;

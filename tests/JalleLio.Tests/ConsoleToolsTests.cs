@@ -166,7 +166,7 @@ namespace JalleLio.Tests
             string genecon = Newest("Genecon_Setting_*.log");
 
             // 送信完了のメッセージボックスを Return で閉じる
-            using (new Timer(_ => { try { Process.Start(new ProcessStartInfo("xdotool", "key Return") { UseShellExecute = false, RedirectStandardError = true }).WaitForExit(); } catch { } }, null, 2000, 1000))
+            using (new Timer(_ => { try { TestEnv.ClickOk(); } catch { } }, null, 2000, 1000))
                 Start("Send_Report_mail", "UPDATE");
 
             string mail = Pop3Take("filename=" + Path.GetFileName(genecon));

@@ -26,6 +26,16 @@ namespace JalleLio.Tests
         public static string Install => Path.Combine(Run, "JalleLio");
 
         /// <summary>
+        /// 開いているダイアログやメッセージボックスの OK ボタンをマウスで押す (フォーカスに頼らない。無ければ何もしない)
+        /// </summary>
+        public static void ClickOk()
+        {
+            string script = "for w in $(xdotool search --onlyvisible --name '^OK$'); do set -- $(xwininfo -id $w | awk '/Absolute upper-left|Width:|Height:/ {print $NF}'); xdotool mousemove $(($1 + $3 / 2)) $(($2 + $4 / 2)) click 1; done";
+            using (var p = Process.Start(new ProcessStartInfo("bash", "-c \"" + script + "\"") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true }))
+                p.WaitForExit();
+        }
+
+        /// <summary>
         /// run/start.sh でプログラムを起動し、終了コード・標準出力・標準エラーを返す
         /// </summary>
         public static (int code, string output, string error) Start(string program, params string[] args)

@@ -286,7 +286,7 @@ namespace JalleLio.Tests
 
                 // フォルダの選択画面 (既定はデスクトップ) を Enter で決める
                 bool done = false;
-                var press = new Thread(() => { while (!done) { Thread.Sleep(1000); Process.Start("xdotool", "key Return").WaitForExit(); } });
+                var press = new Thread(() => { while (!done) { Thread.Sleep(1000); TestEnv.ClickOk(); } });
                 press.Start();
                 try { Assert.Contains("End.", Run("GENPON")); } finally { done = true; press.Join(); }
 

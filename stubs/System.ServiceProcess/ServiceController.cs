@@ -1,7 +1,7 @@
 // Stand-in for System.ServiceProcess.ServiceController (Windows Service Control Manager), which throws under Mono.
 // Services are the keys under HKLM\SYSTEM\CurrentControlSet\Services\<name> in Mono's registry
 // (values DisplayName, ImagePath; Mono keeps key names lower-cased, so an optional value ServiceName gives the
-// name's own case). Start runs ImagePath and keeps the process id in the value ProcessId;
+// name's own case). Start runs ImagePath (detached from the caller's console) and keeps the process id in the value ProcessId;
 // the service is Running while that process lives. Only the members the product calls.
 using System.Diagnostics;
 using System.IO;
@@ -42,7 +42,11 @@ namespace System.ServiceProcess
         {
             if (Process() != null) throw new InvalidOperationException($"Service {ServiceName} is already running.");
             string exe = Image(out string args) ?? throw new InvalidOperationException($"Service {ServiceName} has no ImagePath.");
-            var p = System.Diagnostics.Process.Start(new ProcessStartInfo(exe, args) { UseShellExecute = false });
+            // A service has no console of its caller: sh gives it /dev/null as standard input and output and execs it
+            // (the same process; a .exe through mono, as Mono's Process.Start runs one).
+            string run = exe.EndsWith(".exe", StringComparison.OrdinalIgnoreCase) ? "mono " : "";
+            var p = System.Diagnostics.Process.Start(new ProcessStartInfo("/bin/sh",
+                $"-c 'exec {run}\"$0\" \"$@\" </dev/null >/dev/null 2>&1' \"{exe.Replace('\\', '/')}\" {args}") { UseShellExecute = false });
             using (RegistryKey k = Registry.LocalMachine.OpenSubKey(ServicesKey + "\\" + key, true))
                 k.SetValue("ProcessId", p.Id);
         }

@@ -166,6 +166,7 @@ namespace JalleLio.Tests
             readonly Process p;
             readonly StringBuilder output = new StringBuilder();
             readonly string form;
+            readonly TestEnv.Display display = new TestEnv.Display();
 
             public App(string version)
             {
@@ -175,17 +176,22 @@ namespace JalleLio.Tests
                     RedirectStandardOutput = true,
                     RedirectStandardError = true,
                 };
+                psi.EnvironmentVariables["DISPLAY"] = display.Name;
                 p = Process.Start(psi);
                 p.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
                 p.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
                 p.BeginOutputReadLine();
                 p.BeginErrorReadLine();
-                form = Wait("^JalleLio.+$", 60000, p) ?? throw new Exception("no form\n" + output);
+                form = Wait("^JalleLio.+$", 60000, p, display.Name) ?? throw new Exception("no form\n" + output);
             }
 
-            static string X(string args)
+            string X(string args) => X(args, display.Name);
+
+            static string X(string args, string display)
             {
-                using (var x = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true }))
+                var psi = new ProcessStartInfo("xdotool", args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+                if (display != null) psi.EnvironmentVariables["DISPLAY"] = display;
+                using (var x = Process.Start(psi))
                 {
                     string o = x.StandardOutput.ReadToEnd();
                     x.WaitForExit();
@@ -194,11 +200,11 @@ namespace JalleLio.Tests
             }
 
             /// <summary>名前が name (正規表現) の窓を待つ (p が終わればやめる)</summary>
-            public static string Wait(string name, int ms, Process p)
+            public static string Wait(string name, int ms, Process p, string display = null)
             {
                 for (var sw = Stopwatch.StartNew(); sw.ElapsedMilliseconds < ms && !(p?.HasExited ?? false); Thread.Sleep(200))
                 {
-                    string id = X("search --onlyvisible --name \"" + name + "\"").Split('\n')[0];
+                    string id = X("search --onlyvisible --name \"" + name + "\"", display).Split('\n')[0];
                     if (id != "") return id;
                 }
                 return null;
@@ -217,9 +223,9 @@ namespace JalleLio.Tests
             public int DismissBoxes(bool untilExit)
             {
                 int count = 0;
-                for (string box; (box = Wait("^JalleLio$", untilExit ? 120000 : 5000, p)) != null; count++)
+                for (string box; (box = Wait("^JalleLio$", untilExit ? 120000 : 5000, p, display.Name)) != null; count++)
                 {
-                    TestEnv.ClickOk();
+                    TestEnv.ClickOk(display.Name);
                     for (int i = 0; i < 50 && X("search --onlyvisible --name \"^JalleLio$\"").Split('\n').Contains(box); i++) Thread.Sleep(100);
                 }
                 if (untilExit) Assert.True(Exited(60000), output.ToString());
@@ -232,6 +238,7 @@ namespace JalleLio.Tests
             {
                 if (!p.HasExited) p.Kill();
                 p.WaitForExit();
+                display.Dispose();
             }
         }
     }

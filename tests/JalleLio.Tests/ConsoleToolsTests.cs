@@ -6,7 +6,6 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
 using ValdaLor;
 using VALMEVIO;
 using Xunit;
@@ -165,9 +164,9 @@ namespace JalleLio.Tests
             Start("Genecon_Setting");
             string genecon = Newest("Genecon_Setting_*.log");
 
-            // 送信完了のメッセージボックスを Return で閉じる
-            using (new Timer(_ => { try { TestEnv.ClickOk(); } catch { } }, null, 2000, 1000))
-                Start("Send_Report_mail", "UPDATE");
+            // 送信完了のメッセージボックスを OK で閉じる
+            var r = TestEnv.StartClickingOk("Send_Report_mail", "UPDATE");
+            Assert.True(r.code == 0, r.error);
 
             string mail = Pop3Take("filename=" + Path.GetFileName(genecon));
             Assert.NotNull(mail);

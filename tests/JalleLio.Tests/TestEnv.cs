@@ -26,19 +26,56 @@ namespace JalleLio.Tests
         public static string Install => Path.Combine(Run, "JalleLio");
 
         /// <summary>
+        /// プログラム専用の X 画面 (Xvfb)。他のテストの窓にキー・クリックを取られないようにする
+        /// </summary>
+        public sealed class Display : IDisposable
+        {
+            readonly Process xvfb;
+            public readonly string Name;
+
+            public Display()
+            {
+                int n = 60;
+                while (File.Exists("/tmp/.X11-unix/X" + n) || File.Exists("/tmp/.X" + n + "-lock")) n++;
+                Name = ":" + n;
+                xvfb = Process.Start(new ProcessStartInfo("Xvfb", Name + " -screen 0 1024x768x24 -nolisten tcp") { UseShellExecute = false, RedirectStandardError = true });
+                for (int i = 0; i < 100 && !File.Exists("/tmp/.X11-unix/X" + n); i++) System.Threading.Thread.Sleep(100);
+            }
+
+            public void Dispose()
+            {
+                if (!xvfb.HasExited) xvfb.Kill();
+                xvfb.WaitForExit();
+            }
+        }
+
+        /// <summary>
         /// 開いているダイアログやメッセージボックスの OK ボタンをマウスで押す (フォーカスに頼らない。無ければ何もしない)
         /// </summary>
-        public static void ClickOk()
+        public static void ClickOk(string display)
         {
             string script = "for w in $(xdotool search --onlyvisible --name '^OK$'); do set -- $(xwininfo -id $w | awk '/Absolute upper-left|Width:|Height:/ {print $NF}'); xdotool mousemove $(($1 + $3 / 2)) $(($2 + $4 / 2)) click 1; done";
-            using (var p = Process.Start(new ProcessStartInfo("bash", "-c \"" + script + "\"") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true }))
-                p.WaitForExit();
+            var psi = new ProcessStartInfo("bash", "-c \"" + script + "\"") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            psi.EnvironmentVariables["DISPLAY"] = display;
+            using (var p = Process.Start(psi)) p.WaitForExit();
         }
 
         /// <summary>
         /// run/start.sh でプログラムを起動し、終了コード・標準出力・標準エラーを返す
         /// </summary>
-        public static (int code, string output, string error) Start(string program, params string[] args)
+        public static (int code, string output, string error) Start(string program, params string[] args) => Start(null, program, args);
+
+        /// <summary>
+        /// 専用の画面でプログラムを起動し、出てくるダイアログ・メッセージボックスを OK で閉じ続ける
+        /// </summary>
+        public static (int code, string output, string error) StartClickingOk(string program, params string[] args)
+        {
+            using (var display = new Display())
+            using (new System.Threading.Timer(_ => ClickOk(display.Name), null, 2000, 1000))
+                return Start(display.Name, program, args);
+        }
+
+        static (int code, string output, string error) Start(string display, string program, string[] args)
         {
             var psi = new ProcessStartInfo("bash", "\"" + Path.Combine(Repo, "run", "start.sh") + "\" " + program + " " + string.Join(" ", Array.ConvertAll(args, a => "'" + a.Replace("'", "'\\''") + "'")))
             {
@@ -48,6 +85,7 @@ namespace JalleLio.Tests
                 StandardOutputEncoding = Encoding.UTF8,
             };
             psi.EnvironmentVariables["LANG"] = "C.UTF-8";
+            if (display != null) psi.EnvironmentVariables["DISPLAY"] = display;
             using (var p = Process.Start(psi))
             {
                 var err = p.StandardError.ReadToEndAsync();

@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
-using System.Threading;
 using System.Xml.Linq;
 using ValdaLor;
 using VALMEVIO;
@@ -284,11 +283,8 @@ namespace JalleLio.Tests
                 Sql("insert into 原本インデックス (原本インデックスＩＤ, データ作成日, 情報区分コード) values (@p0, '20240401', '0101')", index);
                 Sql("insert into 原本 (原本ＩＤ, 原本インデックスＩＤ, クリア署名部ファイルイメージ) values (@p0, @p1, @p2), (@p3, null, @p4)", id, index, signed, id + 1, other);
 
-                // フォルダの選択画面 (既定はデスクトップ) を Enter で決める
-                bool done = false;
-                var press = new Thread(() => { while (!done) { Thread.Sleep(1000); TestEnv.ClickOk(); } });
-                press.Start();
-                try { Assert.Contains("End.", Run("GENPON")); } finally { done = true; press.Join(); }
+                // フォルダの選択画面 (既定はデスクトップ) を OK で決める
+                Assert.Contains("End.", TestEnv.StartClickingOk("SYVOTRO_M_WRAPPER", "GENPON").output);
 
                 string dir = Assert.Single(Directory.GetDirectories(genpon).Except(before));
                 Assert.Matches(@"/GENPON/\d{14}$", dir);

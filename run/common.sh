@@ -7,6 +7,7 @@ INSTALL=$RUN/JalleLio
 CONFIG=${JALLELIO_CONFIG:-Release}
 export MONO_IOMAP=all
 export MONO_REGISTRY_PATH=$RUN/registry
+export CUPS_SERVER=$RUN/cups/cups.sock
 SQL_PORT=14330
 SQL_SA_PASSWORD='<SA_PASSWORD>'
 

@@ -2,7 +2,7 @@
 # README のテストコマンド: 必要なものを入れ、全プロジェクトをビルドし、代役のサーバーを起動してテストを流す。
 set -euo pipefail
 cd "$(dirname "$0")/.."
-pkgs="mono-complete xvfb fonts-ipafont-gothic imagemagick xdotool x11-utils python3-aiosmtpd dovecot-pop3d gcc libssl-dev"
+pkgs="mono-complete xvfb fonts-ipafont-gothic imagemagick xdotool x11-utils python3-aiosmtpd dovecot-pop3d cups-daemon cups-client gcc libssl-dev"
 if ! dpkg -s $pkgs >/dev/null 2>&1; then
   apt-get update && DEBIAN_FRONTEND=noninteractive apt-get install -y $pkgs
 fi

@@ -63,7 +63,7 @@ namespace MailSendRecive_Example
                 mail.GetMailContents(ref contents);
                 Check("RecvMailBuffer(" + i + ")", code, info + size + "バイト");
                 // 受け取った S/MIME 本文を開いて中身を確かめる
-                if (MimeMessage.Load(new MemoryStream(Encoding.UTF8.GetBytes(contents))).Body is ApplicationPkcs7Mime smime)
+                if (subject == "S/MIMEメール" && MimeMessage.Load(new MemoryStream(Encoding.UTF8.GetBytes(contents))).Body is ApplicationPkcs7Mime smime)
                 {
                     var der = new MemoryStream();
                     smime.Content.DecodeTo(der);

@@ -17,9 +17,14 @@ namespace JalleLio.Tests
     /// JalleLio_CertUpdate_201801 (005 と 010 の2つの版): README の起動コマンド (run/start.sh) で起動し、
     /// パスワード画面とメッセージボックスを xdotool で操作する
     /// </summary>
-    public class CertUpdateTests
+    public class CertUpdateTests : IDisposable
     {
         const string Password = "PASSWORD_PLACEHOLDER", Partner = "テスト取引先", Serial = "3230303032363833";
+
+        // 更新は fn_set_ini_mail で MailCheck.ini を組込みの値から作り直すので、他のテストのために元へ戻す
+        static readonly string MailCheckIni = Path.Combine(TestEnv.Install, "MailCheck.ini");
+        readonly byte[] mailCheck = File.ReadAllBytes(MailCheckIni);
+        public void Dispose() => File.WriteAllBytes(MailCheckIni, mailCheck);
 
         [Theory]
         [InlineData("005")]

@@ -31,35 +31,47 @@ namespace JalleLio.Tests
             string no = Unique(), plain = "JalleLio test " + no;
             byte[] cii;
             string mail = CinetMail("0301", no, out cii);
-            Send(mail);
-            Send("From: test@localhost\r\nTo: jallelio@localhost\r\nSubject: " + plain + "\r\n\r\nCI-NET ではないメール\r\n");
-            using (new Smc("0301"))
-                Assert.Contains("End.", TestEnv.Start("SYVOTRO_M_WRAPPER", "cinetMailReceiveAndSave").output);
+            string maildir = Path.Combine(TestEnv.Run, "mail", "mail", "jallelio", "Maildir");
+            Func<IEnumerable<string>> files = () => new[] { "new", "cur" }.SelectMany(d => Directory.GetFiles(Path.Combine(maildir, d)));
+            Func<string, string> id = f => Path.GetFileName(f).Split(':')[0];
+            string[] before = files().Select(id).ToArray();
+            try
+            {
+                Send(mail);
+                Send("From: test@localhost\r\nTo: jallelio@localhost\r\nSubject: " + plain + "\r\n\r\nCI-NET ではないメール\r\n");
+                using (new Smc("0301"))
+                    Assert.Contains("End.", TestEnv.Start("SYVOTRO_M_WRAPPER", "cinetMailReceiveAndSave").output);
 
-            // 受信したメール: 全部 t_mail_breakdown へ、CI-NET として処理できたものだけ ci_net
-            DataRow cint = Query(Local, "select * from t_cint0301 where x3 = @p", no).Rows.Cast<DataRow>().Single();
-            DataRow m = Query(Local, "select * from t_mail_breakdown where mail_id = @p", cint["mail_id"]).Rows[0];
-            Assert.Equal("CINT0301", m["subject"]);
-            Assert.True((bool)m["ci_net"]);
-            Assert.False((bool)Query(Local, "select ci_net from t_mail_breakdown where subject = @p", plain).Rows[0][0]);
-            DataRow overview = Query(Local, "select * from t_mail_overview where mail_overview_id = @p", m["mail_overview_id"]).Rows[0];
-            Assert.NotEqual(DBNull.Value, overview["end_date"]);
-            Assert.True((int)overview["mail_count"] >= 2);
+                // 受信したメール: 全部 t_mail_breakdown へ、CI-NET として処理できたものだけ ci_net
+                DataRow cint = Query(Local, "select * from t_cint0301 where x3 = @p", no).Rows.Cast<DataRow>().Single();
+                DataRow m = Query(Local, "select * from t_mail_breakdown where mail_id = @p", cint["mail_id"]).Rows[0];
+                Assert.Equal("CINT0301", m["subject"]);
+                Assert.True((bool)m["ci_net"]);
+                Assert.False((bool)Query(Local, "select ci_net from t_mail_breakdown where subject = @p", plain).Rows[0][0]);
+                DataRow overview = Query(Local, "select * from t_mail_overview where mail_overview_id = @p", m["mail_overview_id"]).Rows[0];
+                Assert.NotEqual(DBNull.Value, overview["end_date"]);
+                Assert.True((int)overview["mail_count"] >= 2);
 
-            // CI-NET の行: 鑑の値 (漢字項目は Shift_JIS の変換ファイルを経て) と、同じ値をタグ名で持つ t_ci_net_mail_info
-            Assert.Equal(Kanji, cint["x1013"]);
-            DataRow info = Query(Local, "select * from t_ci_net_mail_info where mail_id = @p", cint["mail_id"]).Rows[0];
-            foreach (DataColumn c in info.Table.Columns.Cast<DataColumn>().Where(c => c.ColumnName.StartsWith("x")))
-                Assert.Equal(cint[c.ColumnName], info[c.ColumnName]);
-            Assert.Contains("multipart/signed", (string)Query(Local, "select clear_signature_data from t_ci_net_clear_signature where ci_net_mail_info_id = @p", info["ci_net_mail_info_id"]).Rows[0][0]);
+                // CI-NET の行: 鑑の値 (漢字項目は Shift_JIS の変換ファイルを経て) と、同じ値をタグ名で持つ t_ci_net_mail_info
+                Assert.Equal(Kanji, cint["x1013"]);
+                DataRow info = Query(Local, "select * from t_ci_net_mail_info where mail_id = @p", cint["mail_id"]).Rows[0];
+                foreach (DataColumn c in info.Table.Columns.Cast<DataColumn>().Where(c => c.ColumnName.StartsWith("x")))
+                    Assert.Equal(cint[c.ColumnName], info[c.ColumnName]);
+                Assert.Contains("multipart/signed", (string)Query(Local, "select clear_signature_data from t_ci_net_clear_signature where ci_net_mail_info_id = @p", info["ci_net_mail_info_id"]).Rows[0][0]);
 
-            // HardEDI の実行フォルダ: 取り出した CII メッセージ、ACK と、それを受けた送信用受信確認メッセージ (9001)
-            string dir = Directory.GetDirectories(Path.Combine(TestEnv.Install, "HardEDI"))
-                .Single(d => File.Exists(Path.Combine(d, "_3rdMailFile_MultiPert.txt")) && File.ReadAllBytes(Path.Combine(d, "_3rdMailFile_MultiPert.txt")).SequenceEqual(cii));
-            Assert.Contains("117330000000", File.ReadAllText(Path.Combine(dir, "_4thMailFile_Ack.txt")));
-            string receipt = Encoding.ASCII.GetString(File.ReadAllBytes(Path.Combine(dir, "_6thMailFile_Ack.txt")));
-            Assert.Equal("9001", receipt.Substring(95, 4));
-            Assert.Equal(Encoding.ASCII.GetString(cii, 0, 129), receipt.Substring(258, 129));
+                // HardEDI の実行フォルダ: 取り出した CII メッセージ、ACK と、それを受けた送信用受信確認メッセージ (9001)
+                string dir = Directory.GetDirectories(Path.Combine(TestEnv.Install, "HardEDI"))
+                    .Single(d => File.Exists(Path.Combine(d, "_3rdMailFile_MultiPert.txt")) && File.ReadAllBytes(Path.Combine(d, "_3rdMailFile_MultiPert.txt")).SequenceEqual(cii));
+                Assert.Contains("117330000000", File.ReadAllText(Path.Combine(dir, "_4thMailFile_Ack.txt")));
+                string receipt = Encoding.ASCII.GetString(File.ReadAllBytes(Path.Combine(dir, "_6thMailFile_Ack.txt")));
+                Assert.Equal("9001", receipt.Substring(95, 4));
+                Assert.Equal(Encoding.ASCII.GetString(cii, 0, 129), receipt.Substring(258, 129));
+            }
+            finally
+            {
+                // 受信は RETR だけでサーバーに残るので、送った2通を消す (メールボックスは他のテストと共用)
+                foreach (string f in files().Where(f => !before.Contains(id(f)))) File.Delete(f);
+            }
         }
 
         [Fact]

@@ -69,7 +69,7 @@ namespace JalleLio.Tests
             Assert.Matches(@"t_db_log \d+: update m_user by \S+ \[user_company_code=999900000001, user_company_name=例題建設\]", output);
             Assert.Contains("get_clearfile =注文書 本社ビル新築工事", output);
             Assert.Contains("共通.txt: 新しい版", output);
-            Assert.Contains("プレビュー: ", output);
+            Assert.Contains("プレビュー: 表示して閉じた", output);
         }
 
         [Fact]

@@ -46,6 +46,8 @@ namespace JalleLio.Tests
             {
                 if (!xvfb.HasExited) xvfb.Kill();
                 xvfb.WaitForExit();
+                File.Delete("/tmp/.X11-unix/X" + Name.Substring(1));
+                File.Delete("/tmp/.X" + Name.Substring(1) + "-lock");
             }
         }
 

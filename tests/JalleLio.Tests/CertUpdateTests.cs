@@ -34,7 +34,7 @@ namespace JalleLio.Tests
             // 取引先の鍵を消し、証明書Mを古い値にしておく (更新後はどちらも証明書から作り直される)
             Assert.True(class_RSMail_DLL_Declare.DeleteKey(Partner));
             Assert.Null(class_RSMail_DLL_Declare.GetKeySerialNumber(Partner));
-            Sql("update 証明書M set 証明書フィンガプリント = @v where シリアルナンバー = @s", "stale", Serial);
+            TestEnv.Sql("update 証明書M set 証明書フィンガプリント = @p0 where シリアルナンバー = @p1", "stale", Serial);
             string[] before = MailNames();
 
             using (var app = new App(version))
@@ -47,7 +47,7 @@ namespace JalleLio.Tests
             }
 
             Assert.Equal(Serial, class_RSMail_DLL_Declare.GetKeySerialNumber(Partner));
-            DataRow cert = Sql("select * from 証明書M where シリアルナンバー = @s", Serial).Rows.Cast<DataRow>().Single();
+            DataRow cert = TestEnv.Sql("select * from 証明書M where シリアルナンバー = @p0", Serial).Rows.Cast<DataRow>().Single();
             Assert.Equal("4356FF90DDCB51E1A03DA5689257EDFDF8144A90", cert["証明書フィンガプリント"]);
             Assert.Equal("CertMID_Refresh", cert["更新操作者"]);
 
@@ -62,8 +62,8 @@ namespace JalleLio.Tests
         public void NoPartnerOnCinetAddress_SendsFailureReportWithToolLog()
         {
             // 他社Mに CI-NET のアドレスの取引先が無い: 致命的エラーとして失敗報告を送り、終了する
-            string address = (string)Sql("select 他社メールアドレス from 他社M where 他社CD = @c", "1").Rows[0][0];
-            Sql("update 他社M set 他社メールアドレス = @v where 他社CD = @c", "other@example.invalid", "1");
+            string address = (string)TestEnv.Sql("select 他社メールアドレス from 他社M where 他社CD = @p0", "1").Rows[0][0];
+            TestEnv.Sql("update 他社M set 他社メールアドレス = @p0 where 他社CD = @p1", "other@example.invalid", "1");
             string[] before = MailNames();
             try
             {
@@ -75,7 +75,7 @@ namespace JalleLio.Tests
             }
             finally
             {
-                Sql("update 他社M set 他社メールアドレス = @v where 他社CD = @c", address, "1");
+                TestEnv.Sql("update 他社M set 他社メールアドレス = @p0 where 他社CD = @p1", address, "1");
             }
 
             Mail mail = Mails(before).Single();
@@ -111,20 +111,6 @@ namespace JalleLio.Tests
             Assert.Empty(Mails(before));
         }
 
-        /// <summary>ローカルDBへのSQL (値はパラメータ @v @s @c の順)</summary>
-        static DataTable Sql(string sql, params object[] values)
-        {
-            using (var con = new SqlConnection(class_Share.p_str_Local_JalleLio_ConnectionString))
-            using (var cmd = new SqlCommand(sql, con))
-            {
-                string[] names = new[] { "@v", "@s", "@c" }.Where(sql.Contains).ToArray();
-                for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue(names[i], values[i]);
-                var dt = new DataTable();
-                new SqlDataAdapter(cmd).Fill(dt);
-                return dt;
-            }
-        }
-
         /// <summary>届いたメール (件名、本文、添付1つ; class_Mail の送る形: UTF-8 の B 符号化の件名、base64 の各パート)</summary>
         sealed class Mail
         {
@@ -152,11 +138,7 @@ namespace JalleLio.Tests
         }
 
         /// <summary>試験用メールボックス (Maildir の new と cur) のメールの名前 (POP3 で読まれると cur へ移り ":2," 以降が付く)</summary>
-        static string[] MailNames()
-        {
-            string dir = Path.Combine(TestEnv.Run, "mail", "mail", "jallelio", "Maildir");
-            return new[] { "new", "cur" }.SelectMany(d => Directory.GetFiles(Path.Combine(dir, d))).ToArray();
-        }
+        static string[] MailNames() => new[] { "new", "cur" }.SelectMany(d => Directory.GetFiles(Path.Combine(TestEnv.Maildir, d))).ToArray();
 
         /// <summary>before の後に届いたメール</summary>
         static List<Mail> Mails(string[] before)

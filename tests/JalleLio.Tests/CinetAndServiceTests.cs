@@ -31,8 +31,7 @@ namespace JalleLio.Tests
             string no = Unique(), plain = "JalleLio test " + no;
             byte[] cii;
             string mail = CinetMail("0301", no, out cii);
-            string maildir = Path.Combine(TestEnv.Run, "mail", "mail", "jallelio", "Maildir");
-            Func<IEnumerable<string>> files = () => new[] { "new", "cur" }.SelectMany(d => Directory.GetFiles(Path.Combine(maildir, d)));
+            Func<IEnumerable<string>> files = () => new[] { "new", "cur" }.SelectMany(d => Directory.GetFiles(Path.Combine(TestEnv.Maildir, d)));
             Func<string, string> id = f => Path.GetFileName(f).Split(':')[0];
             string[] before = files().Select(id).ToArray();
             try
@@ -43,21 +42,21 @@ namespace JalleLio.Tests
                     Assert.Contains("End.", TestEnv.Start("SYVOTRO_M_WRAPPER", "cinetMailReceiveAndSave").output);
 
                 // 受信したメール: 全部 t_mail_breakdown へ、CI-NET として処理できたものだけ ci_net
-                DataRow cint = Query(Local, "select * from t_cint0301 where x3 = @p", no).Rows.Cast<DataRow>().Single();
-                DataRow m = Query(Local, "select * from t_mail_breakdown where mail_id = @p", cint["mail_id"]).Rows[0];
+                DataRow cint = TestEnv.Query(Local, "select * from t_cint0301 where x3 = @p0", no).Rows.Cast<DataRow>().Single();
+                DataRow m = TestEnv.Query(Local, "select * from t_mail_breakdown where mail_id = @p0", cint["mail_id"]).Rows[0];
                 Assert.Equal("CINT0301", m["subject"]);
                 Assert.True((bool)m["ci_net"]);
-                Assert.False((bool)Query(Local, "select ci_net from t_mail_breakdown where subject = @p", plain).Rows[0][0]);
-                DataRow overview = Query(Local, "select * from t_mail_overview where mail_overview_id = @p", m["mail_overview_id"]).Rows[0];
+                Assert.False((bool)TestEnv.Query(Local, "select ci_net from t_mail_breakdown where subject = @p0", plain).Rows[0][0]);
+                DataRow overview = TestEnv.Query(Local, "select * from t_mail_overview where mail_overview_id = @p0", m["mail_overview_id"]).Rows[0];
                 Assert.NotEqual(DBNull.Value, overview["end_date"]);
                 Assert.True((int)overview["mail_count"] >= 2);
 
                 // CI-NET の行: 鑑の値 (漢字項目は Shift_JIS の変換ファイルを経て) と、同じ値をタグ名で持つ t_ci_net_mail_info
                 Assert.Equal(Kanji, cint["x1013"]);
-                DataRow info = Query(Local, "select * from t_ci_net_mail_info where mail_id = @p", cint["mail_id"]).Rows[0];
+                DataRow info = TestEnv.Query(Local, "select * from t_ci_net_mail_info where mail_id = @p0", cint["mail_id"]).Rows[0];
                 foreach (DataColumn c in info.Table.Columns.Cast<DataColumn>().Where(c => c.ColumnName.StartsWith("x")))
                     Assert.Equal(cint[c.ColumnName], info[c.ColumnName]);
-                Assert.Contains("multipart/signed", (string)Query(Local, "select clear_signature_data from t_ci_net_clear_signature where ci_net_mail_info_id = @p", info["ci_net_mail_info_id"]).Rows[0][0]);
+                Assert.Contains("multipart/signed", (string)TestEnv.Query(Local, "select clear_signature_data from t_ci_net_clear_signature where ci_net_mail_info_id = @p0", info["ci_net_mail_info_id"]).Rows[0][0]);
 
                 // HardEDI の実行フォルダ: 取り出した CII メッセージ、ACK と、それを受けた送信用受信確認メッセージ (9001)
                 string dir = Directory.GetDirectories(Path.Combine(TestEnv.Install, "HardEDI"))
@@ -83,7 +82,7 @@ namespace JalleLio.Tests
             using (new Smc("0301"))
                 Assert.Contains("End.", TestEnv.Start("SYVOTRO_M_WRAPPER", "cinetFunc").output);
 
-            DataRow cint = Query(Local, "select * from t_cint0301 where x3 = @p", no).Rows.Cast<DataRow>().Single();
+            DataRow cint = TestEnv.Query(Local, "select * from t_cint0301 where x3 = @p0", no).Rows.Cast<DataRow>().Single();
             Assert.Equal(-1L, cint["mail_id"]);
             Assert.Equal(Kanji, cint["x1013"]);
         }
@@ -118,7 +117,7 @@ namespace JalleLio.Tests
         public void GlobalIp_WritesTheWanAddressIntoTheRunLogRowNamed()
         {
             string cloud = class_Share.p_str_Cloud_JalleLio_ConnectionString;
-            Func<long> newRow = () => (long)Query(cloud, "insert into t_run_log (censno, start_time) output inserted.run_log_id values (@p, getdate())", "1234567").Rows[0][0];
+            Func<long> newRow = () => (long)TestEnv.Query(cloud, "insert into t_run_log (censno, start_time) output inserted.run_log_id values (@p0, getdate())", "1234567").Rows[0][0];
             long id = newRow(), other = newRow();
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
@@ -137,7 +136,7 @@ namespace JalleLio.Tests
                 }
                 finally { page.Kill(); }
 
-            DataTable t = Query(cloud, "select run_log_id, global_ip, global_ip_host_name from t_run_log where run_log_id in (@p, @q) order by run_log_id", id, other);
+            DataTable t = TestEnv.Query(cloud, "select run_log_id, global_ip, global_ip_host_name from t_run_log where run_log_id in (@p0, @p1) order by run_log_id", id, other);
             Assert.Equal("127.0.0.1", t.Rows[0]["global_ip"]);
             Assert.Equal(Dns.GetHostEntry("127.0.0.1").HostName, t.Rows[0]["global_ip_host_name"]);
             Assert.Equal(DBNull.Value, t.Rows[1]["global_ip"]);
@@ -258,18 +257,6 @@ namespace JalleLio.Tests
                 foreach (string line in new[] { "HELO localhost", "MAIL FROM:<asp@webcon-cinet.jp>", "RCPT TO:<jallelio@localhost>", "DATA" }) say(line);
                 Assert.StartsWith("250", say(mail.Replace("\r\n", "\n").Replace("\n", "\r\n").Replace("\r\n.", "\r\n..").TrimEnd() + "\r\n."));
                 say("QUIT");
-            }
-        }
-
-        static DataTable Query(string conn, string sql, params object[] values)
-        {
-            using (var c = new SqlConnection(conn))
-            using (var cmd = new SqlCommand(sql, c))
-            {
-                for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue(i == 0 ? "@p" : "@q", values[i]);
-                var t = new DataTable();
-                new SqlDataAdapter(cmd).Fill(t);
-                return t;
             }
         }
 

@@ -239,7 +239,7 @@ namespace JalleLio.Tests
                 finally
                 {
                     // the mail leaves the test mailbox again
-                    foreach (string f in Directory.GetFiles(Path.Combine(TestEnv.Run, "mail", "mail", "jallelio", "Maildir"), "*", SearchOption.AllDirectories))
+                    foreach (string f in Directory.GetFiles(TestEnv.Maildir, "*", SearchOption.AllDirectories))
                         if (!string.IsNullOrEmpty(messageId) && File.ReadAllText(f).Contains(messageId)) File.Delete(f);
                 }
             }

@@ -21,7 +21,6 @@ namespace JalleLio.Tests
         const string Own = "jallelio@localhost", Partner = "asp@webcon-cinet.jp", Mark = "X-MailProgramsTests";
         static readonly string Config = Path.GetFileName(Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/')));
         static string Bin(string dir, string file) => Path.Combine(TestEnv.Repo, dir, "bin", Config, "net48", file);
-        static string Maildir => Path.Combine(TestEnv.Run, "mail", "mail", "jallelio", "Maildir");
         static string Ini(string name) => Path.Combine(TestEnv.Install, name);
 
         // EnCnt_MailCheck.exe をそのまま読み込む (Program は internal、常駐フォーム ResidentTest は private)
@@ -49,7 +48,7 @@ namespace JalleLio.Tests
         // このテストが入れたメール (印付き) と、お知らせメール (送信先 notice@localhost) の中身。消すこともできる
         static string[] Mine(bool delete = false)
         {
-            var files = new[] { "new", "cur" }.SelectMany(d => Directory.GetFiles(Path.Combine(Maildir, d)))
+            var files = new[] { "new", "cur" }.SelectMany(d => Directory.GetFiles(Path.Combine(TestEnv.Maildir, d)))
                 .Where(f => { string t = File.ReadAllText(f); return t.Contains(Mark + ":") || t.Contains("X-RcptTo: notice@localhost"); }).ToArray();
             string[] texts = files.Select(File.ReadAllText).ToArray();
             if (delete) Array.ForEach(files, File.Delete);

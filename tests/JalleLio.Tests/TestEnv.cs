@@ -1,4 +1,6 @@
 using System;
+using System.Data;
+using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
@@ -24,6 +26,24 @@ namespace JalleLio.Tests
 
         public static string Run => Environment.GetEnvironmentVariable("JALLELIO_RUN") ?? Path.Combine(Repo, ".run-test");
         public static string Install => Path.Combine(Run, "JalleLio");
+
+        /// <summary>試験用メールボックス (jallelio) の Maildir</summary>
+        public static string Maildir => Path.Combine(Run, "mail", "mail", "jallelio", "Maildir");
+
+        /// <summary>ローカルDBへの SQL (値はパラメータ @p0, @p1, ...)</summary>
+        public static DataTable Sql(string sql, params object[] values) => Query(ValdaLor.class_Share.p_str_Local_JalleLio_ConnectionString, sql, values);
+
+        public static DataTable Query(string connection, string sql, params object[] values)
+        {
+            using (var c = new SqlConnection(connection))
+            using (var cmd = new SqlCommand(sql, c))
+            {
+                for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
+                var t = new DataTable();
+                new SqlDataAdapter(cmd).Fill(t);
+                return t;
+            }
+        }
 
         /// <summary>
         /// プログラム専用の X 画面 (Xvfb)。他のテストの窓にキー・クリックを取られないようにする

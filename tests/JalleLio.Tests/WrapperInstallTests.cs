@@ -30,19 +30,6 @@ namespace JalleLio.Tests
 
         static string Ini(string path, string section, string key) => new class_ini(path, section).str_getValue(key);
 
-        static DataTable Sql(string query, params object[] values)
-        {
-            using (var c = new SqlConnection(class_Share.p_str_Local_JalleLio_ConnectionString))
-            using (var cmd = new SqlCommand(query, c))
-            {
-                for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
-                c.Open();
-                var t = new DataTable();
-                using (var r = cmd.ExecuteReader()) t.Load(r);
-                return t;
-            }
-        }
-
         // ファイルの中身を控え、Dispose で元に戻す (無かったファイルは消す)
         sealed class Keep : IDisposable
         {
@@ -115,8 +102,8 @@ namespace JalleLio.Tests
                 // MailCheck.ini は作り直す: 古い取引先の節は消え、自社M (1件) と他社M から書く
                 new class_ini(mailCheck, "OComp9").fn_setValue("Name", "旧取引先");
                 Assert.Contains("End.", Run("fn_set_ini_mail"));
-                var own = Sql("select 自社名, 送信サーバー, 自社メールアドレス from 自社M where 自社ＣＤ <> '0' and 削除区分 = '0'");
-                var others = Sql("select 他社名, 他社メールアドレス from 他社M where 他社CD <> '0' and 削除区分 = '0' order by 他社CD");
+                var own = TestEnv.Sql("select 自社名, 送信サーバー, 自社メールアドレス from 自社M where 自社ＣＤ <> '0' and 削除区分 = '0'");
+                var others = TestEnv.Sql("select 他社名, 他社メールアドレス from 他社M where 他社CD <> '0' and 削除区分 = '0' order by 他社CD");
                 Assert.Equal(1, own.Rows.Count);
                 Assert.Equal(own.Rows[0][0].ToString().Trim(), Ini(mailCheck, "MComp1", "Name"));
                 Assert.Equal(own.Rows[0][1].ToString().Trim(), Ini(mailCheck, "MComp1", "PopServer"));
@@ -214,7 +201,7 @@ namespace JalleLio.Tests
         {
             int year = 3000 + (int)(DateTime.Now.Ticks / 10000 % 5000);
             string[] names = Enumerable.Range(year, 4).Concat(new[] { year + 10, year + 11 }).Select(y => y.ToString()).ToArray();
-            Func<int> counter = () => Convert.ToInt32(Sql("select IDカウンタ from ID管理 where テーブル名称 = '年度M'").Rows[0][0]);
+            Func<int> counter = () => Convert.ToInt32(TestEnv.Sql("select IDカウンタ from ID管理 where テーブル名称 = '年度M'").Rows[0][0]);
             try
             {
                 int id = counter();
@@ -222,7 +209,7 @@ namespace JalleLio.Tests
                 Assert.Equal("\n..True\n\nEnd.\n", Run("insert_NendM", (year + 10).ToString(), "1", "2"));
                 Assert.Equal("\n\nEnd.\n", Run("insert_NendM", year.ToString()));
 
-                var t = Sql("select 年度ID, 年度名称, 年度From, 年度To from 年度M where 年度名称 in (@p0, @p1, @p2, @p3, @p4, @p5) order by 年度ID", names);
+                var t = TestEnv.Sql("select 年度ID, 年度名称, 年度From, 年度To from 年度M where 年度名称 in (@p0, @p1, @p2, @p3, @p4, @p5) order by 年度ID", names);
                 Assert.Equal(6, t.Rows.Count);
                 Assert.Equal(id + 6, counter());
                 for (int i = 0; i < 6; i++)
@@ -236,7 +223,7 @@ namespace JalleLio.Tests
             }
             finally
             {
-                Sql("delete from 年度M where 年度名称 in (@p0, @p1, @p2, @p3, @p4, @p5)", names);
+                TestEnv.Sql("delete from 年度M where 年度名称 in (@p0, @p1, @p2, @p3, @p4, @p5)", names);
             }
         }
 
@@ -246,13 +233,13 @@ namespace JalleLio.Tests
             string bak = Path.Combine(Path.GetTempPath(), "wrapper-" + Guid.NewGuid().ToString("N") + ".bak");
             try
             {
-                Sql("insert into ID管理 (テーブル名称, IDカウンタ) values (@p0, 1)", "WrapperBackup");
+                TestEnv.Sql("insert into ID管理 (テーブル名称, IDカウンタ) values (@p0, 1)", "WrapperBackup");
                 Assert.Contains("Backup : True", Run("backup", bak));
-                Sql("insert into ID管理 (テーブル名称, IDカウンタ) values (@p0, 2)", "WrapperRestore");
-                Sql("update ID管理 set IDカウンタ = 9 where テーブル名称 = @p0", "WrapperBackup");
+                TestEnv.Sql("insert into ID管理 (テーブル名称, IDカウンタ) values (@p0, 2)", "WrapperRestore");
+                TestEnv.Sql("update ID管理 set IDカウンタ = 9 where テーブル名称 = @p0", "WrapperBackup");
 
                 Assert.Contains("Restore : True", Run("restore", bak));
-                var t = Sql("select テーブル名称, IDカウンタ from ID管理 where テーブル名称 like 'Wrapper%'");
+                var t = TestEnv.Sql("select テーブル名称, IDカウンタ from ID管理 where テーブル名称 like 'Wrapper%'");
                 Assert.Equal(1, t.Rows.Count);
                 Assert.Equal("WrapperBackup", t.Rows[0][0]);
                 Assert.Equal(1, t.Rows[0][1]);
@@ -263,7 +250,7 @@ namespace JalleLio.Tests
             }
             finally
             {
-                Sql("delete from ID管理 where テーブル名称 like 'Wrapper%'");
+                TestEnv.Sql("delete from ID管理 where テーブル名称 like 'Wrapper%'");
                 File.Delete(bak);
             }
         }
@@ -275,13 +262,13 @@ namespace JalleLio.Tests
             bool makeDesktop = !Directory.Exists(desktop);
             Directory.CreateDirectory(genpon);
             string[] before = Directory.GetDirectories(genpon);
-            int index = (int)Sql("select isnull(max(原本インデックスＩＤ), 0) + 1 from 原本インデックス").Rows[0][0];
-            int id = (int)Sql("select isnull(max(原本ＩＤ), 0) + 1 from 原本").Rows[0][0];
+            int index = (int)TestEnv.Sql("select isnull(max(原本インデックスＩＤ), 0) + 1 from 原本インデックス").Rows[0][0];
+            int id = (int)TestEnv.Sql("select isnull(max(原本ＩＤ), 0) + 1 from 原本").Rows[0][0];
             byte[] signed = { 0x4D, 0x49, 0x4D, 0x45, 0x0D, 0x0A, 0x82, 0xA0 }, other = { 0x41, 0x42 };
             try
             {
-                Sql("insert into 原本インデックス (原本インデックスＩＤ, データ作成日, 情報区分コード) values (@p0, '20240401', '0101')", index);
-                Sql("insert into 原本 (原本ＩＤ, 原本インデックスＩＤ, クリア署名部ファイルイメージ) values (@p0, @p1, @p2), (@p3, null, @p4)", id, index, signed, id + 1, other);
+                TestEnv.Sql("insert into 原本インデックス (原本インデックスＩＤ, データ作成日, 情報区分コード) values (@p0, '20240401', '0101')", index);
+                TestEnv.Sql("insert into 原本 (原本ＩＤ, 原本インデックスＩＤ, クリア署名部ファイルイメージ) values (@p0, @p1, @p2), (@p3, null, @p4)", id, index, signed, id + 1, other);
 
                 // フォルダの選択画面 (既定はデスクトップ) を OK で決める
                 Assert.Contains("End.", TestEnv.StartClickingOk("SYVOTRO_M_WRAPPER", "GENPON").output);
@@ -290,11 +277,11 @@ namespace JalleLio.Tests
                 Assert.Matches(@"/GENPON/\d{14}$", dir);
                 Assert.Equal(signed, File.ReadAllBytes(Path.Combine(dir, id + "_" + index + "_20240401_0101.txt")));
                 Assert.Equal(other, File.ReadAllBytes(Path.Combine(dir, (id + 1) + "___.txt")));
-                Assert.Equal(Sql("select count(*) from 原本").Rows[0][0], Directory.GetFiles(dir).Length);
+                Assert.Equal(TestEnv.Sql("select count(*) from 原本").Rows[0][0], Directory.GetFiles(dir).Length);
             }
             finally
             {
-                Sql("delete from 原本 where 原本ＩＤ in (@p0, @p1); delete from 原本インデックス where 原本インデックスＩＤ = @p2", id, id + 1, index);
+                TestEnv.Sql("delete from 原本 where 原本ＩＤ in (@p0, @p1); delete from 原本インデックス where 原本インデックスＩＤ = @p2", id, id + 1, index);
                 foreach (string d in Directory.GetDirectories(genpon).Except(before)) Directory.Delete(d, true);
                 if (makeDesktop) Directory.Delete(desktop, true);
             }
@@ -317,10 +304,10 @@ namespace JalleLio.Tests
             try
             {
                 for (int i = 0; i < 2; i++)
-                    Sql("insert into 添付技術資料情報 (技術資料コード, データシーケンスNo, 送信前対象パス) values ('WRAPPERTEST001', @p0, @p1)", "0000" + i, paths[i]);
+                    TestEnv.Sql("insert into 添付技術資料情報 (技術資料コード, データシーケンスNo, 送信前対象パス) values ('WRAPPERTEST001', @p0, @p1)", "0000" + i, paths[i]);
                 // 置換は C:\JalleLio を C:\JalleLio へ (書かれたとおり): 全行が通り、値は変わらない
                 Assert.Equal("\nEnd.\n", Run("attach_replace"));
-                Assert.Equal(paths, Sql("select 送信前対象パス from 添付技術資料情報 where 技術資料コード = 'WRAPPERTEST001' order by データシーケンスNo").AsEnumerable().Select(r => r[0]));
+                Assert.Equal(paths, TestEnv.Sql("select 送信前対象パス from 添付技術資料情報 where 技術資料コード = 'WRAPPERTEST001' order by データシーケンスNo").AsEnumerable().Select(r => r[0]));
 
                 // get_settings は ComSpec (cmd.exe) で Windows のコマンドを流す: ここには無く、5 つとも起動できない
                 Directory.CreateDirectory(dir);
@@ -331,7 +318,7 @@ namespace JalleLio.Tests
             }
             finally
             {
-                Sql("delete from 添付技術資料情報 where 技術資料コード = 'WRAPPERTEST001'");
+                TestEnv.Sql("delete from 添付技術資料情報 where 技術資料コード = 'WRAPPERTEST001'");
                 if (Directory.Exists(dir)) Directory.Delete(dir, true);
             }
         }

@@ -8,6 +8,8 @@ CONFIG=${JALLELIO_CONFIG:-Release}
 export MONO_IOMAP=all
 export MONO_REGISTRY_PATH=$RUN/registry
 export CUPS_SERVER=$RUN/cups/cups.sock
+# Process.Start("C:\JalleLio\X.exe") の子の mono は Windows のパスのままで、横の dll を探せない: インストール先でも探させる
+export MONO_PATH=$INSTALL
 SQL_PORT=14330
 SQL_SA_PASSWORD='<SA_PASSWORD>'
 

@@ -8,6 +8,8 @@ exe=$(exe_path "$prog")
 "$REPO/run/prepare.sh"
 "$REPO/run/servers.sh" start >/dev/null
 cd "$RUN"
+# Windows のコマンドプロンプト (%ComSpec%) は cmd の代役 (get_settings の reg・find・systeminfo・wmic・dxdiag も中に持つ)
+export ComSpec=$REPO/stubs/cmd/bin/$CONFIG/net48/cmd.exe
 if [[ $prog == MailSendRecive_Registration ]]; then
   # 007 は cmd.exe /C <実行環境のフォルダ>/RegAsm.exe "C:\JalleLio\MailSendRecive.dll" を流す: インストール先に dll と
   # その依存、PATH に cmd.exe、Mono の実行環境のフォルダ (RuntimeEnvironment.GetRuntimeDirectory()、root で書く) に RegAsm.exe

@@ -1,4 +1,5 @@
-// Stand-in for the WMI provider behind System.Management: the instances of the Win32 classes the product reads,
+// Stand-in for the WMI provider behind System.Management: the instances of the Win32 classes the product reads
+// (and the wmic stand-in in stubs/cmd lists),
 // with values read from this Linux machine. A value the machine does not tell is null, as WMI gives it.
 using System.Collections.Generic;
 using System.IO;
@@ -11,6 +12,13 @@ namespace System.Management
         internal static List<Dictionary<string, object>> Instances(string className)
         {
             var p = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+            if (className.Equals("win32_logicaldisk", StringComparison.OrdinalIgnoreCase))    // one instance a file system Mono lists
+                return DriveInfo.GetDrives().Where(d => d.IsReady).Select(d => new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
+                {
+                    ["DeviceID"] = d.Name, ["Caption"] = d.Name, ["FileSystem"] = d.DriveFormat, ["VolumeName"] = d.VolumeLabel,
+                    ["DriveType"] = (uint)(d.DriveType == DriveType.Removable ? 2 : d.DriveType == DriveType.Network ? 4 : d.DriveType == DriveType.CDRom ? 5 : 3),
+                    ["Size"] = (ulong)d.TotalSize, ["FreeSpace"] = (ulong)d.TotalFreeSpace,
+                }).ToList();
             switch (className.ToLowerInvariant())
             {
                 case "win32_computersystemproduct":

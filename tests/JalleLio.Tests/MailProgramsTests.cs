@@ -102,6 +102,34 @@ namespace JalleLio.Tests
         }
 
         [Fact]
+        public void TrayMenu_StartsTheLauncher_WhichShowsItsLogin()
+        {
+            Resident();
+            var item = ((NotifyIcon)Get("icon")).ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "JalleLioを起動(&E)");
+            int[] before = Launchers();
+            item.PerformClick(); // C:\JalleLio\SYVOTRO_M_LAUNCHER.exe
+
+            string[] windows = new string[0];
+            int[] started = new int[0];
+            for (int i = 0; i < 60 && !windows.Contains("JalleLio ログイン"); i++)
+            {
+                System.Threading.Thread.Sleep(500);
+                started = Launchers().Except(before).ToArray();
+                var psi = new ProcessStartInfo("xdotool", "search --name . getwindowname %@") { UseShellExecute = false, RedirectStandardOutput = true, StandardOutputEncoding = System.Text.Encoding.UTF8 };
+                using (var p = Process.Start(psi)) windows = p.StandardOutput.ReadToEnd().Split('\n');
+            }
+            Array.ForEach(started, id => Process.GetProcessById(id).Kill());
+            Assert.Single(started);
+            Assert.Contains("JalleLio ログイン", windows);
+        }
+
+        // 走っているランチャー (mono の引数に SYVOTRO_M_LAUNCHER.exe があるプロセス)
+        static int[] Launchers() => Directory.GetDirectories("/proc").Select(Path.GetFileName).Where(n => n.All(char.IsDigit)).Where(n =>
+        {
+            try { return File.ReadAllText("/proc/" + n + "/cmdline").Contains("SYVOTRO_M_LAUNCHER.exe"); } catch (IOException) { return false; }
+        }).Select(int.Parse).ToArray();
+
+        [Fact]
         public void NotificationEmail_SendsNoticeForCintMailOnce_AndRemembersIt()
         {
             byte[] setting = File.ReadAllBytes(Ini("MailSetting.ini"));

@@ -296,6 +296,8 @@ namespace JalleLio.Tests
             Assert.StartsWith("Pop3#Pass\n", Run("RSMailDecryptPasswd", class_RSMail_DLL_Declare.RSMailEncryptPasswd("Pop3#Pass")));
         }
 
+        const string Uninstall = @"SOFTWARE\Wow6432Node\Microsoft\Windows\CurrentVersion\Uninstall\WrapperInstallTests";
+
         [Fact]
         public void AttachReplace_AndGetSettings_RunAsWritten()
         {
@@ -309,15 +311,29 @@ namespace JalleLio.Tests
                 Assert.Equal("\nEnd.\n", Run("attach_replace"));
                 Assert.Equal(paths, TestEnv.Sql("select 送信前対象パス from 添付技術資料情報 where 技術資料コード = 'WRAPPERTEST001' order by データシーケンスNo").AsEnumerable().Select(r => r[0]));
 
-                // get_settings は ComSpec (cmd.exe) で Windows のコマンドを流す: ここには無く、5 つとも起動できない
+                // get_settings は ComSpec (cmd の代役) で Windows のコマンド (の代役) を流し、>> でフォルダへ書かせる
+                using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(Uninstall))
+                {
+                    key.SetValue("DisplayName", "設定出力テスト");
+                    key.SetValue("Publisher", "JalleLio");
+                    key.Flush();
+                }
                 Directory.CreateDirectory(dir);
                 var r = TestEnv.Start("SYVOTRO_M_WRAPPER", "get_settings", dir);
-                Assert.Equal(5, Regex.Matches(r.error, "str_CommandExecute\r\n  System.InvalidOperationException: Cannot start process because a file name has not been provided.").Count);
                 Assert.Equal("\r\nEnd.\n", r.output);
-                Assert.Empty(Directory.GetFileSystemEntries(dir));
+                Assert.Equal(new[] { "ProgramList.txt", "csproduct.txt", "dxdiag.txt", "logicaldisk.txt", "systeminfo.txt" },
+                             Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
+                string[] programs = File.ReadAllLines(Path.Combine(dir, "ProgramList.txt"));
+                Assert.Contains("    DisplayName    REG_SZ    設定出力テスト", programs);
+                Assert.All(programs, l => Assert.Contains("DisplayName", l));
+                Assert.Matches("(?m)^ホスト名: +" + Regex.Escape(Environment.MachineName) + "$", File.ReadAllText(Path.Combine(dir, "systeminfo.txt")));
+                Assert.Matches(@"^Caption +DeviceID +DriveType +FileSystem +FreeSpace +Size +VolumeName *\n(.*\n)*/ +/ +3 ", File.ReadAllText(Path.Combine(dir, "logicaldisk.txt")));
+                Assert.Contains("UUID", File.ReadAllText(Path.Combine(dir, "csproduct.txt")));
+                Assert.Contains("dimensions:", File.ReadAllText(Path.Combine(dir, "dxdiag.txt")));
             }
             finally
             {
+                Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(Uninstall, false);
                 TestEnv.Sql("delete from 添付技術資料情報 where 技術資料コード = 'WRAPPERTEST001'");
                 if (Directory.Exists(dir)) Directory.Delete(dir, true);
             }

@@ -19,7 +19,7 @@ namespace cmd
         {
             ["reg"] = Reg,
             ["find"] = Find,
-            ["systeminfo"] = a => { Print(SystemFacts(), 27); return 0; },
+            ["systeminfo"] = a => { Print(SystemFacts()); return 0; },
             ["wmic"] = Wmic,
             ["dxdiag"] = DxDiag,
         };
@@ -126,9 +126,9 @@ namespace cmd
             {
                 Console.SetOut(w);
                 Console.WriteLine("------------------\nSystem Information\n------------------");
-                Print(SystemFacts(), 27);
+                Print(SystemFacts());
                 Console.WriteLine("---------------\nDisplay Devices\n---------------");
-                Print(display, 27);
+                Print(display);
             }
             return 0;
         }
@@ -154,10 +154,10 @@ namespace cmd
 
         static KeyValuePair<string, string> Fact(string name, string value) => new KeyValuePair<string, string>(name, value);
 
-        static void Print(IEnumerable<KeyValuePair<string, string>> facts, int width)
+        // "name:" padded to 27 columns, then the value; a full-width character takes two columns
+        static void Print(IEnumerable<KeyValuePair<string, string>> facts)
         {
-            // a full-width character takes two columns
-            foreach (var f in facts) Console.WriteLine((f.Key + ":").PadRight(width - f.Key.Count(c => c > 0xFF)) + f.Value);
+            foreach (var f in facts) Console.WriteLine((f.Key + ":").PadRight(27 - f.Key.Count(c => c > 0xFF)) + f.Value);
         }
     }
 }

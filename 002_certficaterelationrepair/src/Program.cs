@@ -61,8 +61,8 @@ namespace certficate_relation_repair
         {
             try
             {
-                // Throwing here skips everything below, and the catch block then writes the
-                // exception message into the report.
+                // Throwing here skips everything below. The report does not exist yet, so the catch
+                // block has nothing to write into.
                 if (!ValdaLor.class_Share.bol_SetCurrentDirectory())
                     throw new Exception();
 
@@ -93,6 +93,7 @@ namespace certficate_relation_repair
             }
             catch (Exception e)
             {
+                if (sm == null) return;
                 sm._ma.Message = e.Message;
                 sm._ma.Title = "【JalleLioインストーラ】実行失敗報告";
             }

@@ -214,9 +214,9 @@ namespace VALMEVIO_Example
         static void Oracle()
         {
             Title("Oracle (class_Oracle)");
-            // DbProviderFactories に Oracle のプロバイダ (Oracle.DataAccess.Client) が無い: 例外は握りつぶされ空の表が返る
+            // DbProviderFactories に Oracle のプロバイダ (Oracle.DataAccess.Client) が無い: 例外は標準エラーへ出て null が返る
             DataTable dt = new class_Oracle("127.0.0.1:1521/ORCL", "jallelio", "jallelio").dttb_Get("select sysdate from dual");
-            Show("select sysdate from dual", dt.Columns.Count + " 列 " + dt.Rows.Count + " 行");
+            Show("select sysdate from dual", dt == null ? "失敗" : dt.Columns.Count + " 列 " + dt.Rows.Count + " 行");
         }
 
         static void CloudAudit()

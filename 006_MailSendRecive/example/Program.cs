@@ -59,6 +59,7 @@ namespace MailSendRecive_Example
             {
                 mail.RecvMail(i, ref subject, ref body, ref code, ref info);
                 Check("RecvMail(" + i + ")", code, info + subject);
+                if (subject == "通知メール") Console.WriteLine("  本文: " + body);
                 mail.RecvMailBuffer(i, ref size, ref code, ref info);
                 mail.GetMailContents(ref contents);
                 Check("RecvMailBuffer(" + i + ")", code, info + size + "バイト");

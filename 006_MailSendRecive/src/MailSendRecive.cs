@@ -406,7 +406,7 @@ namespace MailSendRecive
 
                 var message = MailKitClientPop.GetMessage(index - 1, cancellationToken);
                 strSubject = message.Subject;
-                strBody = message.Body.ToString();
+                strBody = message.TextBody;
             }
             catch (Exception ex)
             {

@@ -149,7 +149,7 @@ namespace EnCnt_MailCheck
 
                 popUp = ini["MailCheck", "PopUp"];
                 Server = ini["MComp1", "PopServer"];
-                Port = int.Parse(ini["MComp1", "Port"]);
+                int.TryParse(ini["MComp1", "Port"], out Port);
 
                 start();
                 OnCheck();
@@ -181,7 +181,7 @@ namespace EnCnt_MailCheck
 
                 popUp = ini["MailCheck", "PopUp"];
                 Server = ini["MComp1", "PopServer"];
-                Port = int.Parse(ini["MComp1", "Port"]);
+                int.TryParse(ini["MComp1", "Port"], out Port);
 
                 OnCheck();
             }
@@ -305,7 +305,7 @@ namespace EnCnt_MailCheck
                     form_timer.Start();
 
                 }
-                catch (IOException)
+                catch (Exception e) when (e is IOException || e is FormatException)
                 {
                     MessageBox.Show("設定ファイルが無効です", "",
                         MessageBoxButtons.OK, MessageBoxIcon.Stop);

@@ -204,7 +204,8 @@ sealed class Session
             for (int i = 1; i <= raw.sqlite3_bind_parameter_count(st); i++)
             {
                 object v = null;
-                p?.TryGetValue(raw.sqlite3_bind_parameter_name(st, i).utf8_to_string(), out v);
+                string name = raw.sqlite3_bind_parameter_name(st, i).utf8_to_string();
+                if (p == null || !p.TryGetValue(name, out v)) throw new SqlErr(137, $"Must declare the scalar variable \"{name}\".", 15);
                 _ = v switch
                 {
                     null or DBNull => raw.sqlite3_bind_null(st, i),

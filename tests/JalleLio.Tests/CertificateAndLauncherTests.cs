@@ -81,6 +81,15 @@ namespace JalleLio.Tests
             Assert.Equal("222205000004 / JLTEST / jallelio@localhost", row["所有者"]);
             Assert.Equal(Pin, class_JalleLio_DLL_Declare.str_Decryption_S(((string)row["パスフレーズ"]).TrimEnd()));
             Assert.True(File.Exists(Path.Combine(TestEnv.Install, "KEYMANAGE", OwnSerial + ".p12")));
+
+            // 件名の E= が先頭でなく ", " の後にあっても所有者の形になる
+            string owner = null;
+            OnUiThread(() =>
+            {
+                using (Form f = New("004_SYVOTROMWRAPPER/src/SYVOTRO_M_WRAPPER", "SYVOTRO_M_WRAPPER", "ValdaLor.frm.frm_PrivateCertImport"))
+                    owner = (string)f.GetType().GetMethod("dataChangeOwner").Invoke(null, new object[] { "CN=JalleLio Test, OU=CompanyCode-222205000004, OU=CPN-JLTEST, E=jallelio@localhost" });
+            });
+            Assert.Equal("222205000004 / JLTEST / jallelio@localhost", owner);
         }
 
         [Fact]

@@ -85,6 +85,13 @@ namespace JalleLio.Tests
             DataRow cint = TestEnv.Query(Local, "select * from t_cint0301 where x3 = @p0", no).Rows.Cast<DataRow>().Single();
             Assert.Equal(-1L, cint["mail_id"]);
             Assert.Equal(Kanji, cint["x1013"]);
+
+            // 署名の後で書き換えられた (署名の検証に失敗する) メールは登録しない
+            string bad = Unique();
+            File.WriteAllText(Path.Combine(dir, "1"), CinetMail("0301", bad, out _, signed => signed.Replace("application/octet-stream", "application/Octet-Stream")));
+            using (new Smc("0301"))
+                TestEnv.Start("SYVOTRO_M_WRAPPER", "cinetFunc");
+            Assert.Empty(TestEnv.Query(Local, "select * from t_cint0301 where x3 = @p0", bad).Rows);
         }
 
         [Fact]
@@ -191,7 +198,7 @@ namespace JalleLio.Tests
                 .ToDictionary(c => int.Parse(c.ColumnName.Substring(1)), c => c.ColumnName == "x1013" ? " K" : "");
 
         /// <summary>CII を multipart/mixed に入れ、取引先の鍵でクリア署名し、自社の証明書へ暗号化したメール (openssl)</summary>
-        static string CinetMail(string infoCode, string no, out byte[] cii)
+        static string CinetMail(string infoCode, string no, out byte[] cii, Func<string, string> afterSigning = null)
         {
             cii = Cii(infoCode, no);
             string dir = Path.Combine(Path.GetTempPath(), "jl-cinet-" + Guid.NewGuid().ToString("N")), data = Path.Combine(TestEnv.Repo, "tests", "data") + "/";
@@ -201,6 +208,7 @@ namespace JalleLio.Tests
                 File.WriteAllText(dir + "/mixed", "Content-Type: multipart/mixed; boundary=\"cii\"\r\n\r\n--cii\r\nContent-Type: application/octet-stream\r\n"
                     + "Content-Transfer-Encoding: base64\r\n\r\n" + Convert.ToBase64String(cii, Base64FormattingOptions.InsertLineBreaks) + "\r\n--cii--\r\n");
                 Openssl($"smime -sign -binary -signer {data}partner.pem -inkey {data}partner.key -in {dir}/mixed -out {dir}/signed");
+                if (afterSigning != null) File.WriteAllText(dir + "/signed", afterSigning(File.ReadAllText(dir + "/signed")));
                 Openssl($"smime -encrypt -binary -aes256 -from asp@webcon-cinet.jp -to jallelio@localhost -subject CINT{infoCode} -in {dir}/signed -out {dir}/mail {data}own.pem");
                 return File.ReadAllText(dir + "/mail");
             }

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
+using Microsoft.Win32;
 using ValdaLor;
 using VALMEVIO;
 using Xunit;
@@ -69,6 +70,17 @@ namespace JalleLio.Tests
                     Assert.Equal(IxColumns, checks[1]);
                 }
             }
+
+            // SQL Server に届かない: そう書いたログが残る
+            string ini = Path.Combine(TestEnv.Install, "SyvoTro.ini");
+            byte[] saved = File.ReadAllBytes(ini);
+            try
+            {
+                new class_ini(ini, "DATABASE").fn_setValue("SERVER_NAME", "127.0.0.1,1");
+                Start("_20170807_DropCreateIndex_IX");
+            }
+            finally { File.WriteAllBytes(ini, saved); }
+            Assert.Contains("サービスが停止している可能性があります。", File.ReadAllText(Newest("20170807_DropCreateIndex_IX.log")));
         }
 
         [Fact]
@@ -123,6 +135,16 @@ namespace JalleLio.Tests
             finally
             {
                 Sql("UPDATE [dbo].[証明書M] SET [証明書タイプ] = 1 WHERE [証明書タイプ] = 9");
+            }
+
+            // インストール先が無い: 報告を作る前に止まり、落ちない
+            using (RegistryKey k = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\GarroBex Corp.\JalleLio", true))
+            {
+                object install = k.GetValue("InstallPath");
+                k.SetValue("InstallPath", install + "_none");
+                k.Flush();
+                try { Start("certficate_relation_repair"); }
+                finally { k.SetValue("InstallPath", install); k.Flush(); }
             }
         }
 

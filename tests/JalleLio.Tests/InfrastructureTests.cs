@@ -110,6 +110,44 @@ namespace JalleLio.Tests
             Assert.Contains("t_no_such_table", sql.p_str_Error);
             Assert.Null(sql.dttb_SQL_Select("select no_such_column from 自社M"));
             Assert.NotNull(sql.p_str_Error);
+            Assert.False(sql.bol_SQL(" "));   // 何も実行していない
+        }
+
+        class Tran : VALMEVIO.class_SQL_Tran
+        {
+            public Tran() : base(class_Share.p_str_Local_JalleLio_ConnectionString) { }
+            public ConnectionState State => _SqlConnection.State;
+        }
+
+        class OldTran : GalveVia.class_SQL_Tran
+        {
+            public OldTran() : base(class_Share.p_str_Local_JalleLio_ConnectionString) { }
+            public ConnectionState State => _SqlConnection.State;
+        }
+
+        [Fact]
+        public void SqlTran_UpdateToNull_CommitClosesTheConnection()
+        {
+            var sql = LocalSql();
+            sql.bol_SQL("DROP TABLE t_test_tran");
+            Assert.True(sql.bol_SQL("CREATE TABLE [dbo].[t_test_tran] ([id] [int] NOT NULL PRIMARY KEY, [name] [nvarchar](20) NULL)"), sql.p_str_Error);
+            try
+            {
+                Assert.True(sql.bol_SQL("INSERT INTO t_test_tran VALUES (1, N'a'), (2, N'b')"));
+                var tran = new Tran();
+                tran.Insert_Update("name", null);
+                Assert.True(tran.Insert_Update_from("t_test_tran", "id = 1"), tran.p_str_Error);
+                Assert.True(tran.Commit());
+                Assert.Equal(ConnectionState.Closed, tran.State);
+
+                var old = new OldTran();
+                old.Insert_Update("name", null);
+                Assert.True(old.Insert_Update_from("t_test_tran", "id = 2"));
+                Assert.True(old.Commit());
+                Assert.Equal(ConnectionState.Closed, old.State);
+                Assert.Equal(2, sql.dttb_SQL_Select("select * from t_test_tran where name is null").Rows.Count);
+            }
+            finally { sql.bol_SQL("DROP TABLE t_test_tran"); }
         }
 
         // ---- issue 4: RSMail certificate store, wrapper checks ----

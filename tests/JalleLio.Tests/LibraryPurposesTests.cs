@@ -65,8 +65,9 @@ namespace JalleLio.Tests
             Assert.Contains("RSA復号化成功", output);
             Assert.Contains("  CII: [6]工事名称=本社ビル新築工事\n  CII: [7]注文金額=00000012345000", output);
             Assert.Contains("情報区分 0502: 確定注文 ORDERS02.00", output);
-            Assert.Contains("select sysdate from dual: 0 列 0 行", output);
-            Assert.Matches(@"t_db_log \d+: update m_user by \S+ \[user_company_code=999900000001, user_company_name=例題建設\]", output);
+            Assert.Contains("select sysdate from dual: 失敗", output);   // 空の表ではなく失敗と分かる
+            Assert.Null(new GalveVia.class_Oracle("127.0.0.1:1521/ORCL", "jallelio", "jallelio").dttb_Get("select sysdate from dual"));
+            Assert.Matches(@"t_db_log \d+: update m_user by \S+ \[user_company_name=例題建設\]", output);   // 変わった列の変更前の値だけ
             Assert.Contains("get_clearfile =注文書 本社ビル新築工事", output);
             Assert.Contains("共通.txt: 新しい版", output);
             Assert.Contains("プレビュー: 表示して閉じた", output);
@@ -205,6 +206,17 @@ namespace JalleLio.Tests
                 .Concat(new[] { "[6]工事名称=工事" });
             Assert.Equal(expected, rows.Select(r => (string)r["view"]));
             Assert.All(rows.Where(r => (int)r["Tag"] == 7), r => Assert.Equal("1", r["MultiLevel"]));
+
+            // 分解できない (ヘッダーとトレーラーに足りない) データは、空の表のまま返らず失敗として伝わる
+            Assert.Throws<System.Reflection.TargetInvocationException>(() => Activator.CreateInstance(t, Rec(A("0A1")).ToArray(), "CII"));
+        }
+
+        [Fact]
+        public void Contract_ClearFileFromInterFile_KeepsJapaneseText()
+        {
+            string file = Path.Combine(NewDir(), "inter.txt");
+            File.WriteAllText(file, "From-Address: asp@webcon-cinet.jp\r\nBPID: CI  0101\r\n\r\n\r\n注文書 本社ビル新築工事\r\n");
+            Assert.Equal("注文書 本社ビル新築工事\r\n", Encoding.UTF8.GetString(JalleLioContract.class_CLContract.get_clearfile_FromInterFile(file)));
         }
 
         [Fact]
@@ -239,7 +251,39 @@ namespace JalleLio.Tests
             Func<long, Dictionary<string, string>> values = id => byLog(id, "t_db_ntext_log").Rows.Cast<DataRow>().ToDictionary(r => (string)r["column_name"], r => r["ntext_value"] as string);
             Assert.Equal("旧名", values(ids[0])["user_company_name"]);
             Assert.Equal("旧名", values(ids[1])["user_company_name"]);   // 更新は変更前の値を残す
-            Assert.Equal("999900000002", values(ids[1])["user_company_code"]);
+            Assert.False(values(ids[1]).ContainsKey("user_company_code"));   // 変わらない列は残さない
+
+            // null への更新、条件に合う全部の行の変更前の値
+            string censno2 = "U" + censno.Substring(1);
+            sql.Insert_Update("censno", censno2);
+            sql.Insert_Update("user_company_code", "999900000003");
+            sql.Insert_Update("user_company_name", "二社目");
+            Assert.True(sql.Insert_Update_from("m_user"));
+            using (var tran = new class_JalleLio_Cloud_SQL_Tran(conn))
+            {
+                tran.Insert_Update("user_company_name", null);
+                Assert.True(tran.Insert_Update_from("m_user", "censno in (N'" + censno + "', N'" + censno2 + "')"));
+                Assert.True(tran.Commit());
+            }
+            Assert.Equal(DBNull.Value, user().Rows[0]["user_company_name"]);
+            long both = logIds().Last();
+            Assert.Contains(both, q.dttb_SQL_SelectWhere("t_db_pk_log", "pk_value", censno2, SqlDbType.NVarChar).Rows.Cast<DataRow>().Select(r => (long)r["db_log_id"]));
+            Assert.Equal(new[] { "新名", "二社目" }, byLog(both, "t_db_ntext_log").Rows.Cast<DataRow>().Select(r => r["ntext_value"] as string).OrderBy(v => v != "新名"));
+            Assert.True(sql.Delete_Row("m_user", "censno = N'" + censno2 + "'"));
+
+            // 失敗した書込みのログに接続文字列のパスワードを出さない
+            var err = new StringWriter();
+            TextWriter stderr = Console.Error;
+            Console.SetError(err);
+            try
+            {
+                sql.Insert_Update("censno", censno);
+                sql.Insert_Update("user_company_code", "999900000002");
+                Assert.False(sql.Insert_Update_from("m_user"));   // 主キーの重複
+            }
+            finally { Console.SetError(stderr); }
+            Assert.Contains("Connection :", err.ToString());
+            Assert.DoesNotContain(new System.Data.SqlClient.SqlConnectionStringBuilder(conn).Password, err.ToString());
 
             Assert.True(sql.Delete_Row("m_user", where));
             Assert.Equal(0, user().Rows.Count);

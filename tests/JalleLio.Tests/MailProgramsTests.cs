@@ -102,6 +102,27 @@ namespace JalleLio.Tests
         }
 
         [Fact]
+        public void MailCheck_TimerNotANumber_SaysSettingsInvalidAndStaysResident()
+        {
+            byte[] check = File.ReadAllBytes(Ini("MailCheck.ini"));
+            object timer = Get("form_timer");
+            try
+            {
+                new class_ini(Ini("MailCheck.ini"), "MailCheck").fn_setValue("Timer", "");
+                P.GetField("form_timer").SetValue(null, new Timer());
+                // 「設定ファイルが無効です」を OK で閉じる
+                using (new System.Threading.Timer(_ => TestEnv.ClickOk(Environment.GetEnvironmentVariable("DISPLAY")), null, 2000, 1000))
+                    Resident();
+                Assert.False(((Timer)Get("form_timer")).Enabled);   // 定時のチェックは始めない
+            }
+            finally
+            {
+                P.GetField("form_timer").SetValue(null, timer);
+                File.WriteAllBytes(Ini("MailCheck.ini"), check);
+            }
+        }
+
+        [Fact]
         public void TrayMenu_StartsTheLauncher_WhichShowsItsLogin()
         {
             Resident();
@@ -208,6 +229,7 @@ namespace JalleLio.Tests
 
             Assert.True(output.Contains("SendMail(通知): 0") && output.Contains("SendMail(S/MIME): 0"), output + error);
             Assert.Matches(@"RecvMail\(\d+\): 0 通知メール", output);
+            Assert.Contains("  本文: 新しいメールが届いています。", output);   // 転送の符号化を解いた本文
             Assert.Matches(@"RecvMail\(\d+\): 0 S/MIMEメール", output);
             Assert.Contains("S/MIME 内容: S/MIME 本文のテスト", output);
             Assert.DoesNotMatch(@"DelMail\(\d+\): [^0]", output);

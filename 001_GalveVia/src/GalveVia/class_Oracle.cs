@@ -79,7 +79,7 @@ namespace GalveVia
                     }
                 }
             }
-            catch (Exception) { }
+            catch (Exception e) { VALMEVIO.class_Developer_LorviDor.Console_Write(e); return null; }
 
             return dt;
         }

@@ -153,6 +153,8 @@ namespace GalveVia
                 {
                     //관리되는 상태(관리되는 개체)를 삭제합니다.
                     Rollback();
+                    _SqlCommand.Dispose();
+                    _SqlConnection.Dispose();
                 }
                 disposedValue = true;
             }
@@ -323,7 +325,7 @@ namespace GalveVia
                     {
                         string str = " " + cls_list_str_ColumnName[i] + " = ";
 
-                        if (cls_list_SqlDbType[i] != SqlDbType.Udt)
+                        if (cls_list_SqlDbType[i] != SqlDbType.Udt && cls_aryl_Value[i] != null)
                             str += "@" + i.ToString(strC_ParameterDigit);
                         else
                             str += cls_aryl_Value[i] == null ? "null" : cls_aryl_Value[i].ToString();

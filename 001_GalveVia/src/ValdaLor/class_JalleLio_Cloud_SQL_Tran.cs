@@ -126,7 +126,7 @@ namespace ValdaLor
                 for (int k = 0; k < cls_list_str_ColumnName.Count; k++)
                 {
                     string str_k = @" " + cls_list_str_ColumnName[k] + @" = ";
-                    if (cls_list_SqlDbType[k] != SqlDbType.Udt) str_k += "@" + k.ToString(this.strC_ParameterDigit);
+                    if (cls_list_SqlDbType[k] != SqlDbType.Udt && cls_aryl_Value[k] != null) str_k += "@" + k.ToString(this.strC_ParameterDigit);
                     else str_k += cls_aryl_Value[k] == null ? "null" : cls_aryl_Value[k].ToString();
 
                     if (k + 1 < cls_list_str_ColumnName.Count) str_k += ", ";
@@ -315,12 +315,13 @@ namespace ValdaLor
                     String str_Info = "Update To " + str_TableName + " [T_値履歴]" + "\r\n\r\n";
                     
                     // dttb_ValuePath.Columns.Count セルのカウント数で　絡んじゃったので　半分計算use / light(変更前) dark(変更後)
+                    for (int r = 0; r < dttb_ValuePath.Rows.Count; r++)
                     for (int row = 0; row < dttb_ValuePath.Columns.Count / 2; row++)
                     {
                         string str_name = "";
 
                         string str_column_name = dttb_ValuePath.Columns[row].ColumnName;
-                        string str_column_name_After = dttb_ValuePath.Columns[row + dttb_ValuePath.Columns.Count / 2].ColumnName;
+                        object obj_Value_After = dttb_ValuePath.Rows[r][row + dttb_ValuePath.Columns.Count / 2];
 
                         string str_PK = null;
 
@@ -340,22 +341,22 @@ namespace ValdaLor
 
                         if (str_PK != null)
                         {
-                            this.Insert_Update("pk_value", dttb_ValuePath.Rows[0][row], SqlDbType.NVarChar);
+                            this.Insert_Update("pk_value", dttb_ValuePath.Rows[r][row], SqlDbType.NVarChar);
                             str_TableName = "t_db_pk_log";
                             str_name = str_column_name;
                             for (int j = 0; j < i_ColumnNames_Max - str_column_name.Length; j++) str_name += " ";
                             str_Info += str_name + " : " + str_PK + (base.Insert_Update_from(str_TableName, null, false) ? "ok" : "NG!!") + "\r\n";
                         }
-                        else if(str_column_name != str_column_name_After)
+                        else if(!Equals(dttb_ValuePath.Rows[r][row], obj_Value_After))
                         {
                             if (dttb_ValuePath.Columns[row].DataType.Name== "Byte[]")
                             {
-                                this.Insert_Update("image_value", dttb_ValuePath.Rows[0][row], SqlDbType.Image);
+                                this.Insert_Update("image_value", dttb_ValuePath.Rows[r][row], SqlDbType.Image);
                                 str_TableName = "t_db_image_log";
                             }
                             else
                             {
-                                this.Insert_Update("ntext_value", dttb_ValuePath.Rows[0][row], SqlDbType.NVarChar);
+                                this.Insert_Update("ntext_value", dttb_ValuePath.Rows[r][row], SqlDbType.NVarChar);
                                 str_TableName = "t_db_ntext_log";
                             }
                             str_name = str_column_name;

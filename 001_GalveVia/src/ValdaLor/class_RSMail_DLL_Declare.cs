@@ -146,7 +146,7 @@ namespace ValdaLor
                 str_PlainText = class_GalveVia_Aggregate.LeftB(str_PlainText, 36);
             try
             {
-                System.Text.StringBuilder sb = new System.Text.StringBuilder();
+                System.Text.StringBuilder sb = new System.Text.StringBuilder(121);
                 RSMailEncryptPasswd(new System.Text.StringBuilder(str_PlainText), sb);
                 return sb.ToString();
 
@@ -170,7 +170,7 @@ namespace ValdaLor
                 str_EncryptText = class_GalveVia_Aggregate.LeftB(str_EncryptText, 120);
             try
             {
-                System.Text.StringBuilder sb = new System.Text.StringBuilder();
+                System.Text.StringBuilder sb = new System.Text.StringBuilder(121);
                 RSMailDecryptPasswd(new System.Text.StringBuilder(str_EncryptText), sb);
                 return sb.ToString();
 
@@ -1257,6 +1257,9 @@ namespace ValdaLor
                 else
                     LOG(class_Developer_LorviDor.GetFLDM("添付:無"));
                 #endregion
+                // 復号化・署名検証に失敗したメールは登録しない
+                if (RSMail3rdMail != null)
+                    return false;
 
                 if (str_Subject == "9001")
                 {

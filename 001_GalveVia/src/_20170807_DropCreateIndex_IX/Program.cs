@@ -172,6 +172,7 @@ order by
                 if (csbSql.Password.Length <= 0)
                 {
                     fn_logWrite("Passwordが不正です。");
+                    log.Close();
                     return false;
                 }
                 // A round trip to confirm the server answers before any index is touched.
@@ -179,6 +180,7 @@ order by
                 {
                     fn_logWrite("SQL Serverへの接続に失敗しています。");
                     fn_logWrite("サービスが停止している可能性があります。");
+                    log.Close();
                     return false;
                 }
 
@@ -191,9 +193,9 @@ order by
                 fn_logWrite("IX_送受信インデックス履歴Ｂ 確認結果:\r\n" + Table_Col(ix_送受信インデックス履歴ＢTable));
 
                 // Both drops run before both creates, and each statement runs whether or not the
-                // one before it succeeded. The bol_SQL results are only logged. A CREATE UNIQUE
+                // one before it succeeded. The bol_SQL results are logged. A CREATE UNIQUE
                 // fails when existing rows repeat the same 16-column key. That table is then left
-                // without its index, and the method still returns true.
+                // without its index, and the method returns false.
                 bool bol_SQL_Result = class_SQL.bol_SQL(IX_送受信インデックス履歴_01_Drop);
                 bool bol_SQLB_Result = class_SQL.bol_SQL(IX_送受信インデックス履歴Ｂ_01_Drop);
 
@@ -217,7 +219,7 @@ order by
 
                 fn_logWrite("処理終了");
                 log.Close();
-                return true;
+                return bol_SQL_Result && bol_SQLB_Result;
             }
             catch (Exception e)
             {

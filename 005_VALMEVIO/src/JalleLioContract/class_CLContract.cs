@@ -209,7 +209,7 @@ namespace JalleLioContract
                         }, null);
                         // If the component call failed, Result is null and Encoding.GetBytes
                         // throws here; the outer catch then logs it and the method returns null.
-                        return System.Text.Encoding.ASCII.GetBytes(Result);
+                        return System.Text.Encoding.UTF8.GetBytes(Result);
                     }
                 }
             }

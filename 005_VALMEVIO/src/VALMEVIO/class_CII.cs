@@ -229,7 +229,7 @@ namespace VALMEVIO
                 CII_MGH = new ArraySegment<byte>(CII_FullData, 0, 251).ToArray();
                 // Everything between the first and last 251-byte record counts as the message
                 // body, so the input must be at least 502 bytes long. A 502-byte input gives an
-                // empty body, and anything shorter throws, which the catch below swallows.
+                // empty body, and anything shorter throws, which the catch below logs and passes on.
                 CII_CNM = new ArraySegment<byte>(CII_FullData, 251, CII_FullData.Length - 502).ToArray();
                 CII_MGT = new ArraySegment<byte>(CII_FullData, (CII_FullData.Length - 251), 251).ToArray();
                 // The 251-byte split has to run before the message body is parsed, because
@@ -247,6 +247,7 @@ namespace VALMEVIO
             catch (Exception ex)
             {
                 class_Developer_LorviDor.Console_Write(ex);
+                throw;
             }
         }
 

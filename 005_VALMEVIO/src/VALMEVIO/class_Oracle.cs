@@ -69,9 +69,10 @@ namespace VALMEVIO
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
-
+                class_Developer_LorviDor.Console_Write(e);
+                return null;
             }
             return dttb_Dummy;
         }

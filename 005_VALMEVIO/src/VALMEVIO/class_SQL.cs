@@ -165,7 +165,7 @@ namespace VALMEVIO {
                 }
 
 
-                narrow_MaxLength = intColNameMaxLength.Max() + 1;
+                narrow_MaxLength = intColNameMaxLength.DefaultIfEmpty().Max() + 1;
 			}
 
 			if (str_where == null) {
@@ -177,7 +177,7 @@ namespace VALMEVIO {
 					var column_tr = "--";
 					column_tr +=
 						class_Developer_LorviDor.bol_SQL_Console && dttb_S != null
-						? ary_Dttb_Info[cls_list_str_ColumnName[i].ToLower().ToNarrow().Delete("[", "]")]
+						? (ary_Dttb_Info.TryGetValue(cls_list_str_ColumnName[i].ToLower().ToNarrow().Delete("[", "]"), out var info) ? info : "")
 						.PadRight(narrow_MaxLength)
 						: "";
 
@@ -226,7 +226,7 @@ namespace VALMEVIO {
 					var column_tr = "--";
 					column_tr +=
 						class_Developer_LorviDor.bol_SQL_Console && dttb_S != null
-						? ary_Dttb_Info[cls_list_str_ColumnName[i].ToLower().ToNarrow().Delete("[", "]")]
+						? (ary_Dttb_Info.TryGetValue(cls_list_str_ColumnName[i].ToLower().ToNarrow().Delete("[", "]"), out var info) ? info : "")
 						.PadRight(narrow_MaxLength)
 						: "";
 
@@ -354,7 +354,7 @@ namespace VALMEVIO {
 			return scs.ConnectionString;
 		}
 
-		private static string str_ConnectionString_ForLog(string str_Connection) {
+		protected static string str_ConnectionString_ForLog(string str_Connection) {
 			try {
 				var scs = new SqlConnectionStringBuilder(str_Connection ?? string.Empty);
 				if (!string.IsNullOrEmpty(scs.Password))
@@ -576,7 +576,7 @@ namespace VALMEVIO {
 				str_Query = QF(str_Query, args);
 
 				if (dc.IsNullOrWhiteSpace(str_Query, p_str_ConnectionString))
-					return -1;
+					return -2;
 
 				using (var sqlCon = new SqlConnection()) {
 					sqlCon.ConnectionString = p_str_ConnectionString;
@@ -623,7 +623,7 @@ namespace VALMEVIO {
 		}
 
 		public bool bol_Restore(string str_FromPath, bool SINGLE_USER = false) {
-			var sql = new class_SQL(str_SQL_Server_ConnectionString(cls_s_DB.p_str_Server, "master", cls_s_DB.p_str_User, cls_s_DB.p_str_Password));
+			var sql = new class_SQL(new SqlConnectionStringBuilder(scs_Connection.ConnectionString) { InitialCatalog = "master" }.ConnectionString);
 
 			if (SINGLE_USER) {
 				sql.bol_SQL("ALTER DATABASE {0} SET SINGLE_USER WITH ROLLBACK IMMEDIATE", str_QuoteName(cls_s_DB.p_str_DataBase));

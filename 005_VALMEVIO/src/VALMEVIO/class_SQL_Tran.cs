@@ -177,7 +177,7 @@ namespace VALMEVIO
                     {
                         string str_SQL = " " + cls_list_str_ColumnName[int_idx] + " = ";
 
-                        if (cls_list_SqlDbType[int_idx] != SqlDbType.Udt)
+                        if (cls_list_SqlDbType[int_idx] != SqlDbType.Udt && cls_aryl_Value[int_idx] != null)
                             str_SQL += "@" + int_idx.ToString(strC_ParameterDigit);
                         else
                             str_SQL += cls_aryl_Value[int_idx] == null ? "null" : cls_aryl_Value[int_idx].ToString();
@@ -356,6 +356,8 @@ namespace VALMEVIO
                 if (disposing)
                 {
                     Rollback();
+                    _SqlCommand.Dispose();
+                    _SqlConnection.Dispose();
                 }
                 disposedValue = true;
             }

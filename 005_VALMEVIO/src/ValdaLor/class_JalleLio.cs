@@ -167,6 +167,11 @@ namespace ValdaLor
             cls_SQL_Local.p_str_SQL = " 自社CD,自社担当者MID";
 
             dttb_jishaTantoM = cls_SQL_Local.dttb_SQL_Select(null);
+            if (dttb_jishaTantoM == null)
+            {
+                cls_nlog.Add(2);
+                return false;
+            }
             #endregion
 
             foreach (DataRow row in dttb_jishaM.Rows)

@@ -224,7 +224,7 @@ namespace ValdaLor
                     class_Developer_LorviDor.Console_Write(
                         "Insert_Update_from \r\n\r\n ↓Failure Query↓ \r\n\r\n" + p_str_SQL
                         + "\r\n\r\n ***** \r\n"
-                        + "  Connection : " + p_str_ConnectionString + " \r\n"
+                        + "  Connection : " + str_ConnectionString_ForLog(p_str_ConnectionString) + " \r\n"
                         , ex);
                 p_str_Error = ex.Message;
                 return false;

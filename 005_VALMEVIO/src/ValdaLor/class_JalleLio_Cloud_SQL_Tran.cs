@@ -125,7 +125,7 @@ namespace ValdaLor
                 {
                     string _head = " " + cls_list_str_ColumnName[i] + " = ";
 
-                    if (cls_list_SqlDbType[i] != SqlDbType.Udt)
+                    if (cls_list_SqlDbType[i] != SqlDbType.Udt && cls_aryl_Value[i] != null)
                         _head += "@" + i.ToString(strC_ParameterDigit);
                     else
                         _head += cls_aryl_Value[i] == null ? "null" : cls_aryl_Value[i].ToString();
@@ -305,13 +305,15 @@ namespace ValdaLor
 
                     string str_Head = "Update To " + str_TableName + " [T_値履歴]\r\n\r\n";
 
+                    // 条件に合った行ごと (前半が変更前、後半が変更後の値)
+                    for (int r = 0; r < dttb_result.Rows.Count; r++)
                     for (int i = 0; i < dttb_result.Columns.Count / 2; i++)
                     {
 
                         string str_Space = "";
 
                         string column = dttb_result.Columns[i].ColumnName;
-                        string column2 = dttb_result.Columns[i + dttb_result.Columns.Count / 2].ColumnName;
+                        object value2 = dttb_result.Rows[r][i + dttb_result.Columns.Count / 2];
 
                         string str_PK = null;
 
@@ -329,7 +331,7 @@ namespace ValdaLor
 
                         if (str_PK != null)
                         {
-                            Insert_Update("pk_value", dttb_result.Rows[0][i]);
+                            Insert_Update("pk_value", dttb_result.Rows[r][i]);
 
                             str_TableName = "t_db_pk_log";
 
@@ -338,19 +340,19 @@ namespace ValdaLor
 
                             str_Head += str_Space + " : " + str_PK + (base.Insert_Update_from(str_TableName, null, false) ? "ok" : "NG!!") + "\r\n";
                         }
-                        else if (column != column2)
+                        else if (!Equals(dttb_result.Rows[r][i], value2))
                         {
                             //指定列がバイナリ型かどうかの判定
                             bool IsSpecifier = dttb_result.Columns[i].DataType.Name == "Byte[]";
                             if (IsSpecifier)
                             {
-                                Insert_Update("image_value", dttb_result.Rows[0][i], SqlDbType.Image);
+                                Insert_Update("image_value", dttb_result.Rows[r][i], SqlDbType.Image);
 
                                 str_TableName = "t_db_image_log";
                             }
                             else
                             {
-                                Insert_Update("ntext_value", dttb_result.Rows[0][i]);
+                                Insert_Update("ntext_value", dttb_result.Rows[r][i]);
                                 str_TableName = "t_db_ntext_log";
                             }
 

@@ -1748,9 +1748,9 @@ namespace ValdaLor
             sql.Insert_Update("更新操作者", "CertMID_Refresh", System.Data.SqlDbType.NVarChar);
             sql.Insert_Update("更新画面ID", "SYVOTRO_M_WRAPPER", System.Data.SqlDbType.NVarChar);
             sql.Insert_Update("更新カウンタ", "更新カウンタ+1", System.Data.SqlDbType.Udt);
-            // The ID counter is set from mid, which only grows with own-company rows in this
-            // method.
-            sql.Insert_Update("IDカウンタ", mid, System.Data.SqlDbType.Int);
+            // The ID counter is set to the highest MID handed out: the last other-company MID when
+            // a .der matched (they run from count + 2), else the last own-company MID.
+            sql.Insert_Update("IDカウンタ", nextMid > count + 1 ? nextMid : mid, System.Data.SqlDbType.Int);
             sql.Insert_Update_from("ID管理", "テーブル名称 = '証明書Ｍ'", true);
 
             sql.bol_SQL("update 自社M set 備考 = (select 備考 from 証明書M where 自社M.証明書MID = 証明書M.証明書MID)");

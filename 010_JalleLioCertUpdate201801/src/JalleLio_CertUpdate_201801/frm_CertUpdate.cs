@@ -384,7 +384,7 @@ where
                                 }
                             }
                             else
-                                this.fn_CriticalError(string.Format("「{0}」の証明書保存に失敗しました。", f("他社名")));
+                                strb.AppendLine("「{0}」の証明書保存に失敗しました。", f("他社名"));
                             #endregion
                         }
                         //取得した証明書が最新の物だった場合
@@ -486,12 +486,12 @@ where
                     //自社の送信設定が使えない場合の代替送信
                     Action fnSuccessError = () =>
                     {
-                        //--- テスト用サーバー情報（ここから） ---
-                        m.Send.Server = "mail.notify.example";
-                        m.Send.PORT = 587;
-                        m.Account = "test01%notify.example";
-                        m.Password = "<SMTP_PASSWORD>";
-                        m.Address = "test01@notify.example";
+                        //--- テスト用サーバー情報（App.config） ---
+                        m.Send.Server = JalleLio_CertUpdate_201801.Properties.Settings.Default.strC_SmtpServer;
+                        m.Send.PORT = JalleLio_CertUpdate_201801.Properties.Settings.Default.intC_SmtpPort;
+                        m.Account = JalleLio_CertUpdate_201801.Properties.Settings.Default.strC_SmtpAccount;
+                        m.Password = JalleLio_CertUpdate_201801.Properties.Settings.Default.strC_SmtpPassword;
+                        m.Address = JalleLio_CertUpdate_201801.Properties.Settings.Default.strC_SmtpAddress;
                         m.p_bol_SMTP_Same = true;
                         //--- テスト用サーバー情報（ここまで） ---
 

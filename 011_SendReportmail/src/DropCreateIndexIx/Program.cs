@@ -144,7 +144,7 @@ order by
                 fn_Logout("処理終了");
                 log.Close();
 
-                return true;
+                return dropIX && dropIXB;
             }
             catch (Exception ex)
             {

@@ -52,7 +52,7 @@ namespace Send_Report_mail
             ValdaLor.class_HardEDI log = new ValdaLor.class_HardEDI();
             sm = new class_SuccessMailSend(log);
             sm.Mail.failure_Title = "【JalleLioインストーラ】実行報告rev" + ValdaLor.class_Path_And_Name.GetRegistory.JalleLio.Version;
-            if (inst_kind[0].Equals("UPDATE"))
+            if (inst_kind.Length > 0 && inst_kind[0].Equals("UPDATE"))
             {
              sm.Mail.Message = string.Format("JalleLio Version : {0}\r\n\r\n" +
                 "             差分インストーラは終了しました。",

@@ -444,6 +444,7 @@ namespace ValdaLor.frm
                 if (results[i].Length > 2)
                 {
                     strtmpA = results[i];
+                    strtmpA = strtmpA.Trim();
                     strtmpA = strtmpA.Substring(0, 2);
                     if (strE.Equals(strtmpA))
                     {

@@ -35,5 +35,56 @@ namespace JalleLio_CertUpdate_201801.Properties
 				return ((string)(this["strC_MailTo"]));
 			}
 		}
+
+		// 自社の送信設定が使えない場合の代替送信の値 (App.config)
+		[global::System.Configuration.ApplicationScopedSettingAttribute()]
+		[global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+		public string strC_SmtpServer
+		{
+			get
+			{
+				return ((string)(this["strC_SmtpServer"]));
+			}
+		}
+
+		[global::System.Configuration.ApplicationScopedSettingAttribute()]
+		[global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+		public int intC_SmtpPort
+		{
+			get
+			{
+				return ((int)(this["intC_SmtpPort"]));
+			}
+		}
+
+		[global::System.Configuration.ApplicationScopedSettingAttribute()]
+		[global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+		public string strC_SmtpAccount
+		{
+			get
+			{
+				return ((string)(this["strC_SmtpAccount"]));
+			}
+		}
+
+		[global::System.Configuration.ApplicationScopedSettingAttribute()]
+		[global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+		public string strC_SmtpPassword
+		{
+			get
+			{
+				return ((string)(this["strC_SmtpPassword"]));
+			}
+		}
+
+		[global::System.Configuration.ApplicationScopedSettingAttribute()]
+		[global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+		public string strC_SmtpAddress
+		{
+			get
+			{
+				return ((string)(this["strC_SmtpAddress"]));
+			}
+		}
 	}
 }

@@ -162,6 +162,38 @@ namespace JalleLio.Tests
         }
 
         [Fact]
+        public void TextHelpers_PinchReplaceAndUrlEncode()
+        {
+            // 挟まれた文字: 右文字なし・右文字が見つからない・左文字が見つからない
+            Assert.Equal("注文書]です", str_Pinch("件名[注文書]です", "["));
+            Assert.Equal("注文書", str_Pinch("件名[注文書", "[", "]"));
+            Assert.Null(str_Pinch("件名 注文書", "[", "]"));
+            // 大文字・小文字を無視した置換は、どの書き方も置き換える
+            Assert.Equal("x, x, x", str_Replace_UpperLowerNeglect("Abc, abc, ABC", "abc", "x"));
+            // 置換後の文字列が検索文字列を含んでも終わる（２つの空白を１つにする使い方はそのまま）
+            var loop = System.Threading.Tasks.Task.Run(() => str_ReplaceLoop("見積 No.1", "No.", "No.No."));
+            Assert.True(loop.Wait(10000) && loop.Result == "見積 No.No.1");
+            Assert.Equal("見積 No.1", str_ReplaceLoop("見積    No.1", "  ", " "));
+            // URLエンコードは %xx だけ大文字にし、デコードで元の文字列に戻る
+            Assert.Equal("Report+%E8%A6%8B%E7%A9%8D", "Report 見積".GetUrlEncode());
+            Assert.Equal("Report 見積", "Report 見積".GetUrlEncode().GetUrlDecode());
+        }
+
+        [Fact]
+        public void NumberAndDateHelpers_NumericGetYenDecimalAndMonth()
+        {
+            // 長音は既定ではマイナスにならない
+            Assert.Equal(100, int_NumericGet("ボーナス100"));
+            Assert.Equal(100L, lng_NumericGet("ボーナス100"));
+            // 小数部は小数のまま・円表記は整数部だけ
+            Assert.Equal(1234.5m, dec_Parse("1,234.5"));
+            Assert.Equal("10", str_YenMark_Comma_Del("￥１０．００"));
+            Assert.Equal("1500", "1.5E+3".str_E_plus__Adjustment());
+            // 月初は時刻が 0
+            Assert.Equal(new DateTime(2024, 2, 1), dtt_Begin_Of_Month(new DateTime(2024, 2, 20, 13, 45, 30)));
+        }
+
+        [Fact]
         public void Asn1_CertificateParsedIntoItsItems()
         {
             byte[] der = File.ReadAllBytes(Path.Combine(TestEnv.Repo, "install", "JalleLio", "Setup", "TestPartner.der"));

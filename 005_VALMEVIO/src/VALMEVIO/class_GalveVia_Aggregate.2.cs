@@ -661,8 +661,7 @@ namespace VALMEVIO
             string str_return;
             int int_result;
 
-            // Only the first case-insensitive match is located, and then every exact-case copy of
-            // that matched text is replaced. Other occurrences that differ in case stay unchanged.
+            // When a case-insensitive match exists, every occurrence is replaced whatever its case.
             int_result = str_Target.ToLower().IndexOf(str_Old.ToLower());
             if (int_result < 0)
             {
@@ -670,7 +669,7 @@ namespace VALMEVIO
             }
             else
             {
-                str_return = str_Target.Replace(str_Target.Substring(int_result, str_Old.Length), str_New);
+                str_return = Regex.Replace(str_Target, Regex.Escape(str_Old), m => str_New, RegexOptions.IgnoreCase);
             }
 
             return str_return;
@@ -690,9 +689,9 @@ namespace VALMEVIO
             {
                 // This repeats until str_Old no longer appears, so overlaps created by a
                 // replacement are also removed; "aaab" with "ab" → "" gives "". If str_New
-                // contains str_Old the loop never ends, and an empty str_Old makes Replace throw.
+                // contains str_Old it is replaced once only, and an empty str_Old makes Replace throw.
                 strb_Target.Replace(str_Old, str_New);
-            } while (strb_Target.ToString().IndexOf(str_Old) >= 0);
+            } while (str_New?.Contains(str_Old) != true && strb_Target.ToString().IndexOf(str_Old) >= 0);
             return strb_Target.ToString();
         }
 
@@ -708,7 +707,7 @@ namespace VALMEVIO
             do
             {
                 strb_Target.Replace(str_Old, str_New);
-            } while (strb_Target.ToString().IndexOf(str_Old) >= 0);
+            } while (str_New?.Contains(str_Old) != true && strb_Target.ToString().IndexOf(str_Old) >= 0);
             return strb_Target.ToString();
         }
 
@@ -1196,10 +1195,8 @@ namespace VALMEVIO
         {
             if (enc == null) enc = Encoding.UTF8;
             if (string.IsNullOrEmpty(str_PlainText)) return "";
-            // The whole result is uppercased. This normalises %xx escapes, but letters in
-            // unreserved text are uppercased too, so decoding does not give back the original
-            // casing.
-            return HttpUtility.UrlEncode(str_PlainText, enc).ToUpper();
+            // Only the %xx escapes are uppercased, so decoding gives back the original casing.
+            return Regex.Replace(HttpUtility.UrlEncode(str_PlainText, enc), "%[0-9a-f]{2}", m => m.Value.ToUpper());
         }
 
         /// <summary>
@@ -1325,7 +1322,7 @@ namespace VALMEVIO
         /// </summary>
         /// <param name="dtt_Target"></param>
         /// <returns></returns>
-        public static DateTime dtt_Begin_Of_Month(DateTime dtt_Target) => dtt_Target.AddDays((dtt_Target.Day - 1) * -1);
+        public static DateTime dtt_Begin_Of_Month(DateTime dtt_Target) => dtt_Target.Date.AddDays((dtt_Target.Day - 1) * -1);
 
         /// <summary>
         /// 対象となる日時を含む月の末日の日時を返す。

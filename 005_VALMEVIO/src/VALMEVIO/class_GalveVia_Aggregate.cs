@@ -1052,12 +1052,11 @@ namespace VALMEVIO
         /// <returns></returns>
         public static string str_E_plus__Adjustment(this string str_Target)
         {
-            // All periods are removed before parsing, so "0.2E+3" becomes "02E+3". The parsed
-            // value is thrown away and the text without periods is returned.
-            str_Target = str_Target.Replace(".", "");
+            // The parsed value is returned as a whole number, so "0.2E+3" becomes "200". Text that
+            // cannot be parsed is returned unchanged.
             try
             {
-                double.Parse(str_Target, NumberStyles.AllowExponent).ToString("0");
+                str_Target = double.Parse(str_Target, NumberStyles.Float).ToString("0");
             }
             catch (Exception e)
             {
@@ -1074,7 +1073,7 @@ namespace VALMEVIO
         /// <returns></returns>
         public static decimal dec_Parse(string str_Target)
         {
-            str_Target = str_NumericGet(str_Target);
+            str_Target = str_NumericGet(str_Target, bol_float: true);
             decimal dec_Parse = 0;
             if (decimal.TryParse(str_Target.Replace(",", ""), out dec_Parse))
                 return dec_Parse;
@@ -1273,10 +1272,10 @@ namespace VALMEVIO
             }
 
             // ここで残った文字から数字部分を取得.
-            regex = new System.Text.RegularExpressions.Regex("[^0-9]");
+            regex = new System.Text.RegularExpressions.Regex("[^0-9" + (bol_float ? "." : "") + "]");
 
             // The digits are taken from str_Target, not from str_Ret, so the first filter affects
-            // only the sign. Periods are always dropped here, so "1.5" gives "15".
+            // only the sign. Periods are kept only when bol_float is set; otherwise "1.5" gives "15".
             return (str_MinusP + regex.Replace(str_Target, ""));
         }
 
@@ -1301,7 +1300,7 @@ namespace VALMEVIO
                 return null;
 
             // ここで残った文字から数字部分を取得.
-            var str_Ret = str_NumericGet(str_Target, bol_EmExclusion, bol_HyphenIsMinus, bol_HyphenIsMinus, bol_RedundancyHyphenPermit, false);
+            var str_Ret = str_NumericGet(str_Target, bol_EmExclusion, bol_HyphenIsMinus, bol_HyphenEasingrelief, bol_RedundancyHyphenPermit, false);
 
             int int_Ret = 0;
             // Returns null when the digits overflow int or when no digits remain. An empty result
@@ -1334,7 +1333,7 @@ namespace VALMEVIO
                 return null;
 
             // ここで残った文字から数字部分を取得.
-            var str_Ret = str_NumericGet(str_Target, bol_EmExclusion, bol_HyphenIsMinus, bol_HyphenIsMinus, bol_RedundancyHyphenPermit, false);
+            var str_Ret = str_NumericGet(str_Target, bol_EmExclusion, bol_HyphenIsMinus, bol_HyphenEasingrelief, bol_RedundancyHyphenPermit, false);
 
             long lng_Ret = 0;
             if (long.TryParse(str_Ret, out lng_Ret))
@@ -1362,9 +1361,10 @@ namespace VALMEVIO
             if (lng_Ret < 0)
                 str_Minus = "-";
 
-            // bol_HyphenIsMinus is false here, so this gives the unsigned digits. The sign comes
-            // from lng_Ret above. A lone "0" becomes "", so zero comes back as "".
-            str_Target = str_NumericGet(str_Target, false, false);
+            // bol_HyphenIsMinus is false here, so this gives the unsigned digits, narrowed, up to
+            // the decimal point. The sign comes from lng_Ret above. A lone "0" becomes "", so zero
+            // comes back as "".
+            str_Target = str_NumericGet(str_Target, true, false, false, false, true).Split('.')[0];
 
             if (str_Target == "0")
                 str_Target = "";

@@ -272,5 +272,116 @@ namespace JalleLio.Tests
             Assert.Equal("newest", File.ReadAllText(Path.Combine(c, "both.txt")));
             Assert.Equal("B", File.ReadAllText(Path.Combine(c, "sub", "only_b.txt")));
         }
+
+        [Fact]
+        public void FolderTools_TableSyncCopyAndFileList()
+        {
+            // 末尾に区切りのないフォルダ同士の同期: 相対名で比べ、足りないほうへコピーする
+            string a = NewDir(), b = NewDir();
+            Put(a, "only_a.txt", "A");
+            Put(b, "only_b.txt", "B");
+            Put(a, "both.txt", "old", -2);
+            Put(b, "both.txt", "new");
+            DataTable t = dttb_File_Synchronization(a, b);
+            Assert.NotNull(t);
+            Assert.Equal(3, t.Rows.Count);
+            foreach (string d in new[] { a, b })
+                Assert.Equal("A B new", string.Join(" ", new[] { "only_a.txt", "only_b.txt", "both.txt" }.Select(n => File.ReadAllText(Path.Combine(d, n)))));
+
+            // サブフォルダでコピーに失敗したら (コピー先のファイルを他で開いている) false
+            string from = NewDir(), to = NewDir();
+            Put(from, "sub/x.txt", "x");
+            Put(to, "sub/x.txt", "old");
+            using (new FileStream(Path.Combine(to, "sub", "x.txt"), FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                Assert.False(CopyDirectory(from, to));
+
+            // ファイル一覧: 基準フォルダなしでも1件取れ、検索パターンで絞られる
+            Put(a, "note.log", "L");
+            Assert.NotNull(GetFileList_Info(Path.Combine(a, "only_a.txt")));
+            Assert.Equal(3, dttb_GetFileList_Info(a, "*.txt", SearchOption.TopDirectoryOnly).Rows.Count);
+        }
+
+        [Fact]
+        public void DataTableText_QuotesInValuesAndXmlToCsvSettings()
+        {
+            var dt = new DataTable("資材");
+            dt.Columns.Add("id", typeof(int));
+            dt.Columns.Add("name", typeof(string));
+            dt.Rows.Add(1, "12\"管");
+            dt.Rows.Add(2, "鉄筋,D13");
+            // 値の中の「"」は「""」、囲まない指定でも区切り文字を含む値は囲む
+            Assert.Equal("\"id\",\"name\"" + NL + "\"1\",\"12\"\"管\"" + NL + "\"2\",\"鉄筋,D13\"", dt.GetCsv());
+            Assert.Equal("1,\"12\"\"管\"" + NL + "2,\"鉄筋,D13\"", dt.GetCsv(false, false));
+
+            // xml → csv は囲み・見出しの指定どおりに書く
+            string dir = NewDir(), xml = Path.Combine(dir, "t.xml"), csv = Path.Combine(dir, "t.csv");
+            dt.Rows[0]["name"] = "セメント";
+            dt.Rows[1]["name"] = "鉄筋";
+            dt.WriteXml(xml, XmlWriteMode.WriteSchema);
+            Assert.True(bol_XML_To_CSV(xml, csv, false, false));
+            Assert.Equal("1,セメント" + NL + "2,鉄筋", File.ReadAllText(csv));
+        }
+
+        [Fact]
+        public void Registry_SingleKeyDeleteLeavesKeyWithSubkeys()
+        {
+            // 該当キーだけの削除: 下にキーがあれば消さずに false、末端のキーは消す
+            string top = @"SOFTWARE\JalleLioTest_" + Guid.NewGuid().ToString("N"), error = null;
+            Microsoft.Win32.Registry.LocalMachine.CreateSubKey(top + @"\child\grand").Close();
+            try
+            {
+                Assert.False(bol_DeleteRegistry_Key__HKEY_LOCAL_MACHINE(@"HKEY_LOCAL_MACHINE\" + top + @"\child", ref error));
+                Assert.NotNull(error);
+                using (var k = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(top + @"\child\grand")) Assert.NotNull(k);
+                Assert.True(bol_DeleteRegistry_Key__HKEY_LOCAL_MACHINE(@"HKEY_LOCAL_MACHINE\" + top + @"\child\grand", ref error));
+                using (var k = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(top + @"\child")) Assert.Equal(0, k.SubKeyCount);
+            }
+            finally
+            {
+                Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(top, false);
+            }
+        }
+
+        [Fact]
+        public void Service_StartedThenStopped()
+        {
+            // 起動したサービスを停止の指定で止める
+            string name = "JalleLioTest" + Guid.NewGuid().ToString("N"), key = @"SYSTEM\CurrentControlSet\Services\" + name;
+            using (var k = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(key))
+            {
+                k.SetValue("DisplayName", "Test " + name);
+                k.SetValue("ImagePath", "/bin/sleep 120");
+            }
+            Func<System.ServiceProcess.ServiceController> service = () => System.ServiceProcess.ServiceController.GetServices(Environment.MachineName).Single(s => s.DisplayName == "Test " + name);
+            try
+            {
+                Assert.True(bol_StartService(name));
+                Assert.Equal(System.ServiceProcess.ServiceControllerStatus.Running, service().Status);
+                Assert.True(bol_StopService(name));
+                Assert.Equal(System.ServiceProcess.ServiceControllerStatus.Stopped, service().Status);
+            }
+            finally
+            {
+                if (service().Status == System.ServiceProcess.ServiceControllerStatus.Running) service().Stop();
+                Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(key);
+            }
+        }
+
+        [Fact]
+        public void ConsoleExe_RunInProcess_GetsItsArgumentArray()
+        {
+            // 引数を読む Main も、引数のない Main も実行できる
+            string dir = NewDir();
+            Func<string, byte[]> exe = main =>
+            {
+                string path = Path.Combine(dir, Guid.NewGuid().ToString("N") + ".exe");
+                var result = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(
+                    new System.CodeDom.Compiler.CompilerParameters { GenerateExecutable = true, OutputAssembly = path }, "class P { " + main + " }");
+                Assert.Empty(result.Errors);
+                return File.ReadAllBytes(path);
+            };
+            Assert.True(bol_ConsoleExe_Run(exe("static void Main(string[] args) { if (args.Length != 0) throw new System.Exception(); }")));
+            Assert.True(bol_ConsoleExe_Run(exe("static void Main() { }")));
+        }
     }
 }

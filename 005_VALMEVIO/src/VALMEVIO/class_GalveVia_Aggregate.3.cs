@@ -63,7 +63,7 @@ namespace VALMEVIO
 
             ntpData[0] = 0x1B; // LeapIndicator = 0(no warning),VersionNum = 3(IPv4 only),Mode = 3(Client Mode)
 
-            IPEndPoint endPoint = new IPEndPoint(Dns.GetHostEntry(ntpServer).AddressList[0], int_PORT);
+            IPEndPoint endPoint = new IPEndPoint(Dns.GetHostEntry(ntpServer).AddressList.First(a => a.AddressFamily == AddressFamily.InterNetwork), int_PORT);
 
 
             using (Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
@@ -490,7 +490,7 @@ namespace VALMEVIO
 
         #endregion
 
-        public static async void DirectorySynchronismAsync(string str_Dir_From, string str_Dir_To, bool bol_NewerOnly = false, bool bol_Sync = true) => await Task.Run(() => CopyDirectory(str_Dir_From, str_Dir_To, bol_NewerOnly, bol_Sync));
+        public static async Task DirectorySynchronismAsync(string str_Dir_From, string str_Dir_To, bool bol_NewerOnly = false, bool bol_Sync = true) => await Task.Run(() => CopyDirectory(str_Dir_From, str_Dir_To, bol_NewerOnly, bol_Sync));
 
         /// <summary>
         /// 対象のディレクトリをそっくりコピーします。入力の際は終端に\を付けないで下さい
@@ -610,7 +610,7 @@ namespace VALMEVIO
                 dt.Columns.Add("LastWriteTime2", typeof(string));
                 dt.Columns.Add("Result", typeof(string));
 
-                Func<string, IEnumerable<string>> getFileA = str_Dir => Directory.GetFiles(str_Dir, "*.*", SearchOption.AllDirectories).Select(s => s.Replace(str_Dir, ""));
+                Func<string, IEnumerable<string>> getFileA = str_Dir => Directory.GetFiles(str_Dir, "*.*", SearchOption.AllDirectories).Select(s => s.Replace(str_Dir, "").TrimStart('\\', '/'));
 
                 var flist = getFileA(str_Dir1).ToList();
                 flist.AddRange(getFileA(str_Dir2));
@@ -737,11 +737,11 @@ namespace VALMEVIO
         public static bool FileCompare(string str_FilePath_1, string str_FilePath_2)
         {
             if (str_FilePath_1 == str_FilePath_2) return true;
-            if (string.IsNullOrWhiteSpace(str_FilePath_1)) return true;
-            if (string.IsNullOrWhiteSpace(str_FilePath_2)) return true;
+            if (string.IsNullOrWhiteSpace(str_FilePath_1)) return false;
+            if (string.IsNullOrWhiteSpace(str_FilePath_2)) return false;
 
-            if (File.Exists(str_FilePath_1) == false) return true;
-            if (File.Exists(str_FilePath_2) == false) return true;
+            if (File.Exists(str_FilePath_1) == false) return false;
+            if (File.Exists(str_FilePath_2) == false) return false;
 
             using (var fs1 = new FileStream(str_FilePath_1, FileMode.Open, FileAccess.Read))
             using (var fs2 = new FileStream(str_FilePath_2, FileMode.Open, FileAccess.Read))

@@ -99,9 +99,10 @@ namespace VALMEVIO
                 // The match is case-insensitive here. 19 is the length of "HKEY_LOCAL_MACHINE\"
                 // (18 letters plus the backslash), so that whole prefix is cut.
                 if (str_RegLoot.ToUpper().IndexOf(@"HKEY_LOCAL_MACHINE\") == 0) str_RegLoot = Left_Delete(str_RegLoot, 19);
-                // This overload throws when the key does not exist, so a missing key returns false
-                // with the message in str_Error, unlike the All variant.
-                Registry.LocalMachine.DeleteSubKeyTree(str_RegLoot);
+                // DeleteSubKey removes this key only. It throws when the key does not exist or still
+                // has subkeys, so either returns false with the message in str_Error, unlike the
+                // All variant.
+                Registry.LocalMachine.DeleteSubKey(str_RegLoot);
                 return true;
             }
             catch (Exception ex)
@@ -265,8 +266,9 @@ namespace VALMEVIO
             //コピー元のディレクトリをコピー
             foreach (string str_From_directory in Directory.GetDirectories(str_Path_From))
             {
-                // Subfolders are copied by recursion into a same-named folder under the target.
-                CopyDirectory(str_From_directory, str_Path_To + Path.GetFileName(str_From_directory));
+                // Subfolders are copied by recursion into a same-named folder under the target. A
+                // failure inside a subfolder ends the copy with false as well.
+                if (!CopyDirectory(str_From_directory, str_Path_To + Path.GetFileName(str_From_directory))) return false;
             }
 
             return true;
@@ -339,7 +341,7 @@ namespace VALMEVIO
             {
                 // Both COM objects are released here, on success and on failure alike.
                 if (Marshal.IsComObject(wshShell)) Marshal.FinalReleaseComObject(wshShell);
-                if (Marshal.IsComObject(shortcut)) Marshal.FinalReleaseComObject(shortcut);
+                if (shortcut != null && Marshal.IsComObject(shortcut)) Marshal.FinalReleaseComObject(shortcut);
             }
         }
 
@@ -654,7 +656,7 @@ namespace VALMEVIO
             {
                 // Jet treats the CSV's folder as the database and each file in it as a table. HDR
                 // decides whether the first line becomes column names.
-                using (OleDbConnection con = new OleDbConnection("Provider=Microsoft.Jet.OleDb.4.0; Data Source = " + Path.GetDirectoryName(str_FullPath_CSV) + "; Extended Properties = \"Text;HDR=(" + (bol_Header ? "YES" : "NO") + ");FMT=Delimited\""))
+                using (OleDbConnection con = new OleDbConnection("Provider=Microsoft.Jet.OleDb.4.0; Data Source = " + Path.GetDirectoryName(str_FullPath_CSV) + "; Extended Properties = \"Text;HDR=" + (bol_Header ? "YES" : "NO") + ";FMT=Delimited\""))
                 {
                     con.Open();
                     // The file name is the table name. A closing bracket is doubled so it stays
@@ -776,10 +778,12 @@ namespace VALMEVIO
         {
             //出力用の文字列
             StringBuilder strBuilder = new StringBuilder();
+            //値に区切り文字・ダブルクォーテーション・改行が含まれる場合は、囲まない指定でも囲み、中の「"」は「""」にする
+            Func<object, string> fn_Quote = value => bol_DoubleQuotation || value.ToString().IndexOfAny((str_separator + "\"\r\n").ToCharArray()) >= 0 ? "\"" + value.ToString().Replace("\"", "\"\"") + "\"" : value.ToString();
             if (bol_Header)
             {
                 //文字列出力用のList
-                IEnumerable<string> headerValues = dttb_Target.Columns.Cast<DataColumn>().Select(column => (bol_DoubleQuotation ? "\"" : "") + column.ColumnName + (bol_DoubleQuotation ? "\"" : ""));
+                IEnumerable<string> headerValues = dttb_Target.Columns.Cast<DataColumn>().Select(column => fn_Quote(column.ColumnName));
                 //1行目の文字列結合処理
                 strBuilder.AppendLine(string.Join(str_separator, headerValues));
             }
@@ -788,7 +792,7 @@ namespace VALMEVIO
             foreach (DataRow row in dttb_Target.Rows)
             {
                 //文字列出力用のList
-                IEnumerable<string> fields = row.ItemArray.Select(field => (bol_DoubleQuotation ? "\"" : "") + field + (bol_DoubleQuotation ? "\"" : ""));
+                IEnumerable<string> fields = row.ItemArray.Select(fn_Quote);
                 //2行目前の文字列結合処理
                 strBuilder.AppendLine(string.Join(str_separator, fields));
             }
@@ -989,9 +993,9 @@ namespace VALMEVIO
 
                 //出力先が未指定の場合は拡張子を変更して保存する
                 if (str_FullPath_CSV == null) str_FullPath_CSV = Path.ChangeExtension(str_FullPath_XML, ".csv");
-                // Only the first table is written. It uses the default quoting and header
-                // settings, not this method's parameters.
-                return ds.Tables[0].WriteCsv(str_FullPath_CSV);
+                // Only the first table is written, with this method's quoting and header settings.
+                // It is written in UTF-8 like WriteCsv; int_EncodeNo is not used.
+                return ds.Tables[0].WriteCsv(str_FullPath_CSV, bol_DoubleQuotation, bol_Header);
             });
         }
 

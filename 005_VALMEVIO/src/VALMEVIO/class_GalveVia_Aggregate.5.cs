@@ -205,8 +205,8 @@ namespace VALMEVIO
 
 
         /// <summary>
-        /// searchPattern is never used; every file is listed through "*.*". Files that
-        /// GetFileList_Info cannot read are left out without notice.
+        /// Files matching searchPattern are listed. Files that GetFileList_Info cannot read are
+        /// left out without notice.
         /// </summary>
         public static DataTable dttb_GetFileList_Info(string path, string searchPattern,
             SearchOption searchOption = SearchOption.AllDirectories)
@@ -215,7 +215,7 @@ namespace VALMEVIO
             FileList_InfoDataTable dttb_Parent = new FileList_InfoDataTable();
 
 
-            IEnumerable<string> li_file_List = Directory.EnumerateFiles(path, "*.*", searchOption);
+            IEnumerable<string> li_file_List = Directory.EnumerateFiles(path, searchPattern, searchOption);
 
             foreach (string li_filePath in li_file_List) Set_FileList_Info(dttb_Parent, li_filePath, path);
 
@@ -264,10 +264,9 @@ namespace VALMEVIO
                     row.FullName_LenB = LengthB(file.FullName);
 
                     // Replace removes every occurrence of the base path, not only the leading one.
-                    // Without a base path, FullName_Cut is left unset and reading it in the next
-                    // statement throws, so the whole call returns null.
-                    if (!string.IsNullOrEmpty(str_BasePath))
-                        row.FullName_Cut = file.FullName.Replace(str_BasePath, "").TrimStart('\\');
+                    // Without a base path nothing is cut, and FullName_Cut is the full name.
+                    row.FullName_Cut = string.IsNullOrEmpty(str_BasePath) ? file.FullName
+                        : file.FullName.Replace(str_BasePath, "").TrimStart('\\');
 
                     // FullName_CutTop is the first folder of the relative path, or "" when the
                     // file sits directly in the base folder.
@@ -995,10 +994,9 @@ namespace VALMEVIO
             try
             {
                 Assembly inst_ASM = Assembly.Load(byteA_exe);
-                // The entry point receives one argument: an array holding a single null string. An
-                // entry point declared with no parameters would reject this argument count and
-                // return false.
-                inst_ASM.EntryPoint.Invoke(null, new string[1]);
+                // An entry point taking arguments receives an empty argument array; one declared
+                // with no parameters is called without arguments.
+                inst_ASM.EntryPoint.Invoke(null, inst_ASM.EntryPoint.GetParameters().Length == 0 ? null : new object[] { new string[0] });
                 return true;
             }
             catch (Exception ex)
@@ -1108,10 +1106,9 @@ namespace VALMEVIO
                     || !bol_ServiceName && service.ServiceName.IndexOf(str_ServiceName) >= 0)
                     if (!Task.Run(() =>
                         {
-                            // Start is called even for the stop request, so bol_StopService never
-                            // stops a service. Starting one that is already running throws inside
-                            // the task.
-                            service.Start();
+                            // A stop request stops the service; any other request starts it.
+                            // Starting one that is already running throws inside the task.
+                            if (_Status == ServiceControllerStatus.Stopped) service.Stop(); else service.Start();
                             service.WaitForStatus(_Status);
                         }).Wait(int_Timeout * 1000))
                         return bol_Result; //時間内に終わらない

@@ -158,6 +158,10 @@ namespace VALMEVIO
                 PP.Shown += (sender, ev) => (sender as Form).WindowState = FormWindowState.Maximized;
                 PP.TransparencyKey = Color.Transparent;
                 PP.ShowDialog();
+                // 閉じたらダイアログ・印刷ドキュメント・画像を解放する（画像ファイルのロックも外れる）
+                PP.Dispose();
+                pI.Dispose();
+                _Image.Dispose();
             }, "PrintPreviewShow");
         }
         public static Bitmap CreateBitmapFromControl(Control _Control)

@@ -159,6 +159,8 @@ namespace JalleLio.Tests
             Assert.True(Guid.TryParse(uuid, out _), uuid);
             Assert.Equal(id, uuid.Replace("-", ""));
             Assert.Equal(File.ReadAllText("/proc/sys/kernel/hostname").Trim(), class_InformationGet.p_str_Get_ComputerName_NetBIOSName);
+            long btime = long.Parse(File.ReadAllLines("/proc/stat").First(l => l.StartsWith("btime ")).Substring(6));
+            Assert.Equal(DateTimeOffset.FromUnixTimeSeconds(btime).LocalDateTime, class_InformationGet.p_dtt_Get_OS_LastBootUpTime);   // WMI の日時は文字列
         }
 
         [Fact]

@@ -101,6 +101,40 @@ namespace JalleLio.Tests
             Assert.Equal(key, dec.p_byteA_CryptTarget);
         }
 
+        /// <summary>暗号化側 (ライブラリには復号のクラスだけがある)</summary>
+        class EncryptSample : class_Crypt
+        {
+            public EncryptSample(byte[] b) : base(b) { e = e_ED_Type.Encrypt; }
+        }
+
+        [Fact]
+        public void Crypt_BinaryData_WrongKey_PublicCertificate()
+        {
+            byte[] plain = Encoding.UTF8.GetBytes("CI-NET 注文書 No.0001"), key = A("Key8Byte");
+            var enc = class_Crypt.e_ED_Type.Encrypt;
+
+            // AES: UTF-8 の文字でないバイト列 (鍵や圧縮データ) もそのまま戻る
+            byte[] binary = { 0x00, 0xFF, 0x80, 0xC3, 0x28, 0xFE, 0x7F }, aesKey = new byte[32];
+            var aes = new class_Decrypt_FromByteOrBase64String_ToPlainText(class_Crypt._AES(binary, aesKey, enc), null);
+            aes.AES(aesKey);
+            Assert.Equal(binary, aes.p_byteA_CryptTarget);
+
+            // 違う鍵・合言葉での復号は例外でなく null
+            string des = Convert.ToBase64String(class_Crypt._DES(plain, key, enc));
+            Assert.Null(new class_Decrypt_FromByteOrBase64String_ToPlainText(des, null).DES(A("WrongKey")));
+            byte[] rij = class_Crypt._Rijndael(plain, "合言葉", null, 1000, enc);
+            Assert.Null(new class_Decrypt_FromByteOrBase64String_ToPlainText(rij, null).Rijndael("違う合言葉"));
+
+            // 公開鍵だけの証明書で暗号化し、秘密鍵 (p12) で復号する
+            var rsa = new EncryptSample(key);
+            Assert.True(rsa.Set_x509(Path.Combine(Keys, "own.pem")));
+            string b64 = rsa.RSA();
+            Assert.False(string.IsNullOrEmpty(b64));
+            var dec = new class_Decrypt_FromByteOrBase64String_ToPlainText(b64, null);
+            dec.RSA(Path.Combine(Keys, "own.p12"), OwnPin);
+            Assert.Equal(key, dec.p_byteA_CryptTarget);
+        }
+
         [Fact]
         public void XmlSettings_SaveAndLoadBack()
         {
@@ -124,6 +158,61 @@ namespace JalleLio.Tests
             s.fn_Deserialize(ref r);
             Assert.Equal("smtp", r.Name);
             Assert.Null(class_sXML.Deserialize<XmlSample>("<壊れた").Name);   // 読めなければ新しい既定の値
+        }
+
+        [Fact]
+        public void XmlSettings_LockedFileAndFailedSave_KeepTheFile()
+        {
+            string dir = NewDir(), path = Path.Combine(dir, "s.xml"), fpath = Path.Combine(dir, "f.xml");
+            var xml = new class_XML(path, typeof(XmlSample));
+            xml.Save(new XmlSample { Name = "テスト建設", Port = 1110 });
+            var form = new FormSample { txt_Memo = "メモ", chk_On = true };
+            form.fn_InfoSet(fpath, null);
+            form.Save();
+
+            // ほかのプログラムが読んでいる間も読める
+            using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+            using (new FileStream(fpath, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                Assert.Equal("テスト建設", ((XmlSample)xml.Load())?.Name);
+                var loaded = new FormSample();
+                loaded.fn_InfoSet_And_Load(fpath, null);
+                Assert.Equal("メモ", loaded.txt_Memo);
+            }
+            // 書き込み中で開けないときは読めないだけで、ファイルは消えない
+            using (new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            using (new FileStream(fpath, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+                Assert.Null(xml.Load());
+                new FormSample().fn_InfoSet_And_Load(fpath, null);
+            }
+            Assert.True(File.Exists(path) && File.Exists(fpath));
+
+            // 保存に失敗したら (文字数で切って絵文字の半分が残った名前)、呼び出し元に伝わり前の内容が残る
+            string half = "現場😀".Substring(0, 3);
+            Assert.ThrowsAny<InvalidOperationException>(() => xml.Save(new XmlSample { Name = half }));
+            Assert.Equal("テスト建設", ((XmlSample)xml.Load())?.Name);
+            form.txt_Memo = half;
+            Assert.ThrowsAny<InvalidOperationException>(() => form.Save());
+            var back = new FormSample();
+            back.fn_InfoSet_And_Load(fpath, null);
+            Assert.Equal("メモ", back.txt_Memo);
+        }
+
+        [Fact]
+        public void StringBuilderMR_FailedConstructor_ProcessGoesOn()
+        {
+            // 容量が負で作れなかったものの後始末 (ファイナライザー) でプロセスが落ちない。
+            // テストの AppDomain では Mono がファイナライザーの例外を捨てるので、別のプロセス (csharp) で作る
+            string code = "try { new VALMEVIO.class_Standard_Instance.StringBuilder_MR(-1); } catch (ArgumentOutOfRangeException) { } GC.Collect(); GC.WaitForPendingFinalizers();";
+            var psi = new System.Diagnostics.ProcessStartInfo("csharp", "-r:\"" + typeof(class_Standard_Instance).Assembly.Location + "\" -e \"" + code + "\"")
+                { UseShellExecute = false, RedirectStandardError = true };
+            using (var p = System.Diagnostics.Process.Start(psi))
+            {
+                string err = p.StandardError.ReadToEnd();
+                p.WaitForExit();
+                Assert.True(p.ExitCode == 0, err);
+            }
         }
 
         [Fact]

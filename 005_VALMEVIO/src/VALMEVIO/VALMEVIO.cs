@@ -144,11 +144,12 @@ namespace VALMEVIO
 
             /// <summary>
             /// The finalizer only clears the inner builder; the builder may already have been
-            /// finalized, and clearing frees nothing the GC would not reclaim anyway.
+            /// finalized, and clearing frees nothing the GC would not reclaim anyway. When a
+            /// constructor threw, there is no inner builder to clear.
             /// </summary>
             ~StringBuilder_MR()
             {
-                S.Clear();
+                S?.Clear();
             }
 
             public void Append(string value)
@@ -180,9 +181,8 @@ namespace VALMEVIO
 
             public void AppendLine(object value)
             {
-                // A null value throws here, while Append(object) passes null to StringBuilder,
-                // which appends nothing.
-                S.AppendLine(value.ToString());
+                // As in Append(object), a null value appends nothing before the line break.
+                S.AppendLine(value?.ToString());
             }
 
             public void AppendLine(string value, params object[] args)

@@ -125,7 +125,7 @@ namespace VALMEVIO
             Point pt_LeftTop = frm_this.Location;
             Point pt_LeftButton = new Point(frm_this.Location.X, frm_this.Location.Y + frm_this.Height);
             Point pt_RightTop = new Point(frm_this.Location.X + frm_this.Width, frm_this.Location.Y);
-            Point pt_RightButton = new Point(frm_this.Location.X + frm_this.Width, frm_this.Location.Y + frm_this.Location.Y);
+            Point pt_RightButton = new Point(frm_this.Location.X + frm_this.Width, frm_this.Location.Y + frm_this.Height);
 
             class_Monitor class_Monitor = new class_Monitor();
         }

@@ -34,11 +34,18 @@ namespace VALMEVIO
         /// <summary>
         /// The unboxing casts below require the WMI value to be boxed as exactly that type; a null
         /// result throws, and a value boxed as another numeric type throws InvalidCastException.
+        /// A WMI datetime comes as a CIM string (yyyyMMddHHmmss.ffffff and the UTC offset in
+        /// minutes, e.g. +540) and is read as local time.
         /// </summary>
         static System.UInt16 usht_Win32_ManagementClass(string str_ManagementPath, string str_PropertyName) => (System.UInt16)obj_Win32_ManagementClass(str_ManagementPath, str_PropertyName);
         static System.UInt32 uint_Win32_ManagementClass(string str_ManagementPath, string str_PropertyName) => (System.UInt32)obj_Win32_ManagementClass(str_ManagementPath, str_PropertyName);
         static System.UInt64 ulng_Win32_ManagementClass(string str_ManagementPath, string str_PropertyName) => (System.UInt64)obj_Win32_ManagementClass(str_ManagementPath, str_PropertyName);
-        static System.DateTime dtt_Win32_ManagementClass(string str_ManagementPath, string str_PropertyName) => (System.DateTime)obj_Win32_ManagementClass(str_ManagementPath, str_PropertyName);
+        static System.DateTime dtt_Win32_ManagementClass(string str_ManagementPath, string str_PropertyName)
+        {
+            string str_Cim = (string)obj_Win32_ManagementClass(str_ManagementPath, str_PropertyName);
+            return new System.DateTimeOffset(System.DateTime.ParseExact(str_Cim.Substring(0, 21), "yyyyMMddHHmmss.ffffff", System.Globalization.CultureInfo.InvariantCulture),
+                System.TimeSpan.FromMinutes(int.Parse(str_Cim.Substring(21)))).LocalDateTime;
+        }
         /// <summary>
         /// Binds to a single WMI object by key path, such as Win32_LogicalDisk="C:". Returns the
         /// string "-1" instead of null on any failure, including a null property value.
@@ -223,10 +230,10 @@ namespace VALMEVIO
         public static string p_str_Get_UserDomainName => str_GetEnvironmentVariables("USERDOMAIN");
         public static string p_str_Get_UserDomainLoginServer() => str_GetEnvironmentVariables("LOGONSERVER");
         /// <summary>
-        /// The constructor never returns null, so the first ?. has no effect; a missing FullName
-        /// value still throws on Value.ToString().
+        /// The entry is disposed after each read; a missing FullName value still throws on
+        /// Value.ToString().
         /// </summary>
-        public static string p_str_Get_UserFullName => new System.DirectoryServices.DirectoryEntry("WinNT://" + p_str_Get_UserDomainName + "/" + p_str_Get_UserName)?.Properties["FullName"]?.Value.ToString();
+        public static string p_str_Get_UserFullName { get { using (var de = new System.DirectoryServices.DirectoryEntry("WinNT://" + p_str_Get_UserDomainName + "/" + p_str_Get_UserName)) return de.Properties["FullName"]?.Value.ToString(); } }
         public static string p_str_Get_UserHomePath => str_GetEnvironmentVariables("HOMEPATH");
         public static string p_str_Get_CommandPath => str_GetEnvironmentVariables("ComSpec");
         /// <summary>

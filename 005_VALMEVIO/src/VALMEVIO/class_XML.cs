@@ -79,16 +79,18 @@ namespace VALMEVIO
                 serializer = new XmlSerializer(p_type_Main_Type, p_typeA_Sub_Type);
 
             //ファイルに保存
-            using (var fs = new FileStream(p_str_XML_Path, FileMode.Create))
+            using (var ms = new MemoryStream())
             {
-                // FileMode.Create empties the file before anything is written. If serialization
-                // fails here, the error is only logged, and the file keeps whatever part was
-                // written before the failure.
-                try { serializer.Serialize(fs, obj_Target); }
+                // The object is serialized into memory first, and the file is replaced only when
+                // that succeeded. A failure is logged and thrown on to the caller, and the file
+                // keeps what it held before.
+                try { serializer.Serialize(ms, obj_Target); }
                 catch (Exception ex)
                 {
                     class_Developer_LorviDor.Console_Write($"class_XML_IO : Save \r\n str_Path : {p_str_XML_Path}", ex);
+                    throw;
                 }
+                File.WriteAllBytes(p_str_XML_Path, ms.ToArray());
             }
         }
 
@@ -113,9 +115,10 @@ namespace VALMEVIO
             //ファイルから読込
             try
             {
-                // Any failure to open or read the file lands in the catch below. That includes a
-                // file that is half written or being replaced by another process.
-                using (var fs = new FileStream(p_str_XML_Path, FileMode.Open))
+                // The file is opened for reading only, so a read-only file or one another reader
+                // holds still opens. Any failure to open or read the file lands in the catch below.
+                // That includes a file that is half written or being replaced by another process.
+                using (var fs = new FileStream(p_str_XML_Path, FileMode.Open, FileAccess.Read))
                     return serializer.Deserialize(fs);
             }
             catch (Exception ex)
@@ -123,9 +126,11 @@ namespace VALMEVIO
                 //ファイル入れ替わりの間は、ここを通る。
                 class_Developer_LorviDor.Console_Write($"class_XML_IO : Load \r\n str_Path : {p_str_XML_Path}", ex);
                 //なぜか、ファイル破損してるばあいは、フォルダごと消す。
-                class_GalveVia_Aggregate.bol_File_And_Directory_Delete(p_str_XML_Path, false, !class_Developer_LorviDor.bol_Debug, class_Developer_LorviDor.bol_Debug);
-                // A file that could not be read is deleted through the helper, with flags that
-                // follow the debug setting. The caller gets null, the same result as when the file
+                if (ex is InvalidOperationException)
+                    class_GalveVia_Aggregate.bol_File_And_Directory_Delete(p_str_XML_Path, false, !class_Developer_LorviDor.bol_Debug, class_Developer_LorviDor.bol_Debug);
+                // Only a file whose content the serializer rejects (InvalidOperationException) is
+                // deleted through the helper, with flags that follow the debug setting; a file that
+                // could not be opened stays. The caller gets null, the same result as when the file
                 // does not exist.
                 return null;
             }
@@ -310,16 +315,20 @@ namespace VALMEVIO
                 serializer = new XmlSerializer(p_type_Main_Type, p_typeA_Sub_Type);
 
             //ファイルに保存
-            using (var fs = new FileStream(p_str_XML_Path, FileMode.Create))
+            using (var ms = new MemoryStream())
             {
+                // As in class_XML.Save, the file is replaced only after serialization succeeded; a
+                // failure is logged and thrown on to the caller.
                 try
                 {
-                    serializer.Serialize(fs, this);
+                    serializer.Serialize(ms, this);
                 }
                 catch (Exception ex)
                 {
                     class_Developer_LorviDor.Console_Write($"class_XML_IO : Save \r\n str_Path : {p_str_XML_Path}", ex);
+                    throw;
                 }
+                File.WriteAllBytes(p_str_XML_Path, ms.ToArray());
             }
         }
 
@@ -346,7 +355,7 @@ namespace VALMEVIO
             //ファイルから読込
             try
             {
-                using (var fs = new FileStream(p_str_XML_Path, FileMode.Open))
+                using (var fs = new FileStream(p_str_XML_Path, FileMode.Open, FileAccess.Read))
                 {
                     // The result is not assigned to this. Its public properties are copied onto
                     // this one by one, so properties marked XmlIgnore, such as the path, keep
@@ -366,9 +375,10 @@ namespace VALMEVIO
             catch (Exception ex)
             {
                 class_Developer_LorviDor.Console_Write($"class_XML_IO : Load \r\n str_Path : {p_str_XML_Path}", ex);
-                // As in class_XML.Load, a file that cannot be read is deleted and this object
-                // keeps its values.
-                class_GalveVia_Aggregate.bol_File_And_Directory_Delete(p_str_XML_Path, false, !class_Developer_LorviDor.bol_Debug, class_Developer_LorviDor.bol_Debug);
+                // As in class_XML.Load, only a file whose content the serializer rejects is deleted;
+                // either way this object keeps its values.
+                if (ex is InvalidOperationException)
+                    class_GalveVia_Aggregate.bol_File_And_Directory_Delete(p_str_XML_Path, false, !class_Developer_LorviDor.bol_Debug, class_Developer_LorviDor.bol_Debug);
             }
         }
 

@@ -30,12 +30,9 @@ namespace VALMEVIO.Crypt_MR
                     using (var mstr = new MemoryStream())
                     using (var cs = new CryptoStream(mstr, transform, CryptoStreamMode.Write))
                     {
-                        string str = null;
-                        using (var strW = new StreamWriter(cs))
-                        {
-                            str = class_GalveVia_Aggregate.str_byteA_Parse(byteA_CryptTarget, Encoding.UTF8);
-                            strW.Write(str);
-                        }
+                        //文字列に変換せず、バイト配列のまま暗号化する
+                        cs.Write(byteA_CryptTarget, 0, byteA_CryptTarget.Length);
+                        cs.FlushFinalBlock();
                         byteA_rtn = mstr.ToArray();
                         //あとで複合するためにIVを結合
                         byte[] byte_Temp = new byte[iv.Length + byteA_rtn.Length];
@@ -54,10 +51,10 @@ namespace VALMEVIO.Crypt_MR
                     transform = aes.CreateDecryptor(aes.Key, aes.IV);
                     using (var mstr = new MemoryStream(cipherText))
                     using (var cs = new CryptoStream(mstr, transform, CryptoStreamMode.Read))
-                    using (var strR = new StreamReader(cs))
+                    using (var mstr_Plain = new MemoryStream())
                     {
-                        string str = strR.ReadToEnd();
-                        byteA_rtn = Encoding.UTF8.GetBytes(str);
+                        cs.CopyTo(mstr_Plain);
+                        byteA_rtn = mstr_Plain.ToArray();
                     }
                 }
             }

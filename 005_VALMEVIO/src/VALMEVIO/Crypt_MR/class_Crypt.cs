@@ -92,7 +92,8 @@ namespace VALMEVIO.Crypt_MR
             get { return byteA_CryptTarget; }
             set
             {
-                this.str_CryptTarget = p_Encoding.GetString(value);
+                //暗号/複号に失敗したとき(null)は文字列もnullにする
+                this.str_CryptTarget = value == null ? null : p_Encoding.GetString(value);
                 byteA_CryptTarget = value;
             }
         }

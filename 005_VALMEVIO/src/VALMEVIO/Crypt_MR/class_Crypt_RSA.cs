@@ -70,7 +70,7 @@ namespace VALMEVIO.Crypt_MR
 
             try
             {
-                string XmlKey = p_x509.PrivateKey.ToXmlString(bol_bul_XmlKey); //複号化のときはPrivate/暗号化のときはPublic
+                string XmlKey = bol_bul_XmlKey ? p_x509.PrivateKey.ToXmlString(true) : p_x509.PublicKey.Key.ToXmlString(false); //複号化のときはPrivate/暗号化のときはPublic
                 return RSA(XmlKey);
             }
             catch (Exception e2)

@@ -294,6 +294,8 @@ namespace JalleLio.Tests
             Assert.Equal("OwnPin1234\n\nEnd.\n", Run("keyget"));
             Assert.StartsWith("Jalle#Pass9\n", Run("str_Decryption_S", class_JalleLio_DLL_Declare.str_Encryption_S("Jalle#Pass9")));
             Assert.StartsWith("Pop3#Pass\n", Run("RSMailDecryptPasswd", class_RSMail_DLL_Declare.RSMailEncryptPasswd("Pop3#Pass")));
+            const string longest = "Pop3#Pass-0123456789-0123456789-0123";   // 36 バイト: 受け取る最長
+            Assert.StartsWith(longest + "\n", Run("RSMailDecryptPasswd", class_RSMail_DLL_Declare.RSMailEncryptPasswd(longest)));
         }
 
         const string Uninstall = @"SOFTWARE\Wow6432Node\Microsoft\Windows\CurrentVersion\Uninstall\WrapperInstallTests";

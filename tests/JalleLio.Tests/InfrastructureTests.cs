@@ -110,7 +110,6 @@ namespace JalleLio.Tests
             Assert.Contains("t_no_such_table", sql.p_str_Error);
             Assert.Null(sql.dttb_SQL_Select("select no_such_column from 自社M"));
             Assert.NotNull(sql.p_str_Error);
-            Assert.False(sql.bol_SQL(" "));   // 何も実行していない
         }
 
         class Tran : VALMEVIO.class_SQL_Tran

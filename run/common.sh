@@ -20,7 +20,7 @@ exe_path() {
     SYVOTRO_M_WRAPPER)            p=004_SYVOTROMWRAPPER/src/SYVOTRO_M_WRAPPER ;;
     SYVOTRO_M_LAUNCHER)           p=003_JalleLioContract/src/SYVOTRO_M_LAUNCHER ;;
     JalleLio_CertUpdate_201801|JalleLio_CertUpdate_201801@010) p=010_JalleLioCertUpdate201801/src/JalleLio_CertUpdate_201801; set -- JalleLio_CertUpdate_201801 ;;
-    JalleLio_CertUpdate_201801@005) p=005_VALMEVIO/src/JalleLio_CertUpdate_201801; set -- JalleLio_CertUpdate_201801 ;;
+    JalleLio_CertUpdate_201801@005) p=older/JalleLio_CertUpdate_201801; set -- JalleLio_CertUpdate_201801 ;;
     EnCnt_MailCheck)              p=008_EnCntMailCheck/src ;;
     _20170807_DropCreateIndex_IX) p=001_GalveVia/src/_20170807_DropCreateIndex_IX ;;
     DropCreateIndexIx)            p=011_SendReportmail/src/DropCreateIndexIx ;;
@@ -29,7 +29,7 @@ exe_path() {
     Genecon_Setting)              p=010_JalleLioCertUpdate201801/src/Genecon_Setting ;;
     MailSendRecive_Registration)  p=007_MailSendReciveRegistration/src ;;
     MailSendRecive_Example)       p=006_MailSendRecive/example ;;
-    VALMEVIO_Example)             p=005_VALMEVIO/example ;;
+    VALMEVIO_Example)             p=src/VALMEVIO_Example ;;
     SYVOTRO_M_MAIN)               p=stubs/SYVOTRO_M_MAIN ;;
     *) echo "unknown program: $1" >&2; return 1 ;;
   esac

@@ -22,7 +22,7 @@ exe_path() {
     JalleLio_CertUpdate_201801|JalleLio_CertUpdate_201801@010) p=010_JalleLioCertUpdate201801/src/JalleLio_CertUpdate_201801; set -- JalleLio_CertUpdate_201801 ;;
     JalleLio_CertUpdate_201801@005) p=older/JalleLio_CertUpdate_201801; set -- JalleLio_CertUpdate_201801 ;;
     EnCnt_MailCheck)              p=008_EnCntMailCheck/src ;;
-    _20170807_DropCreateIndex_IX) p=001_GalveVia/src/_20170807_DropCreateIndex_IX ;;
+    _20170807_DropCreateIndex_IX) p=src/_20170807_DropCreateIndex_IX ;;
     DropCreateIndexIx)            p=011_SendReportmail/src/DropCreateIndexIx ;;
     certficate_relation_repair)   p=002_certficaterelationrepair/src ;;
     Send_Report_mail)             p=011_SendReportmail/src/Send_Report_mail ;;

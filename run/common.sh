@@ -24,7 +24,7 @@ exe_path() {
     EnCnt_MailCheck)              p=008_EnCntMailCheck/src ;;
     _20170807_DropCreateIndex_IX) p=src/_20170807_DropCreateIndex_IX ;;
     DropCreateIndexIx)            p=011_SendReportmail/src/DropCreateIndexIx ;;
-    certficate_relation_repair)   p=002_certficaterelationrepair/src ;;
+    certficate_relation_repair)   p=src/certficate_relation_repair ;;
     Send_Report_mail)             p=011_SendReportmail/src/Send_Report_mail ;;
     Genecon_Setting)              p=010_JalleLioCertUpdate201801/src/Genecon_Setting ;;
     MailSendRecive_Registration)  p=007_MailSendReciveRegistration/src ;;

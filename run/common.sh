@@ -18,7 +18,7 @@ exe_path() {
   local p
   case $1 in
     SYVOTRO_M_WRAPPER)            p=004_SYVOTROMWRAPPER/src/SYVOTRO_M_WRAPPER ;;
-    SYVOTRO_M_LAUNCHER)           p=003_JalleLioContract/src/SYVOTRO_M_LAUNCHER ;;
+    SYVOTRO_M_LAUNCHER)           p=src/SYVOTRO_M_LAUNCHER ;;
     JalleLio_CertUpdate_201801|JalleLio_CertUpdate_201801@010) p=010_JalleLioCertUpdate201801/src/JalleLio_CertUpdate_201801; set -- JalleLio_CertUpdate_201801 ;;
     JalleLio_CertUpdate_201801@005) p=older/JalleLio_CertUpdate_201801; set -- JalleLio_CertUpdate_201801 ;;
     EnCnt_MailCheck)              p=008_EnCntMailCheck/src ;;

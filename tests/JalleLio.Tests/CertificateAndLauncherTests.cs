@@ -108,7 +108,7 @@ namespace JalleLio.Tests
             int[] before = MainProcesses().Select(p => p.Id).ToArray();
             List<string> shown = OnUiThread(() =>
             {
-                Form f = New("003_JalleLioContract/src/SYVOTRO_M_LAUNCHER", "SYVOTRO_M_LAUNCHER", "SYVOTRO_M_LAUNCHER.frm_Main");
+                Form f = New("src/SYVOTRO_M_LAUNCHER", "SYVOTRO_M_LAUNCHER", "SYVOTRO_M_LAUNCHER.frm_Main");
                 f.Show();
                 Action<string, string> login = (id, password) =>
                 {

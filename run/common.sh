@@ -17,7 +17,7 @@ SQL_SA_PASSWORD='<SA_PASSWORD>'
 exe_path() {
   local p
   case $1 in
-    SYVOTRO_M_WRAPPER)            p=004_SYVOTROMWRAPPER/src/SYVOTRO_M_WRAPPER ;;
+    SYVOTRO_M_WRAPPER)            p=src/SYVOTRO_M_WRAPPER ;;
     SYVOTRO_M_LAUNCHER)           p=src/SYVOTRO_M_LAUNCHER ;;
     JalleLio_CertUpdate_201801|JalleLio_CertUpdate_201801@010) p=010_JalleLioCertUpdate201801/src/JalleLio_CertUpdate_201801; set -- JalleLio_CertUpdate_201801 ;;
     JalleLio_CertUpdate_201801@005) p=older/JalleLio_CertUpdate_201801; set -- JalleLio_CertUpdate_201801 ;;

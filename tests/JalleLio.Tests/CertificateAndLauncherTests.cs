@@ -86,7 +86,7 @@ namespace JalleLio.Tests
             string owner = null;
             OnUiThread(() =>
             {
-                using (Form f = New("004_SYVOTROMWRAPPER/src/SYVOTRO_M_WRAPPER", "SYVOTRO_M_WRAPPER", "ValdaLor.frm.frm_PrivateCertImport"))
+                using (Form f = New("src/SYVOTRO_M_WRAPPER", "SYVOTRO_M_WRAPPER", "ValdaLor.frm.frm_PrivateCertImport"))
                     owner = (string)f.GetType().GetMethod("dataChangeOwner").Invoke(null, new object[] { "CN=JalleLio Test, OU=CompanyCode-222205000004, OU=CPN-JLTEST, E=jallelio@localhost" });
             });
             Assert.Equal("222205000004 / JLTEST / jallelio@localhost", owner);
@@ -160,7 +160,7 @@ namespace JalleLio.Tests
             File.Copy(OwnP12, p12, true);
             OnUiThread(() =>
             {
-                using (Form f = New("004_SYVOTROMWRAPPER/src/SYVOTRO_M_WRAPPER", "SYVOTRO_M_WRAPPER", "ValdaLor.frm.frm_PrivateCertImport"))
+                using (Form f = New("src/SYVOTRO_M_WRAPPER", "SYVOTRO_M_WRAPPER", "ValdaLor.frm.frm_PrivateCertImport"))
                 {
                     Set(f, "byteA_p12_file", File.ReadAllBytes(OwnP12));
                     Set(f, "p_str_p12_Path", p12);

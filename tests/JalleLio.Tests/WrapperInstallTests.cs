@@ -66,7 +66,7 @@ namespace JalleLio.Tests
                 Assert.DoesNotContain("Cannot delete a subkey tree", Run("SetRegistry"));
                 Assert.Equal(install, RegValue(jl, "InstallPath"));
                 Assert.Equal("JalleLio", RegValue(jl, "ProgramFolder"));
-                Assert.Equal(AssemblyName.GetAssemblyName(TestEnv.Repo + "/004_SYVOTROMWRAPPER/src/SYVOTRO_M_WRAPPER/bin/Release/net48/SYVOTRO_M_WRAPPER.exe").Version.ToString(), RegValue(jl, "Version"));
+                Assert.Equal(AssemblyName.GetAssemblyName(TestEnv.Repo + "/src/SYVOTRO_M_WRAPPER/bin/Release/net48/SYVOTRO_M_WRAPPER.exe").Version.ToString(), RegValue(jl, "Version"));
                 Assert.Equal(Path.Combine(install, "Contract"), RegValue(contract, "InstallPathName"));
                 Assert.False(Directory.Exists(baltimore));
 

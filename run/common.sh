@@ -28,7 +28,7 @@ exe_path() {
     Send_Report_mail)             p=011_SendReportmail/src/Send_Report_mail ;;
     Genecon_Setting)              p=010_JalleLioCertUpdate201801/src/Genecon_Setting ;;
     MailSendRecive_Registration)  p=007_MailSendReciveRegistration/src ;;
-    MailSendRecive_Example)       p=006_MailSendRecive/example ;;
+    MailSendRecive_Example)       p=src/MailSendRecive_Example ;;
     VALMEVIO_Example)             p=src/VALMEVIO_Example ;;
     SYVOTRO_M_MAIN)               p=stubs/SYVOTRO_M_MAIN ;;
     *) echo "unknown program: $1" >&2; return 1 ;;

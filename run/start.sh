@@ -13,7 +13,7 @@ export ComSpec=$REPO/stubs/cmd/bin/$CONFIG/net48/cmd.exe
 if [[ $prog == MailSendRecive_Registration ]]; then
   # 007 は cmd.exe /C <実行環境のフォルダ>/RegAsm.exe "C:\JalleLio\MailSendRecive.dll" を流す: インストール先に dll と
   # その依存、PATH に cmd.exe、Mono の実行環境のフォルダ (RuntimeEnvironment.GetRuntimeDirectory()、root で書く) に RegAsm.exe
-  cp "$REPO"/006_MailSendRecive/src/bin/$CONFIG/net48/*.dll "$INSTALL/"
+  cp "$REPO"/src/MailSendRecive/bin/$CONFIG/net48/*.dll "$INSTALL/"
   mkdir -p "$RUN/bin" && install -m 755 "$REPO/stubs/cmd/bin/$CONFIG/net48/cmd.exe" "$RUN/bin/"
   install -m 755 "$REPO/stubs/RegAsm/bin/$CONFIG/net48/RegAsm.exe" "$(dirname "$(command -v mono)")/../lib/mono/4.5/"
   export PATH=$RUN/bin:$PATH

@@ -242,7 +242,7 @@ namespace JalleLio.Tests
         [Fact]
         public void MailSendRecive_ReportsConnectAndLoginErrors()
         {
-            dynamic mail = Activator.CreateInstance(Assembly.LoadFrom(Bin("006_MailSendRecive/src", "MailSendRecive.dll")).GetType("MailSendRecive.MailSendRecive"));
+            dynamic mail = Activator.CreateInstance(Assembly.LoadFrom(Bin("src/MailSendRecive", "MailSendRecive.dll")).GetType("MailSendRecive.MailSendRecive"));
             string code = "", info = "", detail = "";
 
             mail.SmtpLogin("127.0.0.1", 1, 0, "jallelio", "JalleLioPop3", "PLAIN", 0, 0, ref code, ref info);

@@ -27,7 +27,7 @@ exe_path() {
     certficate_relation_repair)   p=src/certficate_relation_repair ;;
     Send_Report_mail)             p=011_SendReportmail/src/Send_Report_mail ;;
     Genecon_Setting)              p=010_JalleLioCertUpdate201801/src/Genecon_Setting ;;
-    MailSendRecive_Registration)  p=007_MailSendReciveRegistration/src ;;
+    MailSendRecive_Registration)  p=src/MailSendRecive_Registration ;;
     MailSendRecive_Example)       p=src/MailSendRecive_Example ;;
     VALMEVIO_Example)             p=src/VALMEVIO_Example ;;
     SYVOTRO_M_MAIN)               p=stubs/SYVOTRO_M_MAIN ;;

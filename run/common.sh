@@ -21,7 +21,7 @@ exe_path() {
     SYVOTRO_M_LAUNCHER)           p=src/SYVOTRO_M_LAUNCHER ;;
     JalleLio_CertUpdate_201801|JalleLio_CertUpdate_201801@010) p=010_JalleLioCertUpdate201801/src/JalleLio_CertUpdate_201801; set -- JalleLio_CertUpdate_201801 ;;
     JalleLio_CertUpdate_201801@005) p=older/JalleLio_CertUpdate_201801; set -- JalleLio_CertUpdate_201801 ;;
-    EnCnt_MailCheck)              p=008_EnCntMailCheck/src ;;
+    EnCnt_MailCheck)              p=src/EnCnt_MailCheck ;;
     _20170807_DropCreateIndex_IX) p=src/_20170807_DropCreateIndex_IX ;;
     DropCreateIndexIx)            p=011_SendReportmail/src/DropCreateIndexIx ;;
     certficate_relation_repair)   p=src/certficate_relation_repair ;;

@@ -24,7 +24,7 @@ namespace JalleLio.Tests
         static string Ini(string name) => Path.Combine(TestEnv.Install, name);
 
         // EnCnt_MailCheck.exe をそのまま読み込む (Program は internal、常駐フォーム ResidentTest は private)
-        static readonly Type P = Assembly.LoadFrom(Bin("008_EnCntMailCheck/src", "EnCnt_MailCheck.exe")).GetType("EnCnt_MailCheck.Program");
+        static readonly Type P = Assembly.LoadFrom(Bin("src/EnCnt_MailCheck", "EnCnt_MailCheck.exe")).GetType("EnCnt_MailCheck.Program");
         static object Get(string field) => P.GetField(field).GetValue(null);
         static T Ctl<T>(Form f, string name) where T : Control => (T)f.Controls.Find(name, true)[0];
 

@@ -19,14 +19,14 @@ exe_path() {
   case $1 in
     SYVOTRO_M_WRAPPER)            p=src/SYVOTRO_M_WRAPPER ;;
     SYVOTRO_M_LAUNCHER)           p=src/SYVOTRO_M_LAUNCHER ;;
-    JalleLio_CertUpdate_201801|JalleLio_CertUpdate_201801@010) p=010_JalleLioCertUpdate201801/src/JalleLio_CertUpdate_201801; set -- JalleLio_CertUpdate_201801 ;;
+    JalleLio_CertUpdate_201801|JalleLio_CertUpdate_201801@010) p=src/JalleLio_CertUpdate_201801; set -- JalleLio_CertUpdate_201801 ;;
     JalleLio_CertUpdate_201801@005) p=older/JalleLio_CertUpdate_201801; set -- JalleLio_CertUpdate_201801 ;;
     EnCnt_MailCheck)              p=src/EnCnt_MailCheck ;;
     _20170807_DropCreateIndex_IX) p=src/_20170807_DropCreateIndex_IX ;;
     DropCreateIndexIx)            p=011_SendReportmail/src/DropCreateIndexIx ;;
     certficate_relation_repair)   p=src/certficate_relation_repair ;;
     Send_Report_mail)             p=011_SendReportmail/src/Send_Report_mail ;;
-    Genecon_Setting)              p=010_JalleLioCertUpdate201801/src/Genecon_Setting ;;
+    Genecon_Setting)              p=src/Genecon_Setting ;;
     MailSendRecive_Registration)  p=src/MailSendRecive_Registration ;;
     MailSendRecive_Example)       p=src/MailSendRecive_Example ;;
     VALMEVIO_Example)             p=src/VALMEVIO_Example ;;

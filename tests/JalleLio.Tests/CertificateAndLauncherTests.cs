@@ -43,7 +43,7 @@ namespace JalleLio.Tests
         [Fact]
         public void SetP7_ImportsPartnerCertificate_UnderCompanyName()
         {
-            string p7b = Path.Combine(TestEnv.Repo, "010_JalleLioCertUpdate201801", "src", "JalleLio_CertUpdate_201801", "Resources", "_117330000000_FUJITSUMARKETING.p7b");
+            string p7b = Path.Combine(TestEnv.Repo, "src", "JalleLio_CertUpdate_201801", "Resources", "_117330000000_FUJITSUMARKETING.p7b");
             Assert.Contains("RSMailImportPKCS7/Result:\n", Wrapper("set_p7", p7b, "テスト取引先"));
             Assert.Contains("Result:" + PartnerSerial + "\n", Wrapper("GetKeySerialNumber", "テスト取引先"));
             Assert.True(File.Exists(Path.Combine(TestEnv.Install, "KEYMANAGE", PartnerSerial + ".der")));

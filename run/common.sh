@@ -23,9 +23,9 @@ exe_path() {
     JalleLio_CertUpdate_201801@005) p=older/JalleLio_CertUpdate_201801; set -- JalleLio_CertUpdate_201801 ;;
     EnCnt_MailCheck)              p=src/EnCnt_MailCheck ;;
     _20170807_DropCreateIndex_IX) p=src/_20170807_DropCreateIndex_IX ;;
-    DropCreateIndexIx)            p=011_SendReportmail/src/DropCreateIndexIx ;;
+    DropCreateIndexIx)            p=src/DropCreateIndexIx ;;
     certficate_relation_repair)   p=src/certficate_relation_repair ;;
-    Send_Report_mail)             p=011_SendReportmail/src/Send_Report_mail ;;
+    Send_Report_mail)             p=src/Send_Report_mail ;;
     Genecon_Setting)              p=src/Genecon_Setting ;;
     MailSendRecive_Registration)  p=src/MailSendRecive_Registration ;;
     MailSendRecive_Example)       p=src/MailSendRecive_Example ;;

@@ -93,7 +93,7 @@ namespace JalleLio.Tests
 
             Start("DropCreateIndexIx");
             string config = Path.GetFileName(Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\')));
-            string log = File.ReadAllText(Path.Combine(TestEnv.Repo, "011_SendReportmail/src/DropCreateIndexIx/bin", config, "net48/20170807_DropCreateIndex_IX.log"));
+            string log = File.ReadAllText(Path.Combine(TestEnv.Repo, "src/DropCreateIndexIx/bin", config, "net48/20170807_DropCreateIndex_IX.log"));
 
             Assert.Contains(IX + " 削除結果:True", log);
             Assert.Contains(IXB + " 削除結果:False", log);

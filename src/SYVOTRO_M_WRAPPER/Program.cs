@@ -48,9 +48,9 @@ namespace SYVOTRO_M_WRAPPER {
                         ValdaLor.class_Share.fn_Cert_Azure_To_Local();
                         break;
                     case "keyget":
-                        string[] sAge = class_Share.strA_GetPrivateKeyPassword();
-                        if (sAge != null) {
-                            foreach (string S in sAge) Console.WriteLine(S);
+                        string[] strA_PrivateKeyPassword = class_Share.strA_GetPrivateKeyPassword();
+                        if (strA_PrivateKeyPassword != null) {
+                            foreach (string S in strA_PrivateKeyPassword) Console.WriteLine(S);
                         }
                         break;
                     case "GetKeySerialNumber":

@@ -149,7 +149,7 @@ namespace JalleLio.Tests
         }
 
         /// <summary>
-        /// インポート画面の取込み処理 fb を、インポート開始ボタンが用意するもの (選んだ p12 の内容と作業用の写し、PIN、結果表) で動かす
+        /// インポート画面の取込み処理 fn_Import_DoWork を、インポート開始ボタンが用意するもの (選んだ p12 の内容と作業用の写し、PIN、結果表) で動かす
         /// </summary>
         static (DataTable result, int problems) ImportWorker(string pin)
         {
@@ -166,7 +166,7 @@ namespace JalleLio.Tests
                     Set(f, "p_str_p12_Path", p12);
                     Set(f, "str_PIN", pin);
                     Set(f, "dttb_Result", result);
-                    Call(f, "fb", null, null);
+                    Call(f, "fn_Import_DoWork", null, null);
                     problems = (int)Get(f, "p_int_ProbremCount");
                 }
             });

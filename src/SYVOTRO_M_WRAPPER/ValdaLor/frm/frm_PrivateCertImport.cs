@@ -19,7 +19,7 @@ namespace ValdaLor.frm
     {
         private class_From_Control_DefaultSettings_instance.Control_Resize_SizeLocation_Change fcDi_crsc;
 
-        int i { get; set; }
+        int p_int_DotCount { get; set; }
 
         bool p_bol_Manual { get; set; }
         string p_str_p12_Path { get; set; }
@@ -53,7 +53,7 @@ namespace ValdaLor.frm
 
             fn_SetText_Cert_ValidTo();
 
-            i = 0;
+            p_int_DotCount = 0;
             p_bol_Mask = true;
 
             timer_CD_Check.Start();
@@ -134,14 +134,14 @@ namespace ValdaLor.frm
             }
             // This runs only when no file was found on this tick. It cycles the dots 0 to 3, one
             // step per timer tick.
-            switch (i) {
+            switch (p_int_DotCount) {
                 case 0: txt_newCert_p12_Path.Text = "(読み込み中   )セットされていません。"; break;
                 case 1: txt_newCert_p12_Path.Text = "(読み込み中.  )セットされていません。"; break;
                 case 2: txt_newCert_p12_Path.Text = "(読み込み中.. )セットされていません。"; break;
                 case 3: txt_newCert_p12_Path.Text = "(読み込み中...)セットされていません。"; break;
             }
-            i++;
-            if (i == 4) i = 0;
+            p_int_DotCount++;
+            if (p_int_DotCount == 4) p_int_DotCount = 0;
         }
 
         private void btn_OpenDialog_Click(object sender, EventArgs e)
@@ -233,7 +233,7 @@ namespace ValdaLor.frm
             dttb_Result.Columns.Add("実行結果", typeof(string));
             dttb_Result.Columns.Add("備考", typeof(string));
 
-            VALMEVIO.class_GalveVia_Aggregate.bgw_Run(fb,
+            VALMEVIO.class_GalveVia_Aggregate.bgw_Run(fn_Import_DoWork,
                 (ss, ee) =>
                 {
                     // A zero problem count reports full success. Otherwise it shows the count of
@@ -277,14 +277,14 @@ namespace ValdaLor.frm
                     fn_Initialize_fcDi_crsc();
 
                     // The window is resized to 650x700 after a 500 ms delay.
-                    VALMEVIO.class_GalveVia_Aggregate.bgw_Run((sss, eee) => { Thread.Sleep(500); }, fc, true);
+                    VALMEVIO.class_GalveVia_Aggregate.bgw_Run((sss, eee) => { Thread.Sleep(500); }, fn_Resize_RunWorkerCompleted, true);
                 }, true);
         }
 
         /// <summary>
         /// インポート本体(バックグラウンド)：class_Share.bol_Set_p12 の結果を段階ごとに dttb_Result へ入れる
         /// </summary>
-        void fb(object ss, DoWorkEventArgs ee)
+        void fn_Import_DoWork(object ss, DoWorkEventArgs ee)
         {
             class_Share.e_Set_p12_Result r;
             string str_Note = "";
@@ -313,7 +313,7 @@ namespace ValdaLor.frm
             }
         }
 
-        void fc(object sss, RunWorkerCompletedEventArgs eee)
+        void fn_Resize_RunWorkerCompleted(object sss, RunWorkerCompletedEventArgs eee)
         {
             this.Size = new Size(650, 700);
         }

@@ -77,7 +77,6 @@ namespace MailSendRecive
                 DebugLog("SmtpLogin", "Start", "");
                 DebugLog("SmtpLogin", "Server", strServer);
                 DebugLog("SmtpLogin", "PortNo", Conversions.ToString(strPort));
-                strPort = Conversions.ToInteger(Conversions.ToString(strPort));
                 DebugLog("SmtpLogin", "User", strUser);
                 DebugLog("SmtpLogin", "Pwd", "********");
                 DebugLog("SmtpLogin", "AuthType", strAuthType);
@@ -106,12 +105,12 @@ namespace MailSendRecive
                         MailKitClientSmtp.ServerCertificateValidationCallback = OnRemoteCertificateValidationCallback;
                     }
 
-                    if (strSSLFlg == Conversions.ToDouble("1"))
+                    if (strSSLFlg == 1)
                     {
                         DebugLog("SmtpLogin", "プロトコル", "SMTPS");
                         MailKitClientSmtp.Connect(strServer, strPort, SecureSocketOptions.SslOnConnect, cancellationToken);
                     }
-                    else if (strSSLFlg == Conversions.ToDouble("2"))
+                    else if (strSSLFlg == 2)
                     {
                         DebugLog("SmtpLogin", "プロトコル", "STARTTLS");
                         MailKitClientSmtp.Connect(strServer, strPort, SecureSocketOptions.StartTls, cancellationToken);
@@ -286,7 +285,6 @@ namespace MailSendRecive
                 DebugLog("PopLogin", "Start", "");
                 DebugLog("PopLogin", "Server", strServer);
                 DebugLog("PopLogin", "PortNo", Conversions.ToString(strPort));
-                strPort = Conversions.ToInteger(Conversions.ToString(strPort));
                 DebugLog("PopLogin", "User", strUser);
                 DebugLog("PopLogin", "Pwd", "********");
 
@@ -315,7 +313,7 @@ namespace MailSendRecive
                         MailKitClientPop.ServerCertificateValidationCallback = OnRemoteCertificateValidationCallback;
                     }
 
-                    if (strSSLFlg == Conversions.ToDouble("1"))
+                    if (strSSLFlg == 1)
                     {
                         DebugLog("PopLogin", "プロトコル", "POPS");
                         MailKitClientPop.Connect(strServer, strPort, SecureSocketOptions.SslOnConnect, cancellationToken);
@@ -380,7 +378,6 @@ namespace MailSendRecive
                 mailCount = MailKitClientPop.Count;
 
                 DebugLog("RecvCount", "受信対象メール件数", Conversions.ToString(mailCount));
-                mailCount = Conversions.ToInteger(Conversions.ToString(mailCount));
             }
             catch (Exception ex)
             {
@@ -438,7 +435,6 @@ namespace MailSendRecive
                 mailSize = Encoding.GetEncoding(cst).GetByteCount(gMailBoby);
 
                 DebugLog("RecvMailBuffer", "MAILSIZE", Conversions.ToString(mailSize));
-                mailSize = Conversions.ToLong(Conversions.ToString(mailSize));
             }
             catch (Exception ex)
             {

@@ -4,7 +4,6 @@ using MailKit;
 using MailKit.Security;
 using MimeKit;
 using System;
-using System.Threading;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using System.Text;
@@ -57,8 +56,6 @@ namespace MailSendRecive
 
         public void SmtpLogin(string strServer, int strPort, int strSSLFlg, string strUser, string strPwd, string strAuthType, int nSSLCheckFlag, int nDebugFlag, ref string strErrCode, ref string strErrInfo)
         {
-            CancellationToken cancellationToken = default(CancellationToken);
-
             try
             {
 
@@ -108,17 +105,17 @@ namespace MailSendRecive
                     if (strSSLFlg == 1)
                     {
                         DebugLog("SmtpLogin", "プロトコル", "SMTPS");
-                        MailKitClientSmtp.Connect(strServer, strPort, SecureSocketOptions.SslOnConnect, cancellationToken);
+                        MailKitClientSmtp.Connect(strServer, strPort, SecureSocketOptions.SslOnConnect);
                     }
                     else if (strSSLFlg == 2)
                     {
                         DebugLog("SmtpLogin", "プロトコル", "STARTTLS");
-                        MailKitClientSmtp.Connect(strServer, strPort, SecureSocketOptions.StartTls, cancellationToken);
+                        MailKitClientSmtp.Connect(strServer, strPort, SecureSocketOptions.StartTls);
                     }
                     else
                     {
                         DebugLog("SmtpLogin", "プロトコル", "SMTP");
-                        MailKitClientSmtp.Connect(strServer, strPort, SecureSocketOptions.None, cancellationToken);
+                        MailKitClientSmtp.Connect(strServer, strPort, SecureSocketOptions.None);
                     }
                 }
                 catch (Exception ex)
@@ -139,16 +136,16 @@ namespace MailSendRecive
                         if (strAuthType == "PLAIN")
                         {
                             DebugLog("SmtpLogin", "送信サーバ認証開始", "PLAIN認証指定");
-                            MailKitClientSmtp.Authenticate(new SaslMechanismPlain(strUser, strPwd), cancellationToken);
+                            MailKitClientSmtp.Authenticate(new SaslMechanismPlain(strUser, strPwd));
                         }
                         else if (strAuthType == "CRAM-MD5")
                         {
                             DebugLog("SmtpLogin", "送信サーバ認証開始", "CRAM-MD5認証指定");
-                            MailKitClientSmtp.Authenticate(new SaslMechanismCramMd5(strUser, strPwd), cancellationToken);
+                            MailKitClientSmtp.Authenticate(new SaslMechanismCramMd5(strUser, strPwd));
                         }
                         else
                         {
-                            MailKitClientSmtp.Authenticate(strUser, strPwd, cancellationToken);
+                            MailKitClientSmtp.Authenticate(strUser, strPwd);
                         }
 
                     }
@@ -229,7 +226,6 @@ namespace MailSendRecive
 
         public void SmtpLogout(ref string strErrCode, ref string strErrInfo)
         {
-            CancellationToken cancellationToken = default(CancellationToken);
             try
             {
                 strErrCode = "0";
@@ -238,7 +234,7 @@ namespace MailSendRecive
                 DebugLog("SmtpLogout", "Start", "");
 
                 SetErrorInfo(string.Empty, string.Empty, string.Empty);
-                MailKitClientSmtp.Disconnect(true, cancellationToken);
+                MailKitClientSmtp.Disconnect(true);
                 return;
             }
             catch (Exception ex)
@@ -266,7 +262,6 @@ namespace MailSendRecive
 
         public void PopLogin(string strMail, string strServer, int strPort, int strSSLFlg, string strUser, string strPwd, int nSSLCheckFlag, int nApopFlag, int nDebugFlag, ref string strErrCode, ref string strErrInfo)
         {
-            CancellationToken cancellationToken = default(CancellationToken);
             try
             {
 
@@ -316,13 +311,13 @@ namespace MailSendRecive
                     if (strSSLFlg == 1)
                     {
                         DebugLog("PopLogin", "プロトコル", "POPS");
-                        MailKitClientPop.Connect(strServer, strPort, SecureSocketOptions.SslOnConnect, cancellationToken);
+                        MailKitClientPop.Connect(strServer, strPort, SecureSocketOptions.SslOnConnect);
 
                     }
                     else
                     {
                         DebugLog("PopLogin", "プロトコル", "POP");
-                        MailKitClientPop.Connect(strServer, strPort, SecureSocketOptions.None, cancellationToken);
+                        MailKitClientPop.Connect(strServer, strPort, SecureSocketOptions.None);
                         if (nApopFlag == 0)
                         {
                             DebugLog("PopLogin", "APOPを無効化", "");
@@ -343,7 +338,7 @@ namespace MailSendRecive
                 try
                 {
                     DebugLog("PopLogin", "受信サーバ認証開始", "");
-                    MailKitClientPop.Authenticate(strUser, strPwd, cancellationToken);
+                    MailKitClientPop.Authenticate(strUser, strPwd);
                     return;
                 }
                 catch (Exception ex)
@@ -391,7 +386,6 @@ namespace MailSendRecive
 
         public void RecvMail(int index, ref string strSubject, ref string strBody, ref string strErrCode, ref string strErrInfo)
         {
-            CancellationToken cancellationToken = default(CancellationToken);
             try
             {
                 strErrCode = "0";
@@ -401,7 +395,7 @@ namespace MailSendRecive
 
                 SetErrorInfo(string.Empty, string.Empty, string.Empty);
 
-                var message = MailKitClientPop.GetMessage(index - 1, cancellationToken);
+                var message = MailKitClientPop.GetMessage(index - 1);
                 strSubject = message.Subject;
                 strBody = message.TextBody;
             }
@@ -417,7 +411,6 @@ namespace MailSendRecive
 
         public void RecvMailBuffer(int index, ref long mailSize, ref string strErrCode, ref string strErrInfo)
         {
-            CancellationToken cancellationToken = default(CancellationToken);
             try
             {
                 strErrCode = "0";
@@ -429,7 +422,7 @@ namespace MailSendRecive
 
                 SetErrorInfo(string.Empty, string.Empty, string.Empty);
 
-                var message = MailKitClientPop.GetMessage(index - 1, cancellationToken);
+                var message = MailKitClientPop.GetMessage(index - 1);
 
                 gMailBoby = message.ToString().Trim().Trim(new char[] { '.', ' ', '\r', '\r', '\n' });
                 mailSize = Encoding.GetEncoding(cst).GetByteCount(gMailBoby);
@@ -453,7 +446,6 @@ namespace MailSendRecive
 
         public void DelMail(int index, ref string strErrCode, ref string strErrInfo)
         {
-            CancellationToken cancellationToken = default(CancellationToken);
             try
             {
                 strErrCode = "0";
@@ -463,7 +455,7 @@ namespace MailSendRecive
 
                 SetErrorInfo(string.Empty, string.Empty, string.Empty);
 
-                MailKitClientPop.DeleteMessage(index - 1, cancellationToken);
+                MailKitClientPop.DeleteMessage(index - 1);
             }
             catch (Exception ex)
             {
@@ -477,7 +469,6 @@ namespace MailSendRecive
 
         public void PopLogOut(ref string strErrCode, ref string strErrInfo)
         {
-            CancellationToken cancellationToken = default(CancellationToken);
             try
             {
                 strErrCode = "0";
@@ -486,7 +477,7 @@ namespace MailSendRecive
                 DebugLog("PopLogOut", "Start", "");
 
                 SetErrorInfo(string.Empty, string.Empty, string.Empty);
-                MailKitClientPop.Disconnect(true, cancellationToken);
+                MailKitClientPop.Disconnect(true);
                 return;
             }
             catch (Exception ex)

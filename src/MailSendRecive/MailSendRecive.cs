@@ -17,14 +17,14 @@ namespace MailSendRecive
 
     public class MailSendRecive
     {
-        private const string cst = "ISO-2022-JP";
+        private const string MailCharset = "ISO-2022-JP";
         private SmtpClient MailKitClientSmtp;
         private Pop3Client MailKitClientPop;
         private string errCode;
         private string errInfo;
         private string errDetail;
 
-        string gMailBoby;
+        string gMailContents;
 
         bool gDebug;
         string gDebugLogFile;
@@ -35,7 +35,7 @@ namespace MailSendRecive
             errCode = string.Empty;
             errInfo = string.Empty;
             errDetail = string.Empty;
-            gMailBoby = string.Empty;
+            gMailContents = string.Empty;
 
             gDebug = false;
             gDebugLogFile = "MailSendReceive_" + Strings.Format(DateAndTime.Now, "yyyyMMdd");
@@ -185,7 +185,7 @@ namespace MailSendRecive
                 SetErrorInfo(string.Empty, string.Empty, string.Empty);
 
                 MimeMessage message = new MimeMessage();
-                var enc = Encoding.GetEncoding(cst);
+                var enc = Encoding.GetEncoding(MailCharset);
                 string[] sp_Addr = strToAddress.Split(new char[] { ';', ':', ',' });
                 foreach (var MailAddress in sp_Addr)
                 {
@@ -199,7 +199,7 @@ namespace MailSendRecive
                 message.Headers.Replace(HeaderId.Subject, enc, strSubject);
 
                 var body = new TextPart(MimeKit.Text.TextFormat.Plain);
-                body.SetText(cst, strBody);
+                body.SetText(MailCharset, strBody);
 
                 if (nNoticeFlag == 0)
                 {
@@ -416,7 +416,7 @@ namespace MailSendRecive
                 strErrCode = "0";
                 strErrInfo = string.Empty;
 
-                gMailBoby = string.Empty;
+                gMailContents = string.Empty;
 
                 DebugLog("RecvMailBuffer", "Start", "");
 
@@ -424,8 +424,8 @@ namespace MailSendRecive
 
                 var message = MailKitClientPop.GetMessage(index - 1);
 
-                gMailBoby = message.ToString().Trim().Trim(new char[] { '.', ' ', '\r', '\r', '\n' });
-                mailSize = Encoding.GetEncoding(cst).GetByteCount(gMailBoby);
+                gMailContents = message.ToString().Trim().Trim(new char[] { '.', ' ', '\r', '\r', '\n' });
+                mailSize = Encoding.GetEncoding(MailCharset).GetByteCount(gMailContents);
 
                 DebugLog("RecvMailBuffer", "MAILSIZE", Conversions.ToString(mailSize));
             }
@@ -441,7 +441,7 @@ namespace MailSendRecive
 
         public void GetMailContents(ref string strMailContents)
         {
-            strMailContents = gMailBoby;
+            strMailContents = gMailContents;
         }
 
         public void DelMail(int index, ref string strErrCode, ref string strErrInfo)

@@ -4,7 +4,6 @@ using MailKit;
 using MailKit.Security;
 using MimeKit;
 using System;
-using System.Threading;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using System.Text;
@@ -18,14 +17,14 @@ namespace MailSendRecive
 
     public class MailSendRecive
     {
-        private const string cst = "ISO-2022-JP";
+        private const string MailCharset = "ISO-2022-JP";
         private SmtpClient MailKitClientSmtp;
         private Pop3Client MailKitClientPop;
         private string errCode;
         private string errInfo;
         private string errDetail;
 
-        string gMailBoby;
+        string gMailContents;
 
         bool gDebug;
         string gDebugLogFile;
@@ -36,7 +35,7 @@ namespace MailSendRecive
             errCode = string.Empty;
             errInfo = string.Empty;
             errDetail = string.Empty;
-            gMailBoby = string.Empty;
+            gMailContents = string.Empty;
 
             gDebug = false;
             gDebugLogFile = "MailSendReceive_" + Strings.Format(DateAndTime.Now, "yyyyMMdd");
@@ -57,8 +56,6 @@ namespace MailSendRecive
 
         public void SmtpLogin(string strServer, int strPort, int strSSLFlg, string strUser, string strPwd, string strAuthType, int nSSLCheckFlag, int nDebugFlag, ref string strErrCode, ref string strErrInfo)
         {
-            CancellationToken cancellationToken = default(CancellationToken);
-
             try
             {
 
@@ -77,7 +74,6 @@ namespace MailSendRecive
                 DebugLog("SmtpLogin", "Start", "");
                 DebugLog("SmtpLogin", "Server", strServer);
                 DebugLog("SmtpLogin", "PortNo", Conversions.ToString(strPort));
-                strPort = Conversions.ToInteger(Conversions.ToString(strPort));
                 DebugLog("SmtpLogin", "User", strUser);
                 DebugLog("SmtpLogin", "Pwd", "********");
                 DebugLog("SmtpLogin", "AuthType", strAuthType);
@@ -106,20 +102,20 @@ namespace MailSendRecive
                         MailKitClientSmtp.ServerCertificateValidationCallback = OnRemoteCertificateValidationCallback;
                     }
 
-                    if (strSSLFlg == Conversions.ToDouble("1"))
+                    if (strSSLFlg == 1)
                     {
                         DebugLog("SmtpLogin", "プロトコル", "SMTPS");
-                        MailKitClientSmtp.Connect(strServer, strPort, SecureSocketOptions.SslOnConnect, cancellationToken);
+                        MailKitClientSmtp.Connect(strServer, strPort, SecureSocketOptions.SslOnConnect);
                     }
-                    else if (strSSLFlg == Conversions.ToDouble("2"))
+                    else if (strSSLFlg == 2)
                     {
                         DebugLog("SmtpLogin", "プロトコル", "STARTTLS");
-                        MailKitClientSmtp.Connect(strServer, strPort, SecureSocketOptions.StartTls, cancellationToken);
+                        MailKitClientSmtp.Connect(strServer, strPort, SecureSocketOptions.StartTls);
                     }
                     else
                     {
                         DebugLog("SmtpLogin", "プロトコル", "SMTP");
-                        MailKitClientSmtp.Connect(strServer, strPort, SecureSocketOptions.None, cancellationToken);
+                        MailKitClientSmtp.Connect(strServer, strPort, SecureSocketOptions.None);
                     }
                 }
                 catch (Exception ex)
@@ -140,16 +136,16 @@ namespace MailSendRecive
                         if (strAuthType == "PLAIN")
                         {
                             DebugLog("SmtpLogin", "送信サーバ認証開始", "PLAIN認証指定");
-                            MailKitClientSmtp.Authenticate(new SaslMechanismPlain(strUser, strPwd), cancellationToken);
+                            MailKitClientSmtp.Authenticate(new SaslMechanismPlain(strUser, strPwd));
                         }
                         else if (strAuthType == "CRAM-MD5")
                         {
                             DebugLog("SmtpLogin", "送信サーバ認証開始", "CRAM-MD5認証指定");
-                            MailKitClientSmtp.Authenticate(new SaslMechanismCramMd5(strUser, strPwd), cancellationToken);
+                            MailKitClientSmtp.Authenticate(new SaslMechanismCramMd5(strUser, strPwd));
                         }
                         else
                         {
-                            MailKitClientSmtp.Authenticate(strUser, strPwd, cancellationToken);
+                            MailKitClientSmtp.Authenticate(strUser, strPwd);
                         }
 
                     }
@@ -189,7 +185,7 @@ namespace MailSendRecive
                 SetErrorInfo(string.Empty, string.Empty, string.Empty);
 
                 MimeMessage message = new MimeMessage();
-                var enc = Encoding.GetEncoding(cst);
+                var enc = Encoding.GetEncoding(MailCharset);
                 string[] sp_Addr = strToAddress.Split(new char[] { ';', ':', ',' });
                 foreach (var MailAddress in sp_Addr)
                 {
@@ -203,7 +199,7 @@ namespace MailSendRecive
                 message.Headers.Replace(HeaderId.Subject, enc, strSubject);
 
                 var body = new TextPart(MimeKit.Text.TextFormat.Plain);
-                body.SetText(cst, strBody);
+                body.SetText(MailCharset, strBody);
 
                 if (nNoticeFlag == 0)
                 {
@@ -230,7 +226,6 @@ namespace MailSendRecive
 
         public void SmtpLogout(ref string strErrCode, ref string strErrInfo)
         {
-            CancellationToken cancellationToken = default(CancellationToken);
             try
             {
                 strErrCode = "0";
@@ -239,7 +234,7 @@ namespace MailSendRecive
                 DebugLog("SmtpLogout", "Start", "");
 
                 SetErrorInfo(string.Empty, string.Empty, string.Empty);
-                MailKitClientSmtp.Disconnect(true, cancellationToken);
+                MailKitClientSmtp.Disconnect(true);
                 return;
             }
             catch (Exception ex)
@@ -267,7 +262,6 @@ namespace MailSendRecive
 
         public void PopLogin(string strMail, string strServer, int strPort, int strSSLFlg, string strUser, string strPwd, int nSSLCheckFlag, int nApopFlag, int nDebugFlag, ref string strErrCode, ref string strErrInfo)
         {
-            CancellationToken cancellationToken = default(CancellationToken);
             try
             {
 
@@ -286,7 +280,6 @@ namespace MailSendRecive
                 DebugLog("PopLogin", "Start", "");
                 DebugLog("PopLogin", "Server", strServer);
                 DebugLog("PopLogin", "PortNo", Conversions.ToString(strPort));
-                strPort = Conversions.ToInteger(Conversions.ToString(strPort));
                 DebugLog("PopLogin", "User", strUser);
                 DebugLog("PopLogin", "Pwd", "********");
 
@@ -315,16 +308,16 @@ namespace MailSendRecive
                         MailKitClientPop.ServerCertificateValidationCallback = OnRemoteCertificateValidationCallback;
                     }
 
-                    if (strSSLFlg == Conversions.ToDouble("1"))
+                    if (strSSLFlg == 1)
                     {
                         DebugLog("PopLogin", "プロトコル", "POPS");
-                        MailKitClientPop.Connect(strServer, strPort, SecureSocketOptions.SslOnConnect, cancellationToken);
+                        MailKitClientPop.Connect(strServer, strPort, SecureSocketOptions.SslOnConnect);
 
                     }
                     else
                     {
                         DebugLog("PopLogin", "プロトコル", "POP");
-                        MailKitClientPop.Connect(strServer, strPort, SecureSocketOptions.None, cancellationToken);
+                        MailKitClientPop.Connect(strServer, strPort, SecureSocketOptions.None);
                         if (nApopFlag == 0)
                         {
                             DebugLog("PopLogin", "APOPを無効化", "");
@@ -345,7 +338,7 @@ namespace MailSendRecive
                 try
                 {
                     DebugLog("PopLogin", "受信サーバ認証開始", "");
-                    MailKitClientPop.Authenticate(strUser, strPwd, cancellationToken);
+                    MailKitClientPop.Authenticate(strUser, strPwd);
                     return;
                 }
                 catch (Exception ex)
@@ -380,7 +373,6 @@ namespace MailSendRecive
                 mailCount = MailKitClientPop.Count;
 
                 DebugLog("RecvCount", "受信対象メール件数", Conversions.ToString(mailCount));
-                mailCount = Conversions.ToInteger(Conversions.ToString(mailCount));
             }
             catch (Exception ex)
             {
@@ -394,7 +386,6 @@ namespace MailSendRecive
 
         public void RecvMail(int index, ref string strSubject, ref string strBody, ref string strErrCode, ref string strErrInfo)
         {
-            CancellationToken cancellationToken = default(CancellationToken);
             try
             {
                 strErrCode = "0";
@@ -404,7 +395,7 @@ namespace MailSendRecive
 
                 SetErrorInfo(string.Empty, string.Empty, string.Empty);
 
-                var message = MailKitClientPop.GetMessage(index - 1, cancellationToken);
+                var message = MailKitClientPop.GetMessage(index - 1);
                 strSubject = message.Subject;
                 strBody = message.TextBody;
             }
@@ -420,25 +411,23 @@ namespace MailSendRecive
 
         public void RecvMailBuffer(int index, ref long mailSize, ref string strErrCode, ref string strErrInfo)
         {
-            CancellationToken cancellationToken = default(CancellationToken);
             try
             {
                 strErrCode = "0";
                 strErrInfo = string.Empty;
 
-                gMailBoby = string.Empty;
+                gMailContents = string.Empty;
 
                 DebugLog("RecvMailBuffer", "Start", "");
 
                 SetErrorInfo(string.Empty, string.Empty, string.Empty);
 
-                var message = MailKitClientPop.GetMessage(index - 1, cancellationToken);
+                var message = MailKitClientPop.GetMessage(index - 1);
 
-                gMailBoby = message.ToString().Trim().Trim(new char[] { '.', ' ', '\r', '\r', '\n' });
-                mailSize = Encoding.GetEncoding(cst).GetByteCount(gMailBoby);
+                gMailContents = message.ToString().Trim().Trim(new char[] { '.', ' ', '\r', '\r', '\n' });
+                mailSize = Encoding.GetEncoding(MailCharset).GetByteCount(gMailContents);
 
                 DebugLog("RecvMailBuffer", "MAILSIZE", Conversions.ToString(mailSize));
-                mailSize = Conversions.ToLong(Conversions.ToString(mailSize));
             }
             catch (Exception ex)
             {
@@ -452,12 +441,11 @@ namespace MailSendRecive
 
         public void GetMailContents(ref string strMailContents)
         {
-            strMailContents = gMailBoby;
+            strMailContents = gMailContents;
         }
 
         public void DelMail(int index, ref string strErrCode, ref string strErrInfo)
         {
-            CancellationToken cancellationToken = default(CancellationToken);
             try
             {
                 strErrCode = "0";
@@ -467,7 +455,7 @@ namespace MailSendRecive
 
                 SetErrorInfo(string.Empty, string.Empty, string.Empty);
 
-                MailKitClientPop.DeleteMessage(index - 1, cancellationToken);
+                MailKitClientPop.DeleteMessage(index - 1);
             }
             catch (Exception ex)
             {
@@ -481,7 +469,6 @@ namespace MailSendRecive
 
         public void PopLogOut(ref string strErrCode, ref string strErrInfo)
         {
-            CancellationToken cancellationToken = default(CancellationToken);
             try
             {
                 strErrCode = "0";
@@ -490,7 +477,7 @@ namespace MailSendRecive
                 DebugLog("PopLogOut", "Start", "");
 
                 SetErrorInfo(string.Empty, string.Empty, string.Empty);
-                MailKitClientPop.Disconnect(true, cancellationToken);
+                MailKitClientPop.Disconnect(true);
                 return;
             }
             catch (Exception ex)

@@ -227,7 +227,7 @@ namespace ValdaLor
                 this._SqlCommand.Parameters.Clear();
             }
 
-            DataTable dttb_ValuePath = cls_dttb_Result.Copy();
+            DataTable dttb_result = cls_dttb_Result.Copy();
 
             //クエリ構築
             p_str_SQL = "insert into t_db_log";
@@ -246,24 +246,24 @@ namespace ValdaLor
             // "column_name"の最大桁数を求める
             i_ColumnNames_Max = 0;
 
-            foreach (DataColumn dc in dttb_ValuePath.Columns)
+            foreach (DataColumn dc in dttb_result.Columns)
             {
                 if (i_ColumnNames_Max < dc.ColumnName.Length) i_ColumnNames_Max = dc.ColumnName.Length;
             }
 
             class_ArgsCheck args = new class_ArgsCheck("Insert_Update_from");
 
-            if (args.bol_DataTable_check(dttb_ValuePath))
+            if (args.bol_DataTable_check(dttb_result))
             {
                 if (str_where == null)
                 {
                     string str_Info = "Insert To " + str_TableName + " [T_値履歴]" + "\r\n\r\n";
                     
                     // 編集ログ
-                    for (int row = 0; row < dttb_ValuePath.Columns.Count; row++)
+                    for (int col = 0; col < dttb_result.Columns.Count; col++)
                     {
                         string str_name = "";
-                        string str_column_name = dttb_ValuePath.Columns[row].ColumnName;
+                        string str_column_name = dttb_result.Columns[col].ColumnName;
                         string str_PK = null;
                         
                         // PK列がどうかを調べる
@@ -284,19 +284,19 @@ namespace ValdaLor
                         //@***_value
                         if (str_PK != null)
                         {
-                            this.Insert_Update("pk_value", dttb_ValuePath.Rows[0][row], SqlDbType.NVarChar);
+                            this.Insert_Update("pk_value", dttb_result.Rows[0][col], SqlDbType.NVarChar);
                             str_TableName = "t_db_pk_log";
                         }
                         else
                         {
-                            if (dttb_ValuePath.Columns[row].DataType.Name == "Byte[]")
+                            if (dttb_result.Columns[col].DataType.Name == "Byte[]")
                             {
-                                this.Insert_Update("image_value", dttb_ValuePath.Rows[0][row], SqlDbType.Image);
+                                this.Insert_Update("image_value", dttb_result.Rows[0][col], SqlDbType.Image);
                                 str_TableName = "t_db_image_log";
                             }
                             else
                             {
-                                this.Insert_Update("ntext_value", dttb_ValuePath.Rows[0][row], SqlDbType.NVarChar);
+                                this.Insert_Update("ntext_value", dttb_result.Rows[0][col], SqlDbType.NVarChar);
                                 str_TableName = "t_db_ntext_log";
                             }
                         }
@@ -314,14 +314,14 @@ namespace ValdaLor
                 {
                     String str_Info = "Update To " + str_TableName + " [T_値履歴]" + "\r\n\r\n";
                     
-                    // dttb_ValuePath.Columns.Count セルのカウント数で　絡んじゃったので　半分計算use / light(変更前) dark(変更後)
-                    for (int r = 0; r < dttb_ValuePath.Rows.Count; r++)
-                    for (int row = 0; row < dttb_ValuePath.Columns.Count / 2; row++)
+                    // dttb_result.Columns.Count セルのカウント数で　絡んじゃったので　半分計算use / light(変更前) dark(変更後)
+                    for (int r = 0; r < dttb_result.Rows.Count; r++)
+                    for (int col = 0; col < dttb_result.Columns.Count / 2; col++)
                     {
                         string str_name = "";
 
-                        string str_column_name = dttb_ValuePath.Columns[row].ColumnName;
-                        object obj_Value_After = dttb_ValuePath.Rows[r][row + dttb_ValuePath.Columns.Count / 2];
+                        string str_column_name = dttb_result.Columns[col].ColumnName;
+                        object obj_Value_After = dttb_result.Rows[r][col + dttb_result.Columns.Count / 2];
 
                         string str_PK = null;
 
@@ -341,22 +341,22 @@ namespace ValdaLor
 
                         if (str_PK != null)
                         {
-                            this.Insert_Update("pk_value", dttb_ValuePath.Rows[r][row], SqlDbType.NVarChar);
+                            this.Insert_Update("pk_value", dttb_result.Rows[r][col], SqlDbType.NVarChar);
                             str_TableName = "t_db_pk_log";
                             str_name = str_column_name;
                             for (int j = 0; j < i_ColumnNames_Max - str_column_name.Length; j++) str_name += " ";
                             str_Info += str_name + " : " + str_PK + (base.Insert_Update_from(str_TableName, null, false) ? "ok" : "NG!!") + "\r\n";
                         }
-                        else if(!Equals(dttb_ValuePath.Rows[r][row], obj_Value_After))
+                        else if(!Equals(dttb_result.Rows[r][col], obj_Value_After))
                         {
-                            if (dttb_ValuePath.Columns[row].DataType.Name== "Byte[]")
+                            if (dttb_result.Columns[col].DataType.Name== "Byte[]")
                             {
-                                this.Insert_Update("image_value", dttb_ValuePath.Rows[r][row], SqlDbType.Image);
+                                this.Insert_Update("image_value", dttb_result.Rows[r][col], SqlDbType.Image);
                                 str_TableName = "t_db_image_log";
                             }
                             else
                             {
-                                this.Insert_Update("ntext_value", dttb_ValuePath.Rows[r][row], SqlDbType.NVarChar);
+                                this.Insert_Update("ntext_value", dttb_result.Rows[r][col], SqlDbType.NVarChar);
                                 str_TableName = "t_db_ntext_log";
                             }
                             str_name = str_column_name;
@@ -375,7 +375,7 @@ namespace ValdaLor
                 }
             }
 
-            this.cls_dttb_Result = dttb_ValuePath.Copy();
+            this.cls_dttb_Result = dttb_result.Copy();
             cls_list_str_ColumnName.Clear();
             cls_aryl_Value.Clear();
             cls_list_SqlDbType.Clear();
@@ -439,10 +439,10 @@ namespace ValdaLor
                 {
                     for (int i = 0; i < dttb_PK.Rows.Count; i++)
                     {
-                        string str_value = dttb.Columns[col].ToString();
+                        string str_Column = dttb.Columns[col].ToString();
                         string str_PK = dttb_PK.Rows[i]["PK_ColumnName"].ToString();
 
-                        if (str_value == str_PK)
+                        if (str_Column == str_PK)
                         {
                             //クエリ構築
                             p_str_SQL = "-- Delete_Row --";

@@ -71,7 +71,7 @@ namespace ValdaLor
             p_str_SQL = "  INNER JOIN sys.index_columns AS idx_cols ON key_const.parent_object_id = idx_cols.object_id AND key_const.unique_index_id  = idx_cols.index_id";
             p_str_SQL = "  INNER JOIN sys.columns AS cols ON idx_cols.object_id = cols.object_id AND idx_cols.column_id = cols.column_id";
 
-            DataTable dttb_PK_Where_Coloum_Count = dttb_SQL_Select();
+            DataTable dttb_PK = dttb_SQL_Select();
             
             // insert
             if (str_where == null)
@@ -254,9 +254,9 @@ namespace ValdaLor
                         string str_PK = null;
 
 
-                        for (int j = 0; j < dttb_PK_Where_Coloum_Count.Rows.Count; j++)
+                        for (int j = 0; j < dttb_PK.Rows.Count; j++)
                         {
-                            if (dttb_PK_Where_Coloum_Count.Rows[j]["PK_ColumnName"].ToString() == column)
+                            if (dttb_PK.Rows[j]["PK_ColumnName"].ToString() == column)
                             {
                                 str_PK = "(PK)";
                                 break;
@@ -275,8 +275,7 @@ namespace ValdaLor
                         else
                         {
                             //指定列がバイナリ型かどうかの判定
-                            bool IsSpecifier = dttb_result.Columns[i].DataType.Name == "Byte[]";
-                            if (IsSpecifier)
+                            if (dttb_result.Columns[i].DataType.Name == "Byte[]")
                             {
                                 Insert_Update("image_value", dttb_result.Rows[0][i], SqlDbType.Image);
 
@@ -313,13 +312,13 @@ namespace ValdaLor
                         string str_Space = "";
 
                         string column = dttb_result.Columns[i].ColumnName;
-                        object value2 = dttb_result.Rows[r][i + dttb_result.Columns.Count / 2];
+                        object obj_Value_After = dttb_result.Rows[r][i + dttb_result.Columns.Count / 2];
 
                         string str_PK = null;
 
-                        for (int j = 0; j < dttb_PK_Where_Coloum_Count.Rows.Count; j++)
+                        for (int j = 0; j < dttb_PK.Rows.Count; j++)
                         {
-                            if (dttb_PK_Where_Coloum_Count.Rows[j]["PK_ColumnName"].ToString() == column)
+                            if (dttb_PK.Rows[j]["PK_ColumnName"].ToString() == column)
                             {
                                 str_PK = "(PK)";
                                 break;
@@ -340,11 +339,10 @@ namespace ValdaLor
 
                             str_Head += str_Space + " : " + str_PK + (base.Insert_Update_from(str_TableName, null, false) ? "ok" : "NG!!") + "\r\n";
                         }
-                        else if (!Equals(dttb_result.Rows[r][i], value2))
+                        else if (!Equals(dttb_result.Rows[r][i], obj_Value_After))
                         {
                             //指定列がバイナリ型かどうかの判定
-                            bool IsSpecifier = dttb_result.Columns[i].DataType.Name == "Byte[]";
-                            if (IsSpecifier)
+                            if (dttb_result.Columns[i].DataType.Name == "Byte[]")
                             {
                                 Insert_Update("image_value", dttb_result.Rows[r][i], SqlDbType.Image);
 
@@ -423,7 +421,7 @@ namespace ValdaLor
             p_str_SQL = " INNER JOIN sys.index_columns AS idx_cols ON key_const.parent_object_id = idx_cols.object_id AND key_const.unique_index_id  = idx_cols.index_id";
             p_str_SQL = " INNER JOIN sys.columns AS cols ON idx_cols.object_id = cols.object_id AND idx_cols.column_id = cols.column_id";
 
-            DataTable dttb_PK_Where_Coloum_Count = dttb_SQL_Select();
+            DataTable dttb_PK = dttb_SQL_Select();
 
             // ログ処理
             for (int i = 0; i < dttb_result.Rows.Count; i++)
@@ -442,10 +440,10 @@ namespace ValdaLor
                 // 記録する、プライマリーキーは専用のテーブル。
                 for (int j = 0; j < dttb_result.Columns.Count; j++)
                 {
-                    for (int x = 0; x < dttb_PK_Where_Coloum_Count.Rows.Count; x++)
+                    for (int x = 0; x < dttb_PK.Rows.Count; x++)
                     {
                         string str_Columns = dttb_result.Columns[j].ToString();
-                        string str_PKColumns = dttb_PK_Where_Coloum_Count.Rows[x]["PK_ColumnName"].ToString();
+                        string str_PKColumns = dttb_PK.Rows[x]["PK_ColumnName"].ToString();
                         if (str_Columns == str_PKColumns)
                         {
                             p_str_SQL = "-- Delete_Row --";

@@ -49,7 +49,7 @@ namespace ValdaLor
             {
                 list_digit.Add(VALMEVIO.class_GalveVia_Aggregate.LengthB(str_value));
             }
-            int seat_int = list_digit.Max();
+            int int_Max = list_digit.Max();
 
             //PK判別を用意しておく。
             #region PK?
@@ -87,7 +87,7 @@ namespace ValdaLor
                         str_Contents += "  ";
 
                     for (int j = 0;
-                        j < seat_int - class_GalveVia_Aggregate.LengthB(cls_list_str_ColumnName[i]);
+                        j < int_Max - class_GalveVia_Aggregate.LengthB(cls_list_str_ColumnName[i]);
                         j++)
                     {
                         str_Contents += " ";
@@ -147,7 +147,7 @@ namespace ValdaLor
                         str_Contents += "  ";
 
                     for (int j = 0;
-                        j < seat_int - class_GalveVia_Aggregate.LengthB(cls_list_str_ColumnName[i]);
+                        j < int_Max - class_GalveVia_Aggregate.LengthB(cls_list_str_ColumnName[i]);
                         j++)
                     {
                         str_Contents += " ";
@@ -257,11 +257,11 @@ namespace ValdaLor
             cls_aryl_Value.Clear();
             cls_list_SqlDbType.Clear();
             #region "(値履歴"
-            seat_int = 0;
+            int_Max = 0;
             foreach (DataColumn dc_c in dttb_Get.Columns)
             {
-                if (seat_int < dc_c.ColumnName.Length )
-                    seat_int = dc_c.ColumnName.Length;
+                if (int_Max < dc_c.ColumnName.Length )
+                    int_Max = dc_c.ColumnName.Length;
             }
             #endregion
             if (new class_ArgsCheck(
@@ -311,7 +311,7 @@ namespace ValdaLor
                         }
 
                         str_space = str_Column;
-                        for (int j = 0; j < seat_int - str_Column.Length; j++)
+                        for (int j = 0; j < int_Max - str_Column.Length; j++)
                         {
                             str_space += " ";
                         }
@@ -364,7 +364,7 @@ namespace ValdaLor
                             str_TableName = "t_db_pk_log";
 
                             str_space = str_Column_Old;
-                            for (int k = 0; k < seat_int - str_Column_Old.Length; k++)
+                            for (int k = 0; k < int_Max - str_Column_Old.Length; k++)
                             {
                                 str_space += " ";
                             }
@@ -393,7 +393,7 @@ namespace ValdaLor
                                 }
 
                                 str_space = str_Column_Old;
-                                for (int j = 0; j < seat_int - str_Column_Old.Length; j++)
+                                for (int j = 0; j < int_Max - str_Column_Old.Length; j++)
                                 {
                                     str_space += " ";
                                 }
@@ -493,14 +493,14 @@ namespace ValdaLor
                     (long)dttb_SQL_Select()
                         .Rows[0]["db_log_id"];
 
-                for (int Columns = 0; Columns < dttb_Get_del_Row.Columns.Count; Columns++)
+                for (int j = 0; j < dttb_Get_del_Row.Columns.Count; j++)
                 {
-                    for (int Duplicate = 0; Duplicate < dt_PK_ColumName.Rows.Count; Duplicate++)
+                    for (int k = 0; k < dt_PK_ColumName.Rows.Count; k++)
                     {
-                        string str1 = dttb_Get_del_Row.Columns[Columns].ToString();
-                        string str2 = dt_PK_ColumName.Rows[Duplicate]["PK_ColumnName"].ToString();
+                        string str_Column = dttb_Get_del_Row.Columns[j].ToString();
+                        string str_PK_Column = dt_PK_ColumName.Rows[k]["PK_ColumnName"].ToString();
 
-                        if (str1 == str2)
+                        if (str_Column == str_PK_Column)
                         {
                             p_str_SQL = "-- Delete_Row --";
                             p_str_SQL = "insert into t_db_pk_log";
@@ -508,8 +508,8 @@ namespace ValdaLor
 
                             p_str_SQL = "values";
                             p_str_SQL = " ( " + lng_db_log_id
-                                + ",'" + str_Escape(str2) + "' "
-                                + ",'" + str_Escape(dttb_Get_del_Row.Rows[i][Columns].ToString()) + "' )";
+                                + ",'" + str_Escape(str_PK_Column) + "' "
+                                + ",'" + str_Escape(dttb_Get_del_Row.Rows[i][j].ToString()) + "' )";
 
                             if(bol_SQL())
                             {

@@ -177,7 +177,7 @@ namespace ValdaLor
             foreach (DataRow row in dttb_jishaM.Rows)
             {
                 #region "自社Ｍ情報をクラスのリストに格納する。"
-                class_jishaM list_jishaM = new class_jishaM();
+                class_jishaM cls_jishaM = new class_jishaM();
 
                 #region "担当者Mの格納"
                 // Staff rows are matched to the company by string comparison of the company code.
@@ -199,39 +199,39 @@ namespace ValdaLor
                         str_FAX = w["自社担当FAX番号"].ToString()
                     };
 
-                    list_jishaM.list_jishaTantoshaM.Add(shatanto);
+                    cls_jishaM.list_jishaTantoshaM.Add(shatanto);
                 }
                 #endregion
 
                 #region "自社Mの格納"
-                list_jishaM.str_company_code = row["自社CD"].ToString();
-                list_jishaM.str_company_name = row["自社名"].ToString();
-                list_jishaM.int_cert_MID = class_GalveVia_Aggregate.int_Parse(row["証明書MID"].ToString());
-                list_jishaM.str_CEO = row["自社代表者氏名"].ToString();
-                list_jishaM.cls_Mail.Recv.Server = row["受信サーバー"].ToString();
-                list_jishaM.cls_Mail.Recv.PORT = class_GalveVia_Aggregate.int_Parse(row["受信ポート"].ToString());
-                list_jishaM.cls_Mail.Send.Server = row["送信サーバー"].ToString();
-                list_jishaM.cls_Mail.Send.PORT = class_GalveVia_Aggregate.int_Parse(row["送信ポート"].ToString());
-                list_jishaM.cls_Mail.Account = row["メールアカウント"].ToString();
-                list_jishaM.cls_Mail.Password = class_JalleLio_DLL_Declare.str_Decryption_S(row["メールパスワード"].ToString());
-                list_jishaM.cls_Mail.Address = row["自社メールアドレス"].ToString();
+                cls_jishaM.str_company_code = row["自社CD"].ToString();
+                cls_jishaM.str_company_name = row["自社名"].ToString();
+                cls_jishaM.int_cert_MID = class_GalveVia_Aggregate.int_Parse(row["証明書MID"].ToString());
+                cls_jishaM.str_CEO = row["自社代表者氏名"].ToString();
+                cls_jishaM.cls_Mail.Recv.Server = row["受信サーバー"].ToString();
+                cls_jishaM.cls_Mail.Recv.PORT = class_GalveVia_Aggregate.int_Parse(row["受信ポート"].ToString());
+                cls_jishaM.cls_Mail.Send.Server = row["送信サーバー"].ToString();
+                cls_jishaM.cls_Mail.Send.PORT = class_GalveVia_Aggregate.int_Parse(row["送信ポート"].ToString());
+                cls_jishaM.cls_Mail.Account = row["メールアカウント"].ToString();
+                cls_jishaM.cls_Mail.Password = class_JalleLio_DLL_Declare.str_Decryption_S(row["メールパスワード"].ToString());
+                cls_jishaM.cls_Mail.Address = row["自社メールアドレス"].ToString();
                 // This is true only when both the account and the password match. The comparison
                 // uses the stored column values before decryption.
-                list_jishaM.cls_Mail.p_bol_SMTP_Same = (row["メールアカウント"].ToString() == row["SMTPユーザID"].ToString()) && (row["メールパスワード"].ToString() == row["SMTPパスワード"].ToString()) ? true : false;
-                list_jishaM.cls_Mail.Send.SMTP.Account = row["SMTPユーザID"].ToString();
-                list_jishaM.cls_Mail.Send.SMTP.Password = class_JalleLio_DLL_Declare.str_Decryption_S(row["SMTPパスワード"].ToString());
+                cls_jishaM.cls_Mail.p_bol_SMTP_Same = (row["メールアカウント"].ToString() == row["SMTPユーザID"].ToString()) && (row["メールパスワード"].ToString() == row["SMTPパスワード"].ToString()) ? true : false;
+                cls_jishaM.cls_Mail.Send.SMTP.Account = row["SMTPユーザID"].ToString();
+                cls_jishaM.cls_Mail.Send.SMTP.Password = class_JalleLio_DLL_Declare.str_Decryption_S(row["SMTPパスワード"].ToString());
                 #region "証明書情報の設定"
                 // Falling back to "" keeps the Replace call below from throwing when no file name
                 // is returned for the serial number, for example when the left join found no
                 // certificate.
-                string str_CertFIle = class_CINET_Cert.str_der_FileName(row["シリアルナンバー"].ToString()) ?? "";
-                list_jishaM.cls_cert
+                string str_CertFile = class_CINET_Cert.str_der_FileName(row["シリアルナンバー"].ToString()) ?? "";
+                cls_jishaM.cls_cert
                     = new class_CINET_Cert(
                         class_Path_And_Name.Dir.KEYMANAGE + 
-                        str_CertFIle.Replace(".der", ".p12"),
+                        str_CertFile.Replace(".der", ".p12"),
                         class_JalleLio_DLL_Declare.str_Decryption_S(row["パスフレーズ"].ToString()),
                         true);
-                cls_list_jishaM.Add(list_jishaM);
+                cls_list_jishaM.Add(cls_jishaM);
                 #endregion
                 #endregion
                 #endregion
@@ -282,7 +282,7 @@ namespace ValdaLor
                 tasha.str_Transfer_mail_address = class_GalveVia_Aggregate.ToStr(n["他社転送先メールアドレス１"]);
                 tasha.bol_List_Visible = class_GalveVia_Aggregate.ToStr(n["会社一覧表示フラグ"]) == "1";
                 tasha.int_cert_MID = class_GalveVia_Aggregate.int_Parse(class_GalveVia_Aggregate.ToStr(n["証明書MID"]));
-                tasha.cls_cert = new class_CINET_Cert(class_Path_And_Name.Dir.KEYMANAGE + class_CINET_Cert.str_der_FileName(class_GalveVia_Aggregate.ToStr(n["シリアルナンバー"])), (string)null, true);
+                tasha.cls_cert = new class_CINET_Cert(class_Path_And_Name.Dir.KEYMANAGE + class_CINET_Cert.str_der_FileName(class_GalveVia_Aggregate.ToStr(n["シリアルナンバー"])), null, true);
                 cls_list_tashaM.Add(tasha);
             }
 

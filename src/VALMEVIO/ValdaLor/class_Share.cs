@@ -39,7 +39,7 @@ namespace ValdaLor
                     {
                         // The file's first line is decrypted with a passphrase and 1000
                         // iterations. A read or decrypt error is logged and gives null.
-                        return new VALMEVIO.class_Decrypt_FromByteOrBase64String_ToPlainText(sr.ReadLine(), (Encoding)null).Rijndael(null, Encoding.UTF8.GetBytes("<MAK_PASSPHRASE>"), 1000);
+                        return new VALMEVIO.class_Decrypt_FromByteOrBase64String_ToPlainText(sr.ReadLine(), null).Rijndael(null, Encoding.UTF8.GetBytes("<MAK_PASSPHRASE>"), 1000);
                     }
                 }
                 catch (Exception ex)
@@ -61,7 +61,7 @@ namespace ValdaLor
                 {
                     using (StreamReader sr = new StreamReader(class_Path_And_Name.Mak.LMIS))
                     {
-                        return new VALMEVIO.class_Decrypt_FromByteOrBase64String_ToPlainText(sr.ReadLine(), (Encoding)null).Rijndael(null, Encoding.UTF8.GetBytes("<MAK_PASSPHRASE>"), 1000);
+                        return new VALMEVIO.class_Decrypt_FromByteOrBase64String_ToPlainText(sr.ReadLine(), null).Rijndael(null, Encoding.UTF8.GetBytes("<MAK_PASSPHRASE>"), 1000);
                     }
                 }
                 catch (Exception ex)
@@ -1102,12 +1102,12 @@ namespace ValdaLor
                     // A file counts only when its first folder name equals a trimmed 技術資料コード in
                     // the given table. An empty table always gives false.
                     Func<DataTable, bool> exists = db => db.Rows.Count > 0 && db.AsEnumerable().Count(w => w.Field<string>("技術資料コード").Trim() == RP) > 0;
-                    Action<string> ForEarchLogWrite = s => strbInsertResult.AppendLine("{0}\t:\t{1}\t{2}", s, r["FullName"], RP);
+                    Action<string> ForEachLogWrite = s => strbInsertResult.AppendLine("{0}\t:\t{1}\t{2}", s, r["FullName"], RP);
                     Action<string> skip = s =>
                     {
                         int_skip_count++;
                         strb.Append("-");
-                        ForEarchLogWrite("Skip(" + s + ")");
+                        ForEachLogWrite("Skip(" + s + ")");
                     };
 
                     // Skip 1 means no sent or received record carries this attachment code. Skip 2
@@ -1146,7 +1146,7 @@ namespace ValdaLor
                     if (isInserted) restoreCount++;
 
                     strb.Append(isInserted ? "." : "x");
-                    ForEarchLogWrite("Execute->" + isInserted.ToString());
+                    ForEachLogWrite("Execute->" + isInserted.ToString());
                 });
 
             strb.AppendLine();
@@ -1433,7 +1433,7 @@ namespace ValdaLor
 
             log.Write("*.der 読み込み(new Cert(der))");
             List<class_CINET_Cert> certList = new List<class_CINET_Cert>();
-            foreach (string der in derFiles) certList.Add(new class_CINET_Cert(der, (string)null, false));
+            foreach (string der in derFiles) certList.Add(new class_CINET_Cert(der, null, false));
             log.Write(string.Format("OK *.der(CertList.Count)={0}", certList.Count));
             log.WriteLMO("");
 
@@ -1706,7 +1706,7 @@ namespace ValdaLor
                     nextMid = nextMid + 1;
                     log.WriteLMO("OK MID={0}", mid);
 
-                    class_CINET_Cert cert = new class_CINET_Cert(new X509Certificate2Collection(x509), (string)null);
+                    class_CINET_Cert cert = new class_CINET_Cert(new X509Certificate2Collection(x509), null);
 
                     sql.Insert_Update_ReSet();
                     sql.Insert_Update("更新日", DateTime.Now, System.Data.SqlDbType.DateTime);

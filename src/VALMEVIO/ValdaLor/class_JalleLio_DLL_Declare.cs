@@ -98,14 +98,14 @@ namespace ValdaLor
         {
             try
             {
-                StringBuilder str_Encryption = new StringBuilder(256);
+                StringBuilder strb_Encryption = new StringBuilder(256);
 
                 fnEnCnt_Config_EncPasswd(
                     new StringBuilder(str_PlainText),
-                    str_Encryption
+                    strb_Encryption
                     );
 
-                return str_Encryption.ToString();
+                return strb_Encryption.ToString();
             }
             catch (Exception ex)
             {
@@ -121,14 +121,14 @@ namespace ValdaLor
         {
             try
             {
-                StringBuilder str_PlainText = new StringBuilder(256);
+                StringBuilder strb_PlainText = new StringBuilder(256);
 
                 fnEnCnt_Config_DecPasswd(
                     new StringBuilder(str_Encryption),
-                    str_PlainText
+                    strb_PlainText
                     );
 
-                return str_PlainText.ToString();
+                return strb_PlainText.ToString();
             }
             catch (Exception ex)
             {
@@ -141,14 +141,14 @@ namespace ValdaLor
         {
             try
             {
-                StringBuilder str_Encryption = new StringBuilder(256);
+                StringBuilder strb_Encryption = new StringBuilder(256);
 
                 fnCCCom_Password_Encrypt(
                     new StringBuilder(str_PlainText),
-                    str_Encryption
+                    strb_Encryption
                     );
 
-                return str_Encryption.ToString();
+                return strb_Encryption.ToString();
             }
             catch (Exception ex)
             {
@@ -161,14 +161,14 @@ namespace ValdaLor
         {
             try
             {
-                StringBuilder str_PlainText = new StringBuilder(256);
+                StringBuilder strb_PlainText = new StringBuilder(256);
 
                 fnCCCom_Password_Decrypt(
                     new StringBuilder(str_Encryption),
-                    str_PlainText
+                    strb_PlainText
                     );
 
-                return str_PlainText.ToString();
+                return strb_PlainText.ToString();
             }
             catch (Exception ex)
             {

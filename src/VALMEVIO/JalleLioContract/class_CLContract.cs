@@ -92,15 +92,15 @@ namespace JalleLioContract
                     Console.WriteLine("【AccessViolationException】");
                     Console.WriteLine("Exception! ({0})", ex.HResult);
                     Console.WriteLine(" *** ERROR:{0} ***", methodName);
-                    Console.WriteLine((ex.Message));
-                    Console.WriteLine((ex.StackTrace));
+                    Console.WriteLine(ex.Message);
+                    Console.WriteLine(ex.StackTrace);
                     return Default;
                 }
                 catch (Exception ex)
                 {
                     Console.WriteLine("Exception! ({0})", ex.HResult);
-                    Console.WriteLine((ex.Message));
-                    Console.WriteLine((ex.StackTrace));
+                    Console.WriteLine(ex.Message);
+                    Console.WriteLine(ex.StackTrace);
                     try
                     {
                         // ErrorMes is read in its own try because the component may be in a state
@@ -148,8 +148,8 @@ namespace JalleLioContract
             catch (Exception ex)
             {
                 Console.WriteLine("Exception! ({0})", ex.HResult);
-                Console.WriteLine((ex.Message));
-                Console.WriteLine((ex.StackTrace));
+                Console.WriteLine(ex.Message);
+                Console.WriteLine(ex.StackTrace);
             }
         }
         #region CryptCtrl From 送信中継サーバー接続系業務共通ＤＬＬ
@@ -159,8 +159,7 @@ namespace JalleLioContract
             {
                 // The component reports success as 0; -1 stands for an exception, so any non-zero
                 // result gives false.
-                int i = v.Execute(() => { return v._CryptCtrl.CheckData(Target); }, -1);
-                return i == 0;
+                return v.Execute(() => { return v._CryptCtrl.CheckData(Target); }, -1) == 0;
             }
         }
         public static void GetCIDataFromClearFile(string Target)
@@ -178,15 +177,13 @@ namespace JalleLioContract
         {
             using (var v = new UseCryptCtrl())
             {
-                string Result = v.Execute<string>(() =>
+                return v.Execute<string>(() =>
                 {
                     // This overload sends the bytes through the intermediate-file path, not the
                     // clear-file path its name suggests.
                     dynamic x = v._CryptCtrl.GetCIDataFromInterFile(Target);
                     return x.get_clearfile();
                 }, null);
-
-                return Result;
             }
         }
 
@@ -224,8 +221,7 @@ namespace JalleLioContract
         {
             using (var v = new UseCryptCtrl())
             {
-                int i = v.Execute(() => { return v._CryptCtrl.CheckDataExpFile(Target); }, -1);
-                return i == 0;
+                return v.Execute(() => { return v._CryptCtrl.CheckDataExpFile(Target); }, -1) == 0;
             }
         }
         public static void GetCIDataFromExpFile(string Target)
@@ -243,8 +239,7 @@ namespace JalleLioContract
         {
             using (var v = new UseCryptCtrl())
             {
-                int i = v.Execute(() => { return v._CryptCtrl.CheckDataInterFile(Target); }, -1);
-                return i == 0;
+                return v.Execute(() => { return v._CryptCtrl.CheckDataInterFile(Target); }, -1) == 0;
             }
         }
         public static void GetCIDataFromInterFile(string Target)

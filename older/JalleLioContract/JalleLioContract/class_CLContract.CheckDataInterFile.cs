@@ -17,14 +17,14 @@ namespace JalleLioContract
             try
             {
                 // The working folder must exist before Init receives it as the exchange path.
-                string CreateDirectory = ValdaLor.class_Path_And_Name.Dir.CreateHardEDI();
+                string tempDir = ValdaLor.class_Path_And_Name.Dir.CreateHardEDI();
 
                 //CLCONTRACTライブラリにアタッチ
                 CLCONTRACTLib.CryptCtrl classCryptCtrl = new CLCONTRACTLib.CryptCtrl();
 
                 #region CLCONTRACTライブラリを生成
                 //初期化
-                classCryptCtrl.Init(ValdaLor.class_Path_And_Name.GetRegistory.JalleLio.InstallPath, CreateDirectory, ValdaLor.class_Path_And_Name.Dir.Etrade);
+                classCryptCtrl.Init(ValdaLor.class_Path_And_Name.GetRegistory.JalleLio.InstallPath, tempDir, ValdaLor.class_Path_And_Name.Dir.Etrade);
                 #endregion CLCONTRACTライブラリを生成
 
                 //チェック内容を出力する

@@ -82,14 +82,12 @@ namespace VALMEVIO
             ulong fractPart = BitConverter.ToUInt32(ntpData, 44); // second以下
 
             // network byte orderからhost byte orderに変換
-            ulong a_intPart = SwapEndianness(intPart);
+            intPart = SwapEndianness(intPart);
             fractPart = SwapEndianness(fractPart);
 
-            ulong milliseconds = (a_intPart * 1000ul) + ((fractPart * 1000ul) / 0x100000000ul);
+            ulong milliseconds = (intPart * 1000ul) + ((fractPart * 1000ul) / 0x100000000ul);
 
-            DateTime networkDateTime = (new DateTime(int_BASE_YEAR, 1, 1, 0, 0, 0, DateTimeKind.Utc)).AddMilliseconds((long)milliseconds).ToLocalTime();
-
-            return networkDateTime;
+            return (new DateTime(int_BASE_YEAR, 1, 1, 0, 0, 0, DateTimeKind.Utc)).AddMilliseconds((long)milliseconds).ToLocalTime();
         }
 
         private static uint SwapEndianness(ulong x)
@@ -327,8 +325,7 @@ namespace VALMEVIO
                             Set_FileNotReadOnly(str_Target_FullPath);
 
                             FileInfo cls_FileInfo = new FileInfo(str_Target_FullPath);
-                            FileAttributes c = FileAttributes.ReadOnly;
-                            if ((cls_FileInfo.Attributes & c) == c) cls_FileInfo.Attributes = FileAttributes.Normal;
+                            if ((cls_FileInfo.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly) cls_FileInfo.Attributes = FileAttributes.Normal;
                             cls_FileInfo.Delete();
 
                             File.Delete(str_Target_FullPath);
@@ -433,9 +430,9 @@ namespace VALMEVIO
         public static object obj_Load_From_BinaryFile(string str_Path)
         {
             FileStream fs = new FileStream(str_Path, FileMode.Open, FileAccess.Read);
-            object strA_Return = new BinaryFormatter().Deserialize(fs);
+            object obj_Return = new BinaryFormatter().Deserialize(fs);
             fs.Close();
-            return strA_Return;
+            return obj_Return;
         }
 
         public static void Save_Object_To_BinaryFile(object obj_Target, string str_Path)

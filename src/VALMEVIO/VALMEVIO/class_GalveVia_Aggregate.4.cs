@@ -622,9 +622,9 @@ namespace VALMEVIO
             try
             {
                 // The default 932 is the code page number passed to Encoding.GetEncoding.
-                using (StreamReader str = new StreamReader(str_Path, Encoding.GetEncoding(int_Encode)))
+                using (StreamReader sr = new StreamReader(str_Path, Encoding.GetEncoding(int_Encode)))
                 {
-                    return strA_GetLine(str.ReadToEnd(), false);
+                    return strA_GetLine(sr.ReadToEnd(), false);
                 }
             }
             catch (Exception ex)
@@ -758,7 +758,7 @@ namespace VALMEVIO
             {
                 // Encoding.UTF8 makes WriteAllText emit a byte-order mark at the start of the
                 // file.
-                File.WriteAllText(str_FullPath_CSV, str.ToString(), System.Text.Encoding.UTF8);
+                File.WriteAllText(str_FullPath_CSV, str, System.Text.Encoding.UTF8);
                 return true;
             }
             catch (Exception ex)

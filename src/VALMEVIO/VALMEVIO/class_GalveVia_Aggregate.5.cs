@@ -663,11 +663,11 @@ namespace VALMEVIO
         }
 
 
-        public static void zip_deCompression(string str_Input_zip_DirPath, string str_destinationDirectoryName = null)
+        public static void zip_deCompression(string str_Input_zip_Path, string str_destinationDirectoryName = null)
         {
             // パラメータの型・数 チェック
             class_ArgsCheck ArgsCheck = new class_ArgsCheck("zip_deCompression");
-            if (!ArgsCheck.bol_string_check(str_Input_zip_DirPath)) return;
+            if (!ArgsCheck.bol_string_check(str_Input_zip_Path)) return;
 
             // zip 存在 チェック
             try
@@ -675,7 +675,7 @@ namespace VALMEVIO
                 // Opening and closing the archive once rejects a missing or corrupt zip early,
                 // before any extraction. The later extraction itself is not guarded, so its errors
                 // reach the caller.
-                using (ZipFile.Open(str_Input_zip_DirPath, ZipArchiveMode.Read))
+                using (ZipFile.Open(str_Input_zip_Path, ZipArchiveMode.Read))
                 {
                 }
             }
@@ -687,11 +687,11 @@ namespace VALMEVIO
 
             // 解凍先 がnullか チェック
             if (!ArgsCheck.bol_string_check(str_destinationDirectoryName))
-                str_destinationDirectoryName = str_Input_zip_DirPath.Replace(".zip", "");
+                str_destinationDirectoryName = str_Input_zip_Path.Replace(".zip", "");
 
             // Replace removes ".zip" anywhere in the path, not only at the end. ExtractToDirectory
             // throws if a target file already exists.
-            ZipFile.ExtractToDirectory(str_Input_zip_DirPath, str_destinationDirectoryName);
+            ZipFile.ExtractToDirectory(str_Input_zip_Path, str_destinationDirectoryName);
         }
 
 
@@ -1095,15 +1095,13 @@ namespace VALMEVIO
 
 
             //まずループでスタートするサービスを見つけてから実行する
-            bool bol_DisplayName = str_DisplayName == null;
-            bool bol_ServiceName = str_ServiceName == null;
+            bool bol_DisplayName_Null = str_DisplayName == null;
+            bool bol_ServiceName_Null = str_ServiceName == null;
 
-
-            bool bol_Result = false;
 
             foreach (ServiceController service in services)
-                if (!bol_DisplayName && service.DisplayName.IndexOf(str_DisplayName) >= 0
-                    || !bol_ServiceName && service.ServiceName.IndexOf(str_ServiceName) >= 0)
+                if (!bol_DisplayName_Null && service.DisplayName.IndexOf(str_DisplayName) >= 0
+                    || !bol_ServiceName_Null && service.ServiceName.IndexOf(str_ServiceName) >= 0)
                     if (!Task.Run(() =>
                         {
                             // A stop request stops the service; any other request starts it.
@@ -1111,7 +1109,7 @@ namespace VALMEVIO
                             if (_Status == ServiceControllerStatus.Stopped) service.Stop(); else service.Start();
                             service.WaitForStatus(_Status);
                         }).Wait(int_Timeout * 1000))
-                        return bol_Result; //時間内に終わらない
+                        return false; //時間内に終わらない
 
 
             //結果を返す
@@ -1126,14 +1124,14 @@ namespace VALMEVIO
             Console.WriteLine("ServiceCount : " + list_ServiceController.Length);
 
 
-            bool bol_DisplayName = str_DisplayName == null;
-            bool bol_ServiceName = str_ServiceName == null;
+            bool bol_DisplayName_Null = str_DisplayName == null;
+            bool bol_ServiceName_Null = str_ServiceName == null;
             
 
             foreach (ServiceController service in list_ServiceController)
             {
-                if (!bol_DisplayName && service.DisplayName.IndexOf(str_DisplayName) >= 0
-                    || !bol_ServiceName && service.ServiceName.IndexOf(str_ServiceName) >= 0)
+                if (!bol_DisplayName_Null && service.DisplayName.IndexOf(str_DisplayName) >= 0
+                    || !bol_ServiceName_Null && service.ServiceName.IndexOf(str_ServiceName) >= 0)
                 {
                     return service.Status;
                 }

@@ -249,9 +249,9 @@ namespace VALMEVIO
         /// </summary>
         /// <param name="Variable"></param>
         /// <returns></returns>
-        public static string bol_GetSystemEnvironmentVariable(string Variable) => bol_GetEnvironmentVariable(Variable, EnvironmentVariableTarget.Machine);
-        public static string bol_GetUserEnvironmentVariable(string Variable) => bol_GetEnvironmentVariable(Variable, EnvironmentVariableTarget.User);
-        static string bol_GetEnvironmentVariable(string Variable, EnvironmentVariableTarget e)
+        public static string str_GetSystemEnvironmentVariable(string Variable) => str_GetEnvironmentVariable(Variable, EnvironmentVariableTarget.Machine);
+        public static string str_GetUserEnvironmentVariable(string Variable) => str_GetEnvironmentVariable(Variable, EnvironmentVariableTarget.User);
+        static string str_GetEnvironmentVariable(string Variable, EnvironmentVariableTarget e)
         {
             try
             {
@@ -306,10 +306,9 @@ namespace VALMEVIO
         }
         public static bool bol_GetToURL_FromShortUrl(ref string r_str_ShortUrl, int int_Timeout = 8000)
         {
-            string str_ShortUrl = r_str_ShortUrl;
             try
             {
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(str_ShortUrl);
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(r_str_ShortUrl);
                 // Redirects are not followed, so the first response's Location header, which holds
                 // the target URL, stays readable.
                 request.AllowAutoRedirect = false;
@@ -632,7 +631,7 @@ namespace VALMEVIO
                 }
                 // Every chunk takes Branch items except the last one, which takes only the
                 // remainder. For 10 items with Branch 3, the last chunk is GetRange(9, 1).
-                newList[i] = Target.ToList().GetRange(i * Branch, rest_IsInitialize ? rest : (int)Branch).ToArray();
+                newList[i] = Target.ToList().GetRange(i * Branch, rest_IsInitialize ? rest : Branch).ToArray();
             }
             return newList;
         }

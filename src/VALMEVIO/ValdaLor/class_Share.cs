@@ -479,7 +479,7 @@ namespace ValdaLor
         public static bool IsEnvironmentVariableReady()
         {
             List<string> values = new List<string>();
-            values.Add(VALMEVIO.class_GalveVia_Aggregate.bol_GetSystemEnvironmentVariable("SWPENV"));
+            values.Add(VALMEVIO.class_GalveVia_Aggregate.str_GetSystemEnvironmentVariable("SWPENV"));
             foreach (string value in values) if (string.IsNullOrEmpty(value)) return false;
             return true;
         }

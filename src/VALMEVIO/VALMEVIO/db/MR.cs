@@ -1,4 +1,4 @@
-// 型指定 DataSet MR のテーブル (デザイナー形式の手書き)。呼び出し側 (class_GalveVia_Aggregate.5.cs) が使う列だけを持つ。
+// 型指定 DataSet MR のテーブル (デザイナー形式の手書き)。呼び出し側 (class_GalveVia_Aggregate.FileListsZipAndProcesses.cs) が使う列だけを持つ。
 
 #pragma warning disable 1591
 

@@ -153,9 +153,9 @@ namespace VALMEVIO
 
             #region 解析開始A(Asn1からoctitstring長さ直接一致指定)
 
-            VALMEVIO.db.dsAsn1.Asn1DataTable dttb_Asn1_PPP88 = class_Asn1.dttb_Asn1(byteA_Mail);
-            class_GalveVia_Aggregate.WriteTsv(dttb_Asn1_PPP88, str_F0_Path() + "p7m_asn1.tsv", false, true);
-            List<byte[]> byteAL_DerOctetStrings = dttb_Asn1_PPP88.AsEnumerable()
+            VALMEVIO.db.dsAsn1.Asn1DataTable dttb_Asn1_p7m = class_Asn1.dttb_Asn1(byteA_Mail);
+            class_GalveVia_Aggregate.WriteTsv(dttb_Asn1_p7m, str_F0_Path() + "p7m_asn1.tsv", false, true);
+            List<byte[]> byteAL_DerOctetStrings = dttb_Asn1_p7m.AsEnumerable()
                                                                 .Where(w => w.Field<String>("DataType") == "DerOctetString")
                                                                 .Select(s => (byte[])s.Field<Object>("Data")).ToList(); 
             wLog.Write(String.Format("byteAL_DerOctetStrings.Count:{0}", byteAL_DerOctetStrings.Count));
@@ -263,29 +263,29 @@ namespace VALMEVIO
             var p7s = new System.Security.Cryptography.Pkcs.SignedCms();
             p7s.Decode(File.ReadAllBytes(Directory.EnumerateFiles(str_DirPath, "*.*", SearchOption.TopDirectoryOnly)
                                                                    .AsEnumerable().Where(w => !class_GalveVia_Aggregate.bol_Including(w, time) ? false : class_GalveVia_Aggregate.bol_Including(w.ToLower(), ".p7s")).ToList()[0]));
-            byte[] p_byteA_p7s = p7s.SignerInfos[0].Certificate.Export(X509ContentType.Cert);
-            class_GalveVia_Aggregate.Save_byteA_To_BinaryFile(p_byteA_p7s, str_F0_Path() + "signedData.cer");
-            class_GalveVia_Aggregate.Save_byteA_To_BinaryFile(p_byteA_p7s, str_F0_Path() + "signedData.der");
+            byte[] byteA_p7s_Cert = p7s.SignerInfos[0].Certificate.Export(X509ContentType.Cert);
+            class_GalveVia_Aggregate.Save_byteA_To_BinaryFile(byteA_p7s_Cert, str_F0_Path() + "signedData.cer");
+            class_GalveVia_Aggregate.Save_byteA_To_BinaryFile(byteA_p7s_Cert, str_F0_Path() + "signedData.der");
 
             using (StreamWriter sw = new StreamWriter(str_F0_Path() + "p7s_export_Hex.txt", false, Encoding.UTF8))
-            { sw.Write(p_byteA_p7s.ToHexString("-")); }
+            { sw.Write(byteA_p7s_Cert.ToHexString("-")); }
 
             // The last attachment is taken as the signature and broken down as ASN.1.
-            VALMEVIO.db.dsAsn1.Asn1DataTable dttb_Asn1_k1 = class_Asn1.dttb_Asn1(mail.AttachedFiles[mail.AttachedFiles.Count - 1].ReadContentAsBinary_MR());
+            VALMEVIO.db.dsAsn1.Asn1DataTable dttb_Asn1_p7s = class_Asn1.dttb_Asn1(mail.AttachedFiles[mail.AttachedFiles.Count - 1].ReadContentAsBinary_MR());
 
-            class_GalveVia_Aggregate.WriteTsv(dttb_Asn1_k1, str_F0_Path() + "p7s_asn1.tsv", false, true);
-            class_GalveVia_Aggregate.WriteMsv(dttb_Asn1_k1, str_F0_Path() + "p7s_asn1.msv", false);
+            class_GalveVia_Aggregate.WriteTsv(dttb_Asn1_p7s, str_F0_Path() + "p7s_asn1.tsv", false, true);
+            class_GalveVia_Aggregate.WriteMsv(dttb_Asn1_p7s, str_F0_Path() + "p7s_asn1.msv", false);
             #endregion
 
             #region m_byteA_p7s
 
             // The trade data is expected as the first attachment, saved without a file name, which
             // gives the name pattern "1_Attached_.exe".
-            List<string> p7s_file = Directory.EnumerateFiles(str_DirPath, "*.*", SearchOption.TopDirectoryOnly)
+            List<string> cii_Files = Directory.EnumerateFiles(str_DirPath, "*.*", SearchOption.TopDirectoryOnly)
                                              .AsEnumerable().Where(w => !class_GalveVia_Aggregate.bol_Including(w, time) ? false : class_GalveVia_Aggregate.bol_Including(w, "1_Attached_.exe")).ToList();
             
 
-            byte[] cii_FullData = class_GalveVia_Aggregate.byteA_Load_From_BinaryFile(p7s_file[0]);
+            byte[] cii_FullData = class_GalveVia_Aggregate.byteA_Load_From_BinaryFile(cii_Files[0]);
             // The decrypted data is read as fixed 251-byte records: the first record is the group
             // header, the last is the trailer, and everything between is messages. For example,
             // 1004 bytes give header 0–250, messages 251–752 (502 bytes) and trailer 752–1003.
@@ -362,9 +362,9 @@ namespace VALMEVIO
                 class_Developer_LorviDor.Console_Write(ex);
             }
 
-            byte[] byt_m_byteA_p7s = class_CINET.byteA_Get_p7s(smdn_OK_MultiPart);
-            class_GalveVia_Aggregate.Save_byteA_To_BinaryFile(byt_m_byteA_p7s, class_GalveVia_Aggregate.p_str_GetPath_DeskTop + "CII.p7s");
-            class_GalveVia_Aggregate.WriteMsv(class_Asn1.dttb_Asn1(byt_m_byteA_p7s), class_GalveVia_Aggregate.p_str_GetPath_DeskTop + "CII_p7s.msv", false);
+            byte[] byteA_p7s = class_CINET.byteA_Get_p7s(smdn_OK_MultiPart);
+            class_GalveVia_Aggregate.Save_byteA_To_BinaryFile(byteA_p7s, class_GalveVia_Aggregate.p_str_GetPath_DeskTop + "CII.p7s");
+            class_GalveVia_Aggregate.WriteMsv(class_Asn1.dttb_Asn1(byteA_p7s), class_GalveVia_Aggregate.p_str_GetPath_DeskTop + "CII_p7s.msv", false);
 
             class_GalveVia_Aggregate.Save_byteA_To_BinaryFile(class_CINET.byteA_Get_Cert_der(smdn_OK_MultiPart), class_GalveVia_Aggregate.p_str_GetPath_DeskTop + "CII.der");
         }

@@ -259,23 +259,23 @@ namespace VALMEVIO
         {
             ////From:http://stackoverflow.com/questions/172544/ienumerable-to-array-conversion
             CII_251_List = new List<byte[]>();
-            var aaa = CII_FullData.ToList();
+            var CII_L_FullData = CII_FullData.ToList();
             int i = 0;
             while (true)
             {
                 i++;
                 // A trailing remainder of fewer than 251 bytes is dropped silently. For example,
                 // 760 bytes gives three records and ignores the last 7.
-                if (aaa.Count < 251)
+                if (CII_L_FullData.Count < 251)
                 {
                     break;
                 }
-                byte[] A = aaa.GetRange(0, 251).ToArray();
-                CII_251_List.Add(A);
-                CII_251_HexLine.Add(class_GalveVia_Aggregate.ToHexString(A, " "));
-                CII_251_8bitLine.Add(class_GalveVia_Aggregate.str_byteA_Parse(A, enc8bit));
-                CII_251_16bitLine.Add(class_GalveVia_Aggregate.str_byteA_Parse(A, enc16bit));
-                aaa.RemoveRange(0, 251);
+                byte[] byteA_Record = CII_L_FullData.GetRange(0, 251).ToArray();
+                CII_251_List.Add(byteA_Record);
+                CII_251_HexLine.Add(class_GalveVia_Aggregate.ToHexString(byteA_Record, " "));
+                CII_251_8bitLine.Add(class_GalveVia_Aggregate.str_byteA_Parse(byteA_Record, enc8bit));
+                CII_251_16bitLine.Add(class_GalveVia_Aggregate.str_byteA_Parse(byteA_Record, enc16bit));
+                CII_L_FullData.RemoveRange(0, 251);
             }
         }
 

@@ -18,7 +18,7 @@ namespace VALMEVIO {
 
 		public struct_DatabaseElement cls_s_DB;
 
-		private DataTable dttb_S;
+		private DataTable dttb_AllColumns;
 
 		protected static bool bolC_Console { get { return class_Developer_LorviDor.bol_SQL_Console; } }
 
@@ -78,7 +78,7 @@ namespace VALMEVIO {
 			this.p_int_Timeout = int_Timeout;
 
 			if (class_Developer_LorviDor.bol_SQL_Console)
-				this.dttb_S = this.dttb_SQL_Select(qm.GetColumnNameList_AllTables);
+				this.dttb_AllColumns = this.dttb_SQL_Select(qm.GetColumnNameList_AllTables);
 		}
 
 		public string p_str_SQL {
@@ -146,8 +146,8 @@ namespace VALMEVIO {
 			var narrow_MaxLength = 0;
 			var ary_Dttb_Info = new Dictionary<string, string>();
 
-			if (class_Developer_LorviDor.bol_SQL_Console && dttb_S != null) {
-					var ary_Dttb_Werieted_Info = dttb_S.AsEnumerable().Where(
+			if (class_Developer_LorviDor.bol_SQL_Console && dttb_AllColumns != null) {
+					var ary_Dttb_Table_Info = dttb_AllColumns.AsEnumerable().Where(
 						w => w.Field<string>("table_name").ToLower().ToNarrow() == str_TableName.ToLower().ToNarrow()).Select(
 						s => new { column_name = s.Field<string>("column_name").ToLower().ToNarrow(),
 							info = string.Format("[{0} {1} {2}{3}]", s["data_type"],s["length"],s["prec"], s.Field<int>("isnullable") == 1 ? "" : " NN")
@@ -156,7 +156,7 @@ namespace VALMEVIO {
 
 				intColNameMaxLength = new List<int>();
 				
-				foreach (var i in ary_Dttb_Werieted_Info) {
+				foreach (var i in ary_Dttb_Table_Info) {
 					try {
 						ary_Dttb_Info.Add(i.column_name, i.info);
 						intColNameMaxLength.Add(i.info.LengthB());
@@ -176,7 +176,7 @@ namespace VALMEVIO {
 					var column_str = " " + cls_list_str_ColumnName[i];
 					var column_tr = "--";
 					column_tr +=
-						class_Developer_LorviDor.bol_SQL_Console && dttb_S != null
+						class_Developer_LorviDor.bol_SQL_Console && dttb_AllColumns != null
 						? (ary_Dttb_Info.TryGetValue(cls_list_str_ColumnName[i].ToLower().ToNarrow().Delete("[", "]"), out var info) ? info : "")
 						.PadRight(narrow_MaxLength)
 						: "";
@@ -225,7 +225,7 @@ namespace VALMEVIO {
 
 					var column_tr = "--";
 					column_tr +=
-						class_Developer_LorviDor.bol_SQL_Console && dttb_S != null
+						class_Developer_LorviDor.bol_SQL_Console && dttb_AllColumns != null
 						? (ary_Dttb_Info.TryGetValue(cls_list_str_ColumnName[i].ToLower().ToNarrow().Delete("[", "]"), out var info) ? info : "")
 						.PadRight(narrow_MaxLength)
 						: "";

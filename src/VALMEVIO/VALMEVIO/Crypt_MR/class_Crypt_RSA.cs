@@ -66,11 +66,11 @@ namespace VALMEVIO.Crypt_MR
         /// </summary>
         public string RSA()
         {
-            bool bol_bul_XmlKey = (e == e_ED_Type.Decrypt);
+            bool bol_PrivateKey = (e == e_ED_Type.Decrypt);
 
             try
             {
-                string XmlKey = bol_bul_XmlKey ? p_x509.PrivateKey.ToXmlString(true) : p_x509.PublicKey.Key.ToXmlString(false); //複号化のときはPrivate/暗号化のときはPublic
+                string XmlKey = bol_PrivateKey ? p_x509.PrivateKey.ToXmlString(true) : p_x509.PublicKey.Key.ToXmlString(false); //複号化のときはPrivate/暗号化のときはPublic
                 return RSA(XmlKey);
             }
             catch (Exception e2)

@@ -24,7 +24,7 @@ namespace VALMEVIO
 
         public DataTable dttb_Get(List<string> strL_query, bool bol_SelectQuery)
         {
-            DataTable dttb_Dummy = new DataTable();
+            DataTable dttb_Result = new DataTable();
             try
             {
                 DbProviderFactory factory = DbProviderFactories.GetFactory("Oracle.DataAccess.Client");
@@ -49,13 +49,13 @@ namespace VALMEVIO
                                 if (reader.HasRows)
                                 {
                                     foreach (DataRow row in reader.GetSchemaTable().Rows)
-                                        dttb_Dummy.Columns.Add(row["ColumnName"].ToString(), (Type)row["DataType"]);
+                                        dttb_Result.Columns.Add(row["ColumnName"].ToString(), (Type)row["DataType"]);
                                     while (reader.Read())
                                     {
-                                        DataRow dr = dttb_Dummy.NewRow();
+                                        DataRow dr = dttb_Result.NewRow();
                                         for (int i = 0; i < reader.FieldCount; i++)
                                             dr[i] = reader[i];
-                                        dttb_Dummy.Rows.Add(dr);
+                                        dttb_Result.Rows.Add(dr);
                                     }
                                 }
                             }
@@ -74,7 +74,7 @@ namespace VALMEVIO
                 class_Developer_LorviDor.Console_Write(e);
                 return null;
             }
-            return dttb_Dummy;
+            return dttb_Result;
         }
 
         public DataTable dttb_Get<T>(T t_query)

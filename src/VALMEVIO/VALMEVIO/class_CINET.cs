@@ -403,7 +403,7 @@ namespace VALMEVIO
         /// The text up to the first ":" is replaced with "Content-Type", so the header name is
         /// rebuilt whatever came before it.
         /// </summary>
-        public static string str_OK_MultiPart(string NG_MultiPart) { string str0 = NG_MultiPart;return str0.Remove(0, str0.IndexOf(":")).Insert(0, "Content-Type"); }
+        public static string str_OK_MultiPart(string NG_MultiPart) { return NG_MultiPart.Remove(0, NG_MultiPart.IndexOf(":")).Insert(0, "Content-Type"); }
         public static Smdn.Formats.Mime.Mail smdn_OK_MultiPart(string OK_MultiPart) { return Smdn.Formats.Mime.Mail.LoadMail(OK_MultiPart); }
         /// <summary>
         /// The trade data is taken to be the first attachment.

@@ -64,7 +64,7 @@ namespace VALMEVIO
                             foreach (string str_query in strL_query)
                             {
                                 command.CommandText = str_query;
-                                int int_Rtn = command.ExecuteNonQuery();
+                                command.ExecuteNonQuery();
                             }
                     }
                 }
@@ -79,8 +79,7 @@ namespace VALMEVIO
 
         public DataTable dttb_Get<T>(T t_query)
         {
-            List<string> strL_Temp = new List<string> { t_query.ToString() };
-            return dttb_Get(strL_Temp, true);
+            return dttb_Get(new List<string> { t_query.ToString() }, true);
         }
     }
 }

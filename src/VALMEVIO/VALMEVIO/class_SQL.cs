@@ -845,9 +845,7 @@ namespace VALMEVIO {
 			}
 
 			public int IDENTITY_INSERT(string TableName) {
-				var a = this.sql.dttb_GetSchema(TableName);
-
-				var cols = a.Columns;
+				var cols = this.sql.dttb_GetSchema(TableName).Columns;
 
 				var str_insertQuery = "insert into " + TableName + " (";
 

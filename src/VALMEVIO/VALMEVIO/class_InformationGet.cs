@@ -211,12 +211,12 @@ namespace VALMEVIO
         /// <summary>
         /// The WMI memory figures on this line and the following ones are in kilobytes, not bytes.
         /// </summary>
-        public static decimal p_dec_Get_Memory_TotalVisible => (decimal)ulng_Win32_ManagementClass("Win32_OperatingSystem", "TotalVisibleMemorySize"); //物理メモリ合計サイズ
-        public static decimal p_dec_Get_Memory_FreePhysical => (decimal)ulng_Win32_ManagementClass("Win32_OperatingSystem", "FreePhysicalMemory");//物理メモリ使用可能サイズ
-        public static decimal p_dec_Get_Memory_TotalVirtual => (decimal)ulng_Win32_ManagementClass("Win32_OperatingSystem", "TotalVirtualMemorySize");
-        public static decimal p_dec_Get_Memory_FreeSpaceInPagingFiles => (decimal)ulng_Win32_ManagementClass("Win32_OperatingSystem", "FreeSpaceInPagingFiles");
-        public static decimal p_dec_Get_Memory_SizeStoredInPagingFiles => (decimal)ulng_Win32_ManagementClass("Win32_OperatingSystem", "SizeStoredInPagingFiles");
-        public static decimal p_dec_Get_Memory_TotalSwapSpaceSize => (decimal)ulng_Win32_ManagementClass("Win32_OperatingSystem", "TotalSwapSpaceSize");
+        public static decimal p_dec_Get_Memory_TotalVisible => ulng_Win32_ManagementClass("Win32_OperatingSystem", "TotalVisibleMemorySize"); //物理メモリ合計サイズ
+        public static decimal p_dec_Get_Memory_FreePhysical => ulng_Win32_ManagementClass("Win32_OperatingSystem", "FreePhysicalMemory");//物理メモリ使用可能サイズ
+        public static decimal p_dec_Get_Memory_TotalVirtual => ulng_Win32_ManagementClass("Win32_OperatingSystem", "TotalVirtualMemorySize");
+        public static decimal p_dec_Get_Memory_FreeSpaceInPagingFiles => ulng_Win32_ManagementClass("Win32_OperatingSystem", "FreeSpaceInPagingFiles");
+        public static decimal p_dec_Get_Memory_SizeStoredInPagingFiles => ulng_Win32_ManagementClass("Win32_OperatingSystem", "SizeStoredInPagingFiles");
+        public static decimal p_dec_Get_Memory_TotalSwapSpaceSize => ulng_Win32_ManagementClass("Win32_OperatingSystem", "TotalSwapSpaceSize");
         public static string p_str_Get_ComputerName_NetBIOSName => System.Environment.MachineName;
         public static string p_str_Get_LocalHostName_DNSName => System.Net.Dns.GetHostName(); // DNS名 　　　                             'Network名
         public static string p_str_Get_LocalHostFullName => System.Net.Dns.GetHostEntry("localhost").HostName;
@@ -257,8 +257,7 @@ namespace VALMEVIO
                     // null.
                     string str_IpAddress = new System.Net.WebClient().DownloadString("http://checkip.dyndns.org/");
                     //IP取得できたみたい⇒"<html><head><title>Current IP Check</title></head><body>Current IP Address: XXX.XXX.XXX.XXX</body></html>"↓
-                    str_IpAddress = new System.Text.RegularExpressions.Regex(@"\d{1,3}\.\d{1,3}\.\d{1,3}\.\d{1,3}").Matches(str_IpAddress)[0].ToString();
-                    return str_IpAddress;
+                    return new System.Text.RegularExpressions.Regex(@"\d{1,3}\.\d{1,3}\.\d{1,3}\.\d{1,3}").Matches(str_IpAddress)[0].ToString();
                 }
                 catch (Exception e) {class_Developer_LorviDor.Console_Write("str_Get_WAN_IP",e);}
                 return null;

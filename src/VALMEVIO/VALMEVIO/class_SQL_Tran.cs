@@ -317,7 +317,7 @@ namespace VALMEVIO
             }
         }
 
-        void System.Data.IDbTransaction.Commit() { ((System.Data.IDbTransaction)_TRAN).Commit(); }
+        void System.Data.IDbTransaction.Commit() { _TRAN.Commit(); }
 
         /// <summary>
         /// Commits the database transaction.

@@ -62,24 +62,24 @@ namespace _20170807_DropCreateIndex_IX
             string strLogPath = null;
 
             //現在時刻の取得
-            string str_Midnight = DateTime.Now.ToString("yyyyMMdd");
-            // The digits of str_Midnight and the parentheses are copied literally by the custom
+            string str_Today = DateTime.Now.ToString("yyyyMMdd");
+            // The digits of str_Today and the parentheses are copied literally by the custom
             // format, giving yyyyMMdd(ddd)HHmmss.fffff. That is the same shape CreateHardEDI uses.
             // The day name comes from the current culture.
-            string str_Midnight_time = DateTime.Now.ToString(
-                str_Midnight + "(ddd)HHmmss.fffff");
+            string str_Today_Time = DateTime.Now.ToString(
+                str_Today + "(ddd)HHmmss.fffff");
 
-            int iLeftPosition_SosinErrorSinceDayCount =
-                str_Midnight_time.IndexOf("(");
-            int iRightPosition_SosinErrorSinceDayCount =
-                str_Midnight_time.IndexOf(")");
-            if (iLeftPosition_SosinErrorSinceDayCount < 0 ||
-                iRightPosition_SosinErrorSinceDayCount < 0)
+            int iLeftPosition_DayOfTheWeek =
+                str_Today_Time.IndexOf("(");
+            int iRightPosition_DayOfTheWeek =
+                str_Today_Time.IndexOf(")");
+            if (iLeftPosition_DayOfTheWeek < 0 ||
+                iRightPosition_DayOfTheWeek < 0)
             {
                 System.IO.DirectoryInfo directoryInfo =
                     new System.IO.DirectoryInfo(
                     ValdaLor.class_Path_And_Name.Dir.HardEDI
-                    + str_Midnight_time);
+                    + str_Today_Time);
                 directoryInfo.Create();
                 strLogPath = directoryInfo.ToString();
             }
@@ -88,20 +88,20 @@ namespace _20170807_DropCreateIndex_IX
                 // Keeps both parentheses, since the length is right minus left plus one. The
                 // search pattern below is therefore the date + "(day)" + "*".
                 string str_DayOfTheWeek =
-                    str_Midnight_time.Substring(
-                    iLeftPosition_SosinErrorSinceDayCount,
-                    iRightPosition_SosinErrorSinceDayCount -
-                    iLeftPosition_SosinErrorSinceDayCount + 1);
+                    str_Today_Time.Substring(
+                    iLeftPosition_DayOfTheWeek,
+                    iRightPosition_DayOfTheWeek -
+                    iLeftPosition_DayOfTheWeek + 1);
                 string[] workGetFileSystemEntries =
                     System.IO.Directory.GetFileSystemEntries(
                     ValdaLor.class_Path_And_Name.Dir.HardEDI,
-                    str_Midnight + str_DayOfTheWeek + "*");
+                    str_Today + str_DayOfTheWeek + "*");
                 if (workGetFileSystemEntries.Length == 0)
                 {
                     System.IO.DirectoryInfo directoryInfo =
                         new System.IO.DirectoryInfo(
                         ValdaLor.class_Path_And_Name.Dir.HardEDI
-                        + str_Midnight_time);
+                        + str_Today_Time);
                     directoryInfo.Create();
                     strLogPath = directoryInfo.ToString();
                 }
@@ -126,7 +126,7 @@ namespace _20170807_DropCreateIndex_IX
                 if (bol_LogOutput)
                     log.Write(s);
             };
-            Func<string, string> str_SQL =
+            Func<string, string> fn_IndexColumns_Select =
 delegate(string s)
 {
     // row_number over a constant partition numbers all rows in one run. The index name is matched
@@ -185,9 +185,9 @@ order by
                 }
 
                 DataTable ix_送受信インデックス履歴Table = class_SQL.dttb_SQL_Select(
-                    str_SQL("IX_送受信インデックス履歴"));
+                    fn_IndexColumns_Select("IX_送受信インデックス履歴"));
                 DataTable ix_送受信インデックス履歴ＢTable = class_SQL.dttb_SQL_Select(
-                    str_SQL("IX_送受信インデックス履歴Ｂ"));
+                    fn_IndexColumns_Select("IX_送受信インデックス履歴Ｂ"));
 
                 fn_logWrite("IX_送受信インデックス履歴 確認結果:\r\n" + Table_Col(ix_送受信インデックス履歴Table));
                 fn_logWrite("IX_送受信インデックス履歴Ｂ 確認結果:\r\n" + Table_Col(ix_送受信インデックス履歴ＢTable));
@@ -211,9 +211,9 @@ order by
                 // The second check is only logged next to the first; nothing here compares the two
                 // column lists.
                 ix_送受信インデックス履歴Table = class_SQL.dttb_SQL_Select(
-                    str_SQL("IX_送受信インデックス履歴"));
+                    fn_IndexColumns_Select("IX_送受信インデックス履歴"));
                 ix_送受信インデックス履歴ＢTable = class_SQL.dttb_SQL_Select(
-                    str_SQL("IX_送受信インデックス履歴Ｂ"));
+                    fn_IndexColumns_Select("IX_送受信インデックス履歴Ｂ"));
                 fn_logWrite("IX_送受信インデックス履歴 確認結果:\r\n" + Table_Col(ix_送受信インデックス履歴Table));
                 fn_logWrite("IX_送受信インデックス履歴Ｂ 確認結果:\r\n" + Table_Col(ix_送受信インデックス履歴ＢTable));
 

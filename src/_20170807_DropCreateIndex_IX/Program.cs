@@ -244,16 +244,13 @@ order by
                 switch (column.ColumnName)
                 {
                     case "No":
-                        string str_No = Length_set(column.ColumnName, 4);
-                        str = str + str_No;
+                        str = str + Length_set(column.ColumnName, 4);
                         break;
                     case "IndexId":
-                        string str_IndexId = Length_set(column.ColumnName, 8);
-                        str = str + str_IndexId;
+                        str = str + Length_set(column.ColumnName, 8);
                         break;
                     case "ColumnName":
-                        string str_ColumnName = column.ColumnName;
-                        str = str + str_ColumnName;
+                        str = str + column.ColumnName;
                         break;
                 }
             }
@@ -266,22 +263,19 @@ order by
                     switch (column.ColumnName)
                     {
                         case "No":
-                            string str_No = Length_set(str_data, 4);
-                            str = str + str_No;
+                            str = str + Length_set(str_data, 4);
                             break;
                         case "IndexId":
-                            string str_IndexId = Length_set(str_data, 4);
-                            str = str + str_IndexId;
+                            str = str + Length_set(str_data, 4);
                             break;
                         default:
-                            string str_NO_IndexId = str_data;
-                            str = str + str_NO_IndexId;
+                            str = str + str_data;
                             break;
                     }
                 }
                 str = str + "\r\n";
             }
-            return (str);
+            return str;
         }
         /// <summary>
         /// A value of exactly iLength is returned unchanged, and a shorter one is right-padded with
@@ -292,18 +286,15 @@ order by
             int iLength_now = str_data.Length;
             if (iLength_now == iLength)
             {
-                string str = str_data;
-                return str;
+                return str_data;
             }
             else if (iLength_now < iLength)
             {
-                string str = str_data.PadRight(iLength);
-                return str;
+                return str_data.PadRight(iLength);
             }
             else
             {
-                string str = str_data.Substring(0, 2);
-                return str;
+                return str_data.Substring(0, 2);
             }
         }
         private static void fn_SQL_Execute(

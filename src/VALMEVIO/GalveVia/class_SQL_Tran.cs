@@ -15,7 +15,7 @@ namespace GalveVia
     {
         public System.Data.IDbConnection Connection
         {
-            get { return (System.Data.IDbConnection)(_SqlConnection); }
+            get { return _SqlConnection; }
         }
         public IsolationLevel IsolationLevel { get; set; }
         public int CommandTimeout

@@ -392,12 +392,12 @@ namespace GalveVia
                         }
                         #endregion
 
-                        using (SqlDataAdapter dttb = new SqlDataAdapter(_SqlCommand))
+                        using (SqlDataAdapter _SqlDataAdapter = new SqlDataAdapter(_SqlCommand))
                         {
                             cls_dttb_Result = new DataTable();
 
                             //Execute
-                            int i = dttb.Fill(cls_dttb_Result);
+                            int i = _SqlDataAdapter.Fill(cls_dttb_Result);
 
                             #region Console
                             if (bolC_Console & bol_Console)

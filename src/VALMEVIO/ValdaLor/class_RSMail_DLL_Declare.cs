@@ -1365,8 +1365,8 @@ namespace ValdaLor
                 db.p_str_SQL = " values (";
                 db.str_SQL("{0}, ", mail_id);
                 db.str_SQL("GETDATE()");
-                string[] agoraSchema = lst_Loc[0].Split(new char[] { '\t' });
-                foreach (string str in agoraSchema)
+                string[] strA_INF_Values = lst_Loc[0].Split(new char[] { '\t' });
+                foreach (string str in strA_INF_Values)
                     db.str_SQL(", '{0}'", str.Replace("'", "''"));
                 db.p_str_SQL = ");";
                 #region " db Insert&Args by Massics "
@@ -1390,7 +1390,7 @@ namespace ValdaLor
                         try
                         {
                             var Column = dTable_CINT.Columns[cnt + 2].ColumnName;
-                            keyValues.Add(Column.Substring(Column.IndexOf("x")), agoraSchema[cnt]);
+                            keyValues.Add(Column.Substring(Column.IndexOf("x")), strA_INF_Values[cnt]);
                         }
                         catch { }
 
@@ -1398,7 +1398,7 @@ namespace ValdaLor
 
                     db.Insert_Update_ReSet();
                     db.Insert_Update("mail_id", mail_id, SqlDbType.NVarChar);
-                    string[] Cs = new string[]
+                    string[] strA_Tags = new string[]
                                 {
                                     "1",
                                     "2",
@@ -1429,9 +1429,9 @@ namespace ValdaLor
                                 };
 
 
-                    for (int i = 0; i < Cs.Length; i++)
+                    for (int i = 0; i < strA_Tags.Length; i++)
                     {
-                        string Tag = Cs[i];
+                        string Tag = strA_Tags[i];
                         try
                         {
                             string[] ret = keyValues
@@ -1456,7 +1456,7 @@ namespace ValdaLor
                 #region " 添付ファイルのDB保存処理 "
                 try
                 {
-                    long c = (long)db.cls_dttb_Result.Rows[0]["ci_net_mail_info_id"];
+                    long ci_net_mail_info_id = (long)db.cls_dttb_Result.Rows[0]["ci_net_mail_info_id"];
 
                     #region " 添付ファイル "
                     LOG(class_Developer_LorviDor.GetFLDM("添付ファイルのDB保存開始"));
@@ -1468,7 +1468,7 @@ namespace ValdaLor
                             if (file != class_RSMail_DLL_Declare.EdiFile._3rdMailFile_Attach)
                             {
                                 db.Insert_Update_ReSet();
-                                db.Insert_Update("ci_net_mail_info_id", c, SqlDbType.BigInt);
+                                db.Insert_Update("ci_net_mail_info_id", ci_net_mail_info_id, SqlDbType.BigInt);
                                 db.Insert_Update("file_name", file, SqlDbType.NVarChar);
                                 db.Insert_Update("file_data", class_GalveVia_Aggregate.byteA_Load_From_BinaryFile(item), SqlDbType.Image);
                                 db.Insert_Update_from(@"t_ci_net_mail_attach");
@@ -1481,7 +1481,7 @@ namespace ValdaLor
                     #region " クリア署名 "
                     LOG(class_Developer_LorviDor.GetFLDM("クリア署名のDB保存開始"));
                     db.Insert_Update_ReSet();
-                    db.Insert_Update("ci_net_mail_info_id", c, SqlDbType.BigInt);
+                    db.Insert_Update("ci_net_mail_info_id", ci_net_mail_info_id, SqlDbType.BigInt);
                     using (StreamReader sr = new StreamReader(dir_Temp_EDI + class_RSMail_DLL_Declare.EdiFile._2ndMailFile, Encoding.UTF8))
                     {
                         db.Insert_Update("clear_signature_data", sr.ReadToEnd(), SqlDbType.NText);

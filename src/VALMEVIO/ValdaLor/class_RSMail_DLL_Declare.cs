@@ -1441,8 +1441,7 @@ namespace ValdaLor
 
                             if (ret.Count() > 0)
                             {
-                                string s = ret[0];
-                                db.Insert_Update("x" + Tag, s, SqlDbType.NVarChar);
+                                db.Insert_Update("x" + Tag, ret[0], SqlDbType.NVarChar);
 
                             }
                         }

@@ -1183,7 +1183,7 @@ namespace ValdaLor
 
                 System.IO.File.Copy(dir_Recv_1, dir_Temp_EDI + class_RSMail_DLL_Declare.EdiFile._1stMailFile);
                 #endregion
-                #region " 中間ファイル生成. 中間分離ファイル生成.--- ★item(c1)★------------------------------------------------------------
+                #region " 中間ファイル生成. 中間分離ファイル生成.---------------------------------------------------------------
                 #region " 中間ファイル生成 "
                 RSMailInit();
                 #endregion

@@ -142,9 +142,8 @@ namespace EnCnt_MailCheck
 
                 if (ExInterval.Equals("") || ExInterval.Equals(null))
                 {
-                    int Ex = 3000;
                     class_ini defIni = new class_ini(defini, "MailCheck");
-                    defIni.fn_setValue("Interval", Ex);
+                    defIni.fn_setValue("Interval", 3000);
                 }
 
                 popUp = ini["MailCheck", "PopUp"];
@@ -174,9 +173,8 @@ namespace EnCnt_MailCheck
 
                 if (ExInterval.Equals("") || ExInterval.Equals(null))
                 {
-                    int Ex = 3000;
                     class_ini defIni = new class_ini(defini, "MailCheck");
-                    defIni.fn_setValue("Interval", Ex);
+                    defIni.fn_setValue("Interval", 3000);
                 }
 
                 popUp = ini["MailCheck", "PopUp"];
@@ -288,9 +286,8 @@ namespace EnCnt_MailCheck
 
                     if (ExInterval.Equals("") || ExInterval.Equals(null))
                     {
-                        int Ex = 3000;
                         class_ini defIni = new class_ini(defini, "MailCheck");
-                        defIni.fn_setValue("Interval", Ex);
+                        defIni.fn_setValue("Interval", 3000);
                     }
 
                     popUp = ini["MailCheck", "PopUp"];
@@ -376,10 +373,7 @@ namespace EnCnt_MailCheck
                         msgList = new List<MimeKit.MimeMessage>();
                         for (int i = 0; i < client.Count; i++)
                         {
-                            MimeMessage msg = new MimeMessage();
-                            msg = client.GetMessage(i);
-
-                            msgList.Add(msg);
+                            msgList.Add(client.GetMessage(i));
                         }
 
                         for (int i = 0; i < mailCnt; i++)
@@ -625,8 +619,7 @@ namespace EnCnt_MailCheck
                 }
 
 
-                var dates = mime.Date;
-                String date = dates.ToString().Substring(0, 20);
+                String date = mime.Date.ToString().Substring(0, 20);
                 for (int j = 1; j < 1000; j++)
                 {
                     if (mime.From.ToString() == ToStr(ini[SEC_TASYA_HEAD + Convert.ToString(j), "Address"]))

@@ -228,17 +228,17 @@ namespace EnCnt_MailCheck
 
             private void Start_JalleLio(object sender, EventArgs e)
             {
-                string defini = "";
+                string str_LauncherPath = "";
                 if (File.Exists(@"C:\JalleLio\SYVOTRO_M_LAUNCHER.exe"))
                 {
-                    defini = @"C:\JalleLio\SYVOTRO_M_LAUNCHER.exe";
+                    str_LauncherPath = @"C:\JalleLio\SYVOTRO_M_LAUNCHER.exe";
                 }
                 else
                 {
-                    defini = @"C:\JalleLio\SYVOTRO_M_LAUNCHER.exe";
+                    str_LauncherPath = @"C:\JalleLio\SYVOTRO_M_LAUNCHER.exe";
                 }
 
-                System.Diagnostics.Process.Start(defini);
+                System.Diagnostics.Process.Start(str_LauncherPath);
             }
 
             private void Start_MailSetting(object sender, EventArgs e)

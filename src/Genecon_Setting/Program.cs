@@ -29,7 +29,7 @@ namespace Genecon_Setting
 
             log.Write("---Genecon_Setting.exe iniファイル更新開始---");
 
-            string str_InControl = Genecon_Setting.Properties.Resources.Input_Control; ;
+            string str_InControl = Genecon_Setting.Properties.Resources.Input_Control;
             // Each file is overwritten (append false) in Shift_JIS. WriteLine adds a trailing
             // newline after the template text.
             System.IO.StreamWriter SW = new System.IO.StreamWriter(installPath + "\\GeneCon\\212060000000\\Input_Control.ini", false, sjisEnc);

@@ -31,7 +31,7 @@ namespace JalleLio_CertUpdate_201801
 			}
 		}
 
-		private frm_CertUpdate.struct_ma structMa = new frm_CertUpdate.struct_ma();
+		private frm_CertUpdate.class_CompletionReport cls_CompletionReport = new frm_CertUpdate.class_CompletionReport();
 
 		private System.Data.DataRow jisha;
 

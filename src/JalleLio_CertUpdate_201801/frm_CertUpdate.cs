@@ -358,38 +358,38 @@ where
             foreach (DataRow row in this.tasha.Rows)
                 new Action<string, string, byte[]>((MailAddress, NewSerialNo, cert_data) =>
                 {
-                    Func<string, string> f = (s) => { return class_GalveVia_Aggregate.ToStr(row[s]).Trim(); };
+                    Func<string, string> str_Column = (s) => { return class_GalveVia_Aggregate.ToStr(row[s]).Trim(); };
 
                     //一致した場合証明書を保存する
-                    if (f("他社メールアドレス") == MailAddress)
+                    if (str_Column("他社メールアドレス") == MailAddress)
                     {
                         #region 証明書更新有無の確認と証明書の保存
                         //取得した証明書の方が新しい
-                        if (ValdaLor.class_RSMail_DLL_Declare.GetKeySerialNumber(f("他社名")) != NewSerialNo)
+                        if (ValdaLor.class_RSMail_DLL_Declare.GetKeySerialNumber(str_Column("他社名")) != NewSerialNo)
                         {
                             #region 証明書の保存
                             //証明書一時保存場所
-                            string postDir = ValdaLor.class_Path_And_Name.Dir.Certs + NewSerialNo + ".p7b";
+                            string str_CertPath = ValdaLor.class_Path_And_Name.Dir.Certs + NewSerialNo + ".p7b";
 
-                            if (VALMEVIO.class_GalveVia_Aggregate.Save_byteA_To_BinaryFile(cert_data, postDir))
+                            if (VALMEVIO.class_GalveVia_Aggregate.Save_byteA_To_BinaryFile(cert_data, str_CertPath))
                             {
-                                string result = ValdaLor.class_RSMail_DLL_Declare.RSMailImportPKCS7(postDir, f("他社名"));
+                                string result = ValdaLor.class_RSMail_DLL_Declare.RSMailImportPKCS7(str_CertPath, str_Column("他社名"));
 
                                 if (string.IsNullOrWhiteSpace(result))
-                                    strb.AppendLine("「{0}」の証明書を更新しました。", f("他社名"));
+                                    strb.AppendLine("「{0}」の証明書を更新しました。", str_Column("他社名"));
                                 else
                                 {
-                                    strb.AppendLine("「{0}」の証明書更新に失敗しました。", f("他社名"));
+                                    strb.AppendLine("「{0}」の証明書更新に失敗しました。", str_Column("他社名"));
                                     strb.AppendLine(result);
                                 }
                             }
                             else
-                                strb.AppendLine("「{0}」の証明書保存に失敗しました。", f("他社名"));
+                                strb.AppendLine("「{0}」の証明書保存に失敗しました。", str_Column("他社名"));
                             #endregion
                         }
                         //取得した証明書が最新の物だった場合
                         else
-                            strb.AppendLine("「{0}」の証明書は既に最新です。", f("他社名"));
+                            strb.AppendLine("「{0}」の証明書は既に最新です。", str_Column("他社名"));
                         #endregion
                     }
                 })("asp@webcon-cinet.jp", "3230303032363833", Properties.Resources._117330000000_FUJITSUMARKETING);
@@ -484,7 +484,7 @@ where
 
 
                     //自社の送信設定が使えない場合の代替送信
-                    Action fnSuccessError = () =>
+                    Action fn_AlternativeSend = () =>
                     {
                         //--- テスト用サーバー情報（App.config） ---
                         m.Send.Server = JalleLio_CertUpdate_201801.Properties.Settings.Default.strC_SmtpServer;
@@ -515,14 +515,14 @@ where
                     //レジストリが存在しない場合
                     if (string.IsNullOrWhiteSpace(ValdaLor.class_Path_And_Name.GetRegistory.JalleLio.InstallPath))
                     {
-                        fnSuccessError();
+                        fn_AlternativeSend();
                         return;
                     }
 
                     //自社Mが無い場合(接続エラー等)
                     if (this.jisha == null)
                     {
-                        fnSuccessError();
+                        fn_AlternativeSend();
                         return;
                     }
 
@@ -552,7 +552,7 @@ where
                     //メール送信でエラーが出た場合
                     else
                     {
-                        fnSuccessError();
+                        fn_AlternativeSend();
                         return;
                     }
                 }

@@ -183,38 +183,38 @@ namespace JalleLio_CertUpdate_201801
 				// equals the given address; all other rows add nothing to strb.
 				Action<string, string, byte[]> action = delegate(string MailAddress, string NewSerialNo, byte[] cert_data)
 				{
-					Func<string, string> func2 = (string s) => class_GalveVia_Aggregate.ToStr(row[s], null).Trim();
-					if (func2("他社メールアドレス") == MailAddress)
+					Func<string, string> str_Column = (string s) => class_GalveVia_Aggregate.ToStr(row[s], null).Trim();
+					if (str_Column("他社メールアドレス") == MailAddress)
 					{
 						// When the installed key serial already equals the new serial the import
 						// is skipped, so rerunning the tool is harmless.
-						if (ValdaLor.class_RSMail_DLL_Declare.GetKeySerialNumber(func2("他社名"), true) == NewSerialNo)
+						if (ValdaLor.class_RSMail_DLL_Declare.GetKeySerialNumber(str_Column("他社名"), true) == NewSerialNo)
 						{
 							strb.AppendLine("「{0}」の証明書は既に最新です。", new object[]
 							{
-								func2("他社名")
+								str_Column("他社名")
 							});
 							return;
 						}
 						// The file name is the serial number plus .p7b inside the folder cleared
 						// in bol_Check.
-						string text = ValdaLor.class_Path_And_Name.Dir.Certs + NewSerialNo + ".p7b";
-						if (class_GalveVia_Aggregate.Save_byteA_To_BinaryFile(cert_data, text))
+						string str_CertPath = ValdaLor.class_Path_And_Name.Dir.Certs + NewSerialNo + ".p7b";
+						if (class_GalveVia_Aggregate.Save_byteA_To_BinaryFile(cert_data, str_CertPath))
 						{
 							// An empty or whitespace return from the import is treated as success;
 							// any other text is the error and is appended to the report.
-							string value = ValdaLor.class_RSMail_DLL_Declare.RSMailImportPKCS7(text, func2("他社名"), true);
+							string value = ValdaLor.class_RSMail_DLL_Declare.RSMailImportPKCS7(str_CertPath, str_Column("他社名"), true);
 							if (string.IsNullOrWhiteSpace(value))
 							{
 								strb.AppendLine("「{0}」の証明書を更新しました。", new object[]
 								{
-									func2("他社名")
+									str_Column("他社名")
 								});
 								return;
 							}
 							strb.AppendLine("「{0}」の証明書更新に失敗しました。", new object[]
 							{
-								func2("他社名")
+								str_Column("他社名")
 							});
 							strb.AppendLine(value);
 							return;
@@ -223,7 +223,7 @@ namespace JalleLio_CertUpdate_201801
 						{
 							// This path mails the failure and closes the application from inside
 							// the loop.
-							this.fn_CriticalError(string.Format("「{0}」の証明書保存に失敗しました。", func2("他社名")), "");
+							this.fn_CriticalError(string.Format("「{0}」の証明書保存に失敗しました。", str_Column("他社名")), "");
 						}
 					}
 				};
@@ -296,7 +296,7 @@ namespace JalleLio_CertUpdate_201801
 		private void fn_SendMail_And_End(bool bol_MessageBox)
 		{
 			// Sends through the company's own mail settings when they were loaded, otherwise or on
-			// failure through the fixed fallback account in the action.
+			// failure through the fixed fallback account in fn_AlternativeSend.
 			using (class_Mail m = new class_Mail())
 			{
                 try
@@ -321,7 +321,7 @@ namespace JalleLio_CertUpdate_201801
                     }
                     // Fallback sender used when the registry path or the 自社M row is missing, or
                     // when sending with the company settings fails.
-                    Action action = delegate ()
+                    Action fn_AlternativeSend = delegate ()
                     {
                         m.Send.Server = "mail.mailhost.example";
                         m.Send.PORT = 587;
@@ -353,12 +353,12 @@ namespace JalleLio_CertUpdate_201801
                     // registry check succeeded.
                     if (string.IsNullOrWhiteSpace(ValdaLor.class_Path_And_Name.GetRegistory.JalleLio.InstallPath))
                     {
-                        action();
+                        fn_AlternativeSend();
                         return;
                     }
                     if (this.jisha == null)
                     {
-                        action();
+                        fn_AlternativeSend();
                         return;
                     }
                     m.Recv.Server = class_GalveVia_Aggregate.ToStr(this.jisha["受信サーバー"], null);
@@ -384,7 +384,7 @@ namespace JalleLio_CertUpdate_201801
                     }
                     else
                     {
-                        action();
+                        fn_AlternativeSend();
                     }
                 }
                 catch (Exception ex)

@@ -203,8 +203,8 @@ namespace JalleLio_CertUpdate_201801
 						{
 							// An empty or whitespace return from the import is treated as success;
 							// any other text is the error and is appended to the report.
-							string value = ValdaLor.class_RSMail_DLL_Declare.RSMailImportPKCS7(str_CertPath, str_Column("他社名"), true);
-							if (string.IsNullOrWhiteSpace(value))
+							string result = ValdaLor.class_RSMail_DLL_Declare.RSMailImportPKCS7(str_CertPath, str_Column("他社名"), true);
+							if (string.IsNullOrWhiteSpace(result))
 							{
 								strb.AppendLine("「{0}」の証明書を更新しました。", new object[]
 								{
@@ -216,7 +216,7 @@ namespace JalleLio_CertUpdate_201801
 							{
 								str_Column("他社名")
 							});
-							strb.AppendLine(value);
+							strb.AppendLine(result);
 							return;
 						}
 						else
@@ -261,7 +261,7 @@ namespace JalleLio_CertUpdate_201801
 		{
 			// Fields still holding their constructor defaults (for example "CensNo", or RecvCount
 			// -2) show that the run failed before those values were read.
-			string text = string.Format("差出人 : {0} / {1} / {2}\r\n\r\nPC名：{3}\r\nUUID：{4}\r\n\r\n{5}\r\n\r\n※このメールは自動送信です。\r\n\r\n{6}", new object[]
+			string str_Result = string.Format("差出人 : {0} / {1} / {2}\r\n\r\nPC名：{3}\r\nUUID：{4}\r\n\r\n{5}\r\n\r\n※このメールは自動送信です。\r\n\r\n{6}", new object[]
 			{
 				this.cls_CompletionReport.CensNo,
 				this.cls_CompletionReport.CompanyCode,
@@ -271,8 +271,8 @@ namespace JalleLio_CertUpdate_201801
 				this.cls_CompletionReport.Message,
 				this.cls_CompletionReport.RecvCount
 			});
-			this.p_log.Write(text, 362, "str_Context", "C:\\Users\\user01\\Documents\\TFS\\JalleLio\\JalleLio_Projects\\CS\\JalleLio_CertUpdate_201801\\frm_CertUpdate.cs", new object[0]);
-			return text;
+			this.p_log.Write(str_Result, 362, "str_Context", "C:\\Users\\user01\\Documents\\TFS\\JalleLio\\JalleLio_Projects\\CS\\JalleLio_CertUpdate_201801\\frm_CertUpdate.cs", new object[0]);
+			return str_Result;
 		}
 
 		/// <summary>
@@ -309,15 +309,15 @@ namespace JalleLio_CertUpdate_201801
                         SearchWord = "CertMID_Refresh";
                     }
                     // Newest log first by descending path order; only the first match is attached.
-                    IEnumerable<string> first = from w in System.IO.Directory.EnumerateFiles(ValdaLor.class_Path_And_Name.Dir.HardEDI, "*.log", System.IO.SearchOption.AllDirectories)
-                                                where w.bol_Including(SearchWord)
-                                                orderby w descending
-                                                select w;
-                    List<string> second = (from s in first
-                                           select s).ToList<string>();
-                    if (second.Any<string>())
+                    IEnumerable<string> enum_str_FilePath = from w in System.IO.Directory.EnumerateFiles(ValdaLor.class_Path_And_Name.Dir.HardEDI, "*.log", System.IO.SearchOption.AllDirectories)
+                                                            where w.bol_Including(SearchWord)
+                                                            orderby w descending
+                                                            select w;
+                    List<string> list_str_FilePath = (from s in enum_str_FilePath
+                                                      select s).ToList<string>();
+                    if (list_str_FilePath.Any<string>())
                     {
-                        m.bol_Send_AddAttach(second[0]);
+                        m.bol_Send_AddAttach(list_str_FilePath[0]);
                     }
                     // Fallback sender used when the registry path or the 自社M row is missing, or
                     // when sending with the company settings fails.

@@ -176,9 +176,8 @@ namespace JalleLio_CertUpdate_201801
 			// Collects one line per matching partner; the result becomes the message body and
 			// drives the success/failure decision below.
 			class_Standard_Instance.StringBuilder_MR strb = new class_Standard_Instance.StringBuilder_MR();
-			foreach (object obj in this.tasha.Rows)
+			foreach (DataRow row in this.tasha.Rows)
 			{
-				DataRow row = (DataRow)obj;
 				// Applies the bundled certificate only to partner rows whose trimmed mail address
 				// equals the given address; all other rows add nothing to strb.
 				Action<string, string, byte[]> action = delegate(string MailAddress, string NewSerialNo, byte[] cert_data)

@@ -1250,7 +1250,7 @@ namespace VALMEVIO
         public static DateTime dtt_GetNow_by_NTPserver(bool bol_SystemDateAllowance = true)
         {
             // 1900/1/1からの経過時間を求める
-            var baseTimeByTicks = new DateTime(int_BASE_YEAR, 1, 1).Ticks;
+            var baseTimeByTicks = new DateTime(int_BASE_YEAR, int_BASE_MONTH, int_BASE_DAY).Ticks;
             var elapsedTimeTicks = fn_dtt_GetNow_GetElapsedTimeTicks();
             // A failed receive returns 0 ticks, which is treated as "no answer" and falls back to
             // the local clock. With bol_SystemDateAllowance false, the base date itself

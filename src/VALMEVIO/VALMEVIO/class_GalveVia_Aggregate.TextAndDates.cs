@@ -442,7 +442,7 @@ namespace VALMEVIO
             // Truncated toward zero, so 2 of 3 gives 66. When int_Max is 0 the double division
             // produces Infinity or NaN, and the cast to int then yields an unspecified value
             // instead of throwing.
-            var int_return = (int)((double)int_Value / dou_Max * 100);
+            var int_return = (int)(int_Value / dou_Max * 100);
             return int_return;
         }
 

@@ -1137,7 +1137,7 @@ namespace VALMEVIO
         {
             // dec_TaxPercent is a fraction, not a percentage. For example, 0.08 on 1000 gives
             // 1080, and 0.1 on 999 gives 1098.9, which truncates to 1098.
-            var dec_cal = (decimal)lng_ExcludingTax * (decimal.One + dec_TaxPercent);
+            var dec_cal = lng_ExcludingTax * (decimal.One + dec_TaxPercent);
 
             switch (usht_decimalIn)
             {
@@ -1168,7 +1168,7 @@ namespace VALMEVIO
         {
             // Dividing by (1 + rate) recovers the amount before tax. For example, 1080 at 0.08
             // gives exactly 1000, and 1000 at 0.1 gives 909.09….
-            var dec_cal = (decimal)lng_TaxIncluded / (decimal.One + dec_TaxPercent);
+            var dec_cal = lng_TaxIncluded / (decimal.One + dec_TaxPercent);
 
             switch (usht_decimalIn)
             {

@@ -33,7 +33,7 @@ namespace VALMEVIO
             // Only the characters 0-9a-f survive after lowercasing, so separators such as "-", ":"
             // or spaces are dropped; "0A-FF" becomes "0aff", which gives {0x0A, 0xFF}. An empty
             // result or an odd number of digits returns null rather than throwing.
-            var str_hex = new Regex("[^0-9a-f]").Replace(str_Target.ToLower(), ""); ;
+            var str_hex = new Regex("[^0-9a-f]").Replace(str_Target.ToLower(), "");
             // Each even index starts one two-digit byte; for example, a length of 6 gives indexes
             // 0, 2 and 4, which makes 3 bytes.
             return (string.IsNullOrEmpty(str_hex) || str_hex.Length % 2 != 0 ? null : Enumerable.Range(0, str_hex.Length).Where(x => x % 2 == 0).Select(x => Convert.ToByte(str_hex.Substring(x, 2), 16)).ToArray());
@@ -211,9 +211,8 @@ namespace VALMEVIO
                 struct_return.bol_Cut = true;
 
                 struct_return.list_struct_JISx0208x2_Not = new List<struct_JISx0208x2_Not>();
-                // int_count is not read afterwards; int_TotalCut is rebuilt from the per-character
-                // counts and equals the number of characters removed.
-                int int_count = list_chr_cut.Count; //カットされた文字数
+                // int_TotalCut is summed from the per-character counts and equals the number of
+                // characters removed.
                 // Sorting by code unit makes the per-character entries come out in ascending
                 // character order, with each character listed once through Distinct.
                 list_chr_cut.Sort();
@@ -442,8 +441,7 @@ namespace VALMEVIO
             // Truncated toward zero, so 2 of 3 gives 66. When int_Max is 0 the double division
             // produces Infinity or NaN, and the cast to int then yields an unspecified value
             // instead of throwing.
-            var int_return = (int)(int_Value / dou_Max * 100);
-            return int_return;
+            return (int)(int_Value / dou_Max * 100);
         }
 
         /// <summary>
@@ -1273,8 +1271,7 @@ namespace VALMEVIO
             // the NTP epoch; the fractional part in bytes 44..47 is ignored, so the result is
             // truncated to whole seconds. Multiplying by 1e7 turns seconds into DateTime ticks
             // (100 ns each).
-            var elaspedTimeSpan = ((receiveData[40] * Math.Pow(2, 24)) + (receiveData[41] * Math.Pow(2, 16)) + (receiveData[42] * Math.Pow(2, 8)) + receiveData[43]) * 1e7;
-            return (long)elaspedTimeSpan;
+            return (long)(((receiveData[40] * Math.Pow(2, 24)) + (receiveData[41] * Math.Pow(2, 16)) + (receiveData[42] * Math.Pow(2, 8)) + receiveData[43]) * 1e7);
         }
         private static byte[] fn_dtt_GetNow_GetNtpClientReceiveData()
         {
@@ -1285,14 +1282,13 @@ namespace VALMEVIO
             {
                 fn_dtt_GetNow_SetTimeout(socket.Client);
                 byte[] send = new byte[48];
-                int data = send.Length;
                 // RFC4330:「最初の一バイトのみを設定する」
                 send[0] = 0x0B; // LI=0 VN=1 Mode=011
 
                 // NTPサーバーから時刻情報を受け取る
                 try
                 {
-                    socket.Send(send, data, str_HOST_NAME, int_PORT);
+                    socket.Send(send, send.Length, str_HOST_NAME, int_PORT);
                     return socket.Receive(ref remote);
                 }
                 catch { return null; }
@@ -1393,8 +1389,7 @@ namespace VALMEVIO
                         try
                         {
                             str_regex = string.Format("{0}/{1}/{2}", str_regex.Substring(0, 4), str_regex.Substring(4, 2), str_regex.Substring(6, 2));
-                            dateTimeConversion = DateTime.Parse(str_regex);
-                            return dateTimeConversion;
+                            return DateTime.Parse(str_regex);
                         }
                         catch (Exception exx)
                         {

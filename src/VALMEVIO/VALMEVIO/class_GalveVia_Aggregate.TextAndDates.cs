@@ -531,16 +531,16 @@ namespace VALMEVIO
             string str_Conversion = string.Empty;
             var bol_dct_open_flag = false;
             bool bol_doubleQuartFlag = false;
-            int int_flag = 0;
+            int int_Position = 0;
             foreach (var s in str_Target)
             {
-                int_flag++;
+                int_Position++;
                 if (bol_doubleQuartFlag)
                 {
                     bol_doubleQuartFlag = false;
                     continue;
                 }
-                else if (int_flag != str_Target.Length && str_Target.Substring(int_flag - 1, 2) == "\" ")
+                else if (int_Position != str_Target.Length && str_Target.Substring(int_Position - 1, 2) == "\" ")
                 {
                     str_Conversion += "\"\" ";
                     bol_doubleQuartFlag = true;
@@ -745,7 +745,7 @@ namespace VALMEVIO
             {
                 // This produces one "0" per character of ToString(); 1234 becomes "0000". A null
                 // object makes ToString throw, which is caught, and "0" is returned.
-                for (int int_name = 1; int_name < (obj_Target.ToString()).Length; int_name++)
+                for (int i = 1; i < (obj_Target.ToString()).Length; i++)
                     str_return += "0";
             }
             catch (Exception ex)
@@ -873,11 +873,11 @@ namespace VALMEVIO
         /// <returns></returns>
         public static string Less_B(this string str_Target, int startindex)
         {
-            var byteTarg = Encoding.GetEncoding("Shift_JIS");
-            var source = byteTarg.GetBytes(str_Target);
+            var enc = Encoding.GetEncoding("Shift_JIS");
+            var source = enc.GetBytes(str_Target);
             // startindex is 1-based in bytes; 1 returns the whole string. Cutting inside a
             // two-byte Shift_JIS character leaves a broken trailing byte at the start.
-            return byteTarg.GetString(source, startindex - 1, source.Length - startindex + 1);
+            return enc.GetString(source, startindex - 1, source.Length - startindex + 1);
         }
 
         /// <summary>

@@ -1092,19 +1092,19 @@ namespace VALMEVIO
         public static long lng_HeadNumberRound(long lng_Target)
         {
             var int_Cnt = 0;
-            long int_Head = 1;
+            long lng_Head = 1;
             // This finds the smallest power of ten larger than lng_Target and then keeps one tenth
             // of it, which is the place value of the leading digit. 18 passes cover values up to
             // 10^17.
             for (int i = 0; i < 18; i++)
             {
-                int_Head = 1;
+                lng_Head = 1;
                 for (int j = 0; j < i; j++)
-                    int_Head *= 10;
+                    lng_Head *= 10;
 
-                if (lng_Target < int_Head)
+                if (lng_Target < lng_Head)
                 {
-                    int_Head /= 10;
+                    lng_Head /= 10;
                     int_Cnt = i;
                     break;
                 }
@@ -1118,8 +1118,8 @@ namespace VALMEVIO
 
             // Integer division then multiplication drops everything below the leading digit, which
             // truncates and does not round up. For example, 4567 becomes 4000 and 79 becomes 70.
-            lng_Target /= int_Head;
-            lng_Target *= int_Head;
+            lng_Target /= lng_Head;
+            lng_Target *= lng_Head;
 
             return lng_Target;
         }

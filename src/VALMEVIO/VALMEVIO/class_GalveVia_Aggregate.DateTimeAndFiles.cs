@@ -87,7 +87,7 @@ namespace VALMEVIO
 
             ulong milliseconds = (intPart * 1000ul) + ((fractPart * 1000ul) / 0x100000000ul);
 
-            return (new DateTime(int_BASE_YEAR, 1, 1, 0, 0, 0, DateTimeKind.Utc)).AddMilliseconds((long)milliseconds).ToLocalTime();
+            return (new DateTime(int_BASE_YEAR, int_BASE_MONTH, int_BASE_DAY, 0, 0, 0, DateTimeKind.Utc)).AddMilliseconds((long)milliseconds).ToLocalTime();
         }
 
         private static uint SwapEndianness(ulong x)

@@ -5,8 +5,8 @@ using System.Data;
 namespace certficate_relation_repair
 {
     /// <summary>
-    /// Reads the own-company master (自社M) and the other-company master (他社M) and fills _ma with the
-    /// company code and name. If a read fails, _ma gets the failure title and message instead.
+    /// Reads the own-company master (自社M) and the other-company master (他社M) and fills Mail with the
+    /// company code and name. If a read fails, Mail gets the failure title and message instead.
     /// </summary>
     public class class_SuccessMailSend
     {
@@ -14,7 +14,7 @@ namespace certficate_relation_repair
 
         string strC_MailTo => Properties.Settings.Default.strC_MailTo;
 
-        public ma _ma { get; set; }
+        public MailContent Mail { get; set; }
 
         /// <summary>自社M</summary>
         DataRow jisha = null;
@@ -22,7 +22,7 @@ namespace certficate_relation_repair
         DataTable tasha = null;
 
         /// <summary>
-        /// _ma is created here, so its default title and placeholder values apply until a caller
+        /// Mail is created here, so its default title and placeholder values apply until a caller
         /// overwrites them.
         /// </summary>
         public class_SuccessMailSend(ValdaLor.class_HardEDI log = null)
@@ -32,7 +32,7 @@ namespace certficate_relation_repair
             else
                 this.log = log;
 
-            _ma = new ma();
+            Mail = new MailContent();
         }
 
         public void SendMail()
@@ -86,8 +86,8 @@ where
             else
                 jisha = dt.Rows[0];
 
-            _ma.CompanyCode = VALMEVIO.class_GalveVia_Aggregate.ToStr(jisha["自社CD"]);
-            _ma.CompanyName = VALMEVIO.class_GalveVia_Aggregate.ToStr(jisha["自社名"]);
+            Mail.CompanyCode = VALMEVIO.class_GalveVia_Aggregate.ToStr(jisha["自社CD"]);
+            Mail.CompanyName = VALMEVIO.class_GalveVia_Aggregate.ToStr(jisha["自社名"]);
 
             // tasha is assigned before the check, so it keeps the returned table even when that
             // table is empty.
@@ -103,15 +103,15 @@ where
         }
 
         /// <summary>
-        /// Shows an error dialog, then switches _ma to the failure title. The message becomes the
+        /// Shows an error dialog, then switches Mail to the failure title. The message becomes the
         /// given text, a line break and the SQL error text, which may be empty.
         /// </summary>
         private void fn_CriticalError(string str_Message, string Error = "")
         {
             VALMEVIO.class_GalveVia_Aggregate.MsgBox_E(str_Message + "\r\n" + "致命的なエラーです。" + "\r\nサンプルシステムズまでお問い合わせ下さい。");
 
-            _ma.Title = _ma.failure_Title;
-            _ma.Message = str_Message + "\r\n" + Error;
+            Mail.Title = Mail.failure_Title;
+            Mail.Message = str_Message + "\r\n" + Error;
         }
 
 
@@ -120,9 +120,9 @@ where
         /// The report fields. The literal strings are placeholders that stay in the report unless a
         /// caller replaces them.
         /// </summary>
-        public class ma
+        public class MailContent
         {
-            public ma()
+            public MailContent()
             {
                 Title = "JalleLio App実行完了報告";
                 failure_Title = "JalleLio App実行失敗報告";

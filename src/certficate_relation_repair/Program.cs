@@ -15,7 +15,7 @@ namespace certficate_relation_repair
 
     /// <summary>
     /// All work runs in the constructor, so creating the object performs the repair and fills the
-    /// report in sm._ma.
+    /// report in sm.Mail.
     /// </summary>
     public class certficate_relation_repair : IDisposable
     {
@@ -68,7 +68,7 @@ namespace certficate_relation_repair
 
                 log = new ValdaLor.class_HardEDI();
                 sm = new class_SuccessMailSend(log);
-                sm._ma.failure_Title = "【JalleLioインストーラ】実行失敗報告";
+                sm.Mail.failure_Title = "【JalleLioインストーラ】実行失敗報告";
 
                 con = new SqlConnection(ValdaLor.class_Share.p_str_Local_JalleLio_ConnectionString);
                 con.Open();
@@ -77,7 +77,7 @@ namespace certficate_relation_repair
 
                 exit_code result_034 = _034();
 
-                sm._ma.Message =
+                sm.Mail.Message =
                 $@"JalleLio Version : {ValdaLor.class_Path_And_Name.GetRegistory.JalleLio.Version}
 
 証明書リレーション修復 : {GetCodeMsg(result_034)}
@@ -87,15 +87,15 @@ namespace certficate_relation_repair
                 // Only exit_code._true gets the success title. _false and _none both get the
                 // failure title.
                 if (result_034 == code)
-                    sm._ma.Title = "【JalleLioインストーラ】実行報告";
+                    sm.Mail.Title = "【JalleLioインストーラ】実行報告";
                 else
-                    sm._ma.Title = "【JalleLioインストーラ】実行失敗報告";
+                    sm.Mail.Title = "【JalleLioインストーラ】実行失敗報告";
             }
             catch (Exception e)
             {
                 if (sm == null) return;
-                sm._ma.Message = e.Message;
-                sm._ma.Title = "【JalleLioインストーラ】実行失敗報告";
+                sm.Mail.Message = e.Message;
+                sm.Mail.Title = "【JalleLioインストーラ】実行失敗報告";
             }
         }
 

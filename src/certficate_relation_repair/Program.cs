@@ -73,8 +73,6 @@ namespace certficate_relation_repair
                 con = new SqlConnection(ValdaLor.class_Share.p_str_Local_JalleLio_ConnectionString);
                 con.Open();
 
-                exit_code code = exit_code._true;
-
                 exit_code result_034 = _034();
 
                 sm.Mail.Message =
@@ -86,7 +84,7 @@ namespace certficate_relation_repair
 
                 // Only exit_code._true gets the success title. _false and _none both get the
                 // failure title.
-                if (result_034 == code)
+                if (result_034 == exit_code._true)
                     sm.Mail.Title = "【JalleLioインストーラ】実行報告";
                 else
                     sm.Mail.Title = "【JalleLioインストーラ】実行失敗報告";

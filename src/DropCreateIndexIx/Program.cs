@@ -161,16 +161,13 @@ order by
                 switch (column.ColumnName)
                 {
                     case "No":
-                        string str_No = Length_set(column.ColumnName, 4);
-                        str_line += str_No;
+                        str_line += Length_set(column.ColumnName, 4);
                         break;
                     case "IndexId":                      
-                        string str_IndexId = Length_set(column.ColumnName, 8);
-                        str_line += str_IndexId;
+                        str_line += Length_set(column.ColumnName, 8);
                         break;
                     case "ColumnName":                    
-                            string str_Length_set = column.ColumnName;
-                            str_line += str_Length_set;
+                            str_line += column.ColumnName;
                             break;    
                 }
             }
@@ -186,12 +183,10 @@ order by
                     {
                         case "No":
                         case "IndexId":
-                            string str_No_IndexId = Length_set(str_Data, 4);
-                            str_line += str_No_IndexId;
+                            str_line += Length_set(str_Data, 4);
                             break;
                         default:
-                            string str_default = str_Data;
-                            str_line += str_default;
+                            str_line += str_Data;
                             break;
                     }
                     
@@ -210,22 +205,19 @@ order by
             {
                 //成功した場合
 
-                string str_IxName = str_data;
-                return str_IxName;
+                return str_data;
             }
             else if ( len < iLength)
             {
                 //文字数が足りない場合
 
-                string str_ixName_less = str_data.PadRight(iLength);
-                return str_ixName_less;
+                return str_data.PadRight(iLength);
             }
             else
             {
                 //文字数がオーバーしてる場合
 
-                string str_ixName_over = str_data.Substring(0, 2);
-                return str_ixName_over;
+                return str_data.Substring(0, 2);
             }
 
         }

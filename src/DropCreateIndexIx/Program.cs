@@ -119,21 +119,21 @@ order by
 
                 // DROP
                 // **** GalveVia.20170807 IX_送受信インデックス.sql から引用 ****
-                bool dropIX = sql.bol_SQL(Properties.Resources.IX_送受信インデックス履歴_01_Drop);
-                bool dropIXB = sql.bol_SQL(Properties.Resources.IX_送受信インデックス履歴Ｂ_01_Drop);
+                bool bol_SQL_Result = sql.bol_SQL(Properties.Resources.IX_送受信インデックス履歴_01_Drop);
+                bool bol_SQLB_Result = sql.bol_SQL(Properties.Resources.IX_送受信インデックス履歴Ｂ_01_Drop);
                 // **** ****
 
-                fn_Logout("IX_送受信インデックス履歴 削除結果:" + dropIX.ToString());
-                fn_Logout("IX_送受信インデックス履歴Ｂ 削除結果:" + dropIXB.ToString());
+                fn_Logout("IX_送受信インデックス履歴 削除結果:" + bol_SQL_Result.ToString());
+                fn_Logout("IX_送受信インデックス履歴Ｂ 削除結果:" + bol_SQLB_Result.ToString());
 
                 // CREATE
                 // **** GalveVia.20170807 IX_送受信インデックス.sql から引用 ****
-                dropIX = sql.bol_SQL(Properties.Resources.IX_送受信インデックス履歴_02_Create);
-                dropIXB = sql.bol_SQL(Properties.Resources.IX_送受信インデックス履歴Ｂ_02_Create);
+                bol_SQL_Result = sql.bol_SQL(Properties.Resources.IX_送受信インデックス履歴_02_Create);
+                bol_SQLB_Result = sql.bol_SQL(Properties.Resources.IX_送受信インデックス履歴Ｂ_02_Create);
                 // **** ****
 
-                fn_Logout("IX_送受信インデックス履歴 作成結果:" + dropIX.ToString());
-                fn_Logout("IX_送受信インデックス履歴Ｂ 作成結果:" + dropIXB.ToString());
+                fn_Logout("IX_送受信インデックス履歴 作成結果:" + bol_SQL_Result.ToString());
+                fn_Logout("IX_送受信インデックス履歴Ｂ 作成結果:" + bol_SQLB_Result.ToString());
 
                 // 処理後テーブル確認
                 dt_IX_送受信インデックス履歴 = sql.dttb_SQL_Select(fn_Select("IX_送受信インデックス履歴"));
@@ -144,7 +144,7 @@ order by
                 fn_Logout("処理終了");
                 log.Close();
 
-                return dropIX && dropIXB;
+                return bol_SQL_Result && bol_SQLB_Result;
             }
             catch (Exception ex)
             {

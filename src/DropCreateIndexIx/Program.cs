@@ -54,7 +54,7 @@ namespace DropCreateIndexIx
         {
             class_LogWrite log = null;
             log = new class_LogWrite(VALMEVIO.class_GalveVia_Aggregate.str_ExePath(true) + "20170807_DropCreateIndex_IX.log");
-            Action<string> fn_Logout = (s) => { if (bol_LogOutput) log.Write(s,true); };
+            Action<string> fn_logWrite = (s) => { if (bol_LogOutput) log.Write(s,true); };
             try
             {
                 // アプリ側にあった文字列関数(IndexName_Columns_Select)
@@ -79,7 +79,7 @@ and
 order by 
     t.name, ind.name, ind.index_id, ic.index_column_id
 "; // SELECT文
-                fn_Logout("処理開始");
+                fn_logWrite("処理開始");
 
 
                 // SQL処理用
@@ -88,15 +88,15 @@ order by
 
                 // SQLServer接続情報
                 SqlConnectionStringBuilder sc = new SqlConnectionStringBuilder(ValdaLor.class_Share.p_str_Local_JalleLio_ConnectionString);
-                fn_Logout("DataSource="+ sc.DataSource);
-                fn_Logout("InitialCatalog=" + sc.InitialCatalog);
-                fn_Logout("UserID=" + sc.UserID);
-                fn_Logout("Password(len)=" + VALMEVIO.class_GalveVia_Aggregate.ToStr(sc.Password.Length));
+                fn_logWrite("DataSource="+ sc.DataSource);
+                fn_logWrite("InitialCatalog=" + sc.InitialCatalog);
+                fn_logWrite("UserID=" + sc.UserID);
+                fn_logWrite("Password(len)=" + VALMEVIO.class_GalveVia_Aggregate.ToStr(sc.Password.Length));
 
                 // パスワード入ってるかチェック
                 if (!(sc.Password.Length > 0))
                 {
-                    fn_Logout("Passwordが不正です。");
+                    fn_logWrite("Passwordが不正です。");
                     log.Close();
                     return false;
                 }
@@ -104,8 +104,8 @@ order by
                 // SQLServerへ接続できるかチェック
                 if (!sql.bol_SQL("select getdate()"))
                 {
-                    fn_Logout("SQL Serverへの接続に失敗しています。");
-                    fn_Logout("サービスが停止している可能性があります。");
+                    fn_logWrite("SQL Serverへの接続に失敗しています。");
+                    fn_logWrite("サービスが停止している可能性があります。");
                     log.Close();
                     return false;
                 }
@@ -114,8 +114,8 @@ order by
                 // 処理前テーブル確認
                 System.Data.DataTable dt_IX_送受信インデックス履歴 = sql.dttb_SQL_Select(fn_Select("IX_送受信インデックス履歴"));
                 System.Data.DataTable dt_IX_送受信インデックス履歴Ｂ = sql.dttb_SQL_Select(fn_Select("IX_送受信インデックス履歴Ｂ"));
-                fn_Logout("IX_送受信インデックス履歴 確認結果:\r\n" + Table_Col(dt_IX_送受信インデックス履歴));
-                fn_Logout("IX_送受信インデックス履歴Ｂ 確認結果:\r\n" + Table_Col(dt_IX_送受信インデックス履歴Ｂ));
+                fn_logWrite("IX_送受信インデックス履歴 確認結果:\r\n" + Table_Col(dt_IX_送受信インデックス履歴));
+                fn_logWrite("IX_送受信インデックス履歴Ｂ 確認結果:\r\n" + Table_Col(dt_IX_送受信インデックス履歴Ｂ));
 
                 // DROP
                 // **** GalveVia.20170807 IX_送受信インデックス.sql から引用 ****
@@ -123,8 +123,8 @@ order by
                 bool bol_SQLB_Result = sql.bol_SQL(Properties.Resources.IX_送受信インデックス履歴Ｂ_01_Drop);
                 // **** ****
 
-                fn_Logout("IX_送受信インデックス履歴 削除結果:" + bol_SQL_Result.ToString());
-                fn_Logout("IX_送受信インデックス履歴Ｂ 削除結果:" + bol_SQLB_Result.ToString());
+                fn_logWrite("IX_送受信インデックス履歴 削除結果:" + bol_SQL_Result.ToString());
+                fn_logWrite("IX_送受信インデックス履歴Ｂ 削除結果:" + bol_SQLB_Result.ToString());
 
                 // CREATE
                 // **** GalveVia.20170807 IX_送受信インデックス.sql から引用 ****
@@ -132,23 +132,23 @@ order by
                 bol_SQLB_Result = sql.bol_SQL(Properties.Resources.IX_送受信インデックス履歴Ｂ_02_Create);
                 // **** ****
 
-                fn_Logout("IX_送受信インデックス履歴 作成結果:" + bol_SQL_Result.ToString());
-                fn_Logout("IX_送受信インデックス履歴Ｂ 作成結果:" + bol_SQLB_Result.ToString());
+                fn_logWrite("IX_送受信インデックス履歴 作成結果:" + bol_SQL_Result.ToString());
+                fn_logWrite("IX_送受信インデックス履歴Ｂ 作成結果:" + bol_SQLB_Result.ToString());
 
                 // 処理後テーブル確認
                 dt_IX_送受信インデックス履歴 = sql.dttb_SQL_Select(fn_Select("IX_送受信インデックス履歴"));
                 dt_IX_送受信インデックス履歴Ｂ = sql.dttb_SQL_Select(fn_Select("IX_送受信インデックス履歴Ｂ"));
-                fn_Logout("IX_送受信インデックス履歴 確認結果:\r\n" + Table_Col(dt_IX_送受信インデックス履歴));
-                fn_Logout("IX_送受信インデックス履歴Ｂ 確認結果:\r\n" + Table_Col(dt_IX_送受信インデックス履歴Ｂ));
+                fn_logWrite("IX_送受信インデックス履歴 確認結果:\r\n" + Table_Col(dt_IX_送受信インデックス履歴));
+                fn_logWrite("IX_送受信インデックス履歴Ｂ 確認結果:\r\n" + Table_Col(dt_IX_送受信インデックス履歴Ｂ));
 
-                fn_Logout("処理終了");
+                fn_logWrite("処理終了");
                 log.Close();
 
                 return bol_SQL_Result && bol_SQLB_Result;
             }
             catch (Exception ex)
             {
-                fn_Logout(ex.Message);
+                fn_logWrite(ex.Message);
                 log.Close();
             }
             return false;

@@ -76,10 +76,10 @@ namespace Send_Report_mail
                 {
                     while (!reader.EndOfStream)
                     {
-                        var iteni1m = reader.ReadLine();
-                        if (iteni1m.Contains(":backup:True"))
+                        var str_Line = reader.ReadLine();
+                        if (str_Line.Contains(":backup:True"))
                         {
-                            if (iteni1m != "")
+                            if (str_Line != "")
                             {
                                 check = true;
                                 break;
@@ -105,10 +105,10 @@ namespace Send_Report_mail
                 {
                     while (!reader.EndOfStream)
                     {
-                        var iteni1m = reader.ReadLine();
-                        if (iteni1m.Contains("_034:True"))
+                        var str_Line = reader.ReadLine();
+                        if (str_Line.Contains("_034:True"))
                         {
-                            if (iteni1m != "")
+                            if (str_Line != "")
                             {
                                 check = true;
                                 break;
@@ -138,10 +138,10 @@ namespace Send_Report_mail
             {
                 string content = sr.ReadToEnd();
 
-                int apl1 = content.Count("作成結果:True");
+                int int_CreatedCount = content.Count("作成結果:True");
 
 
-                if (apl1 == 2)
+                if (int_CreatedCount == 2)
                 {
                     return GetCode(true);
                 }

@@ -48,12 +48,12 @@ namespace MailSendRecive_Registration
 
             // コマンド指定してプロセス開始
             #region = 動く  =================================================
-            string __strRegAsmFilePath = " /C " + __strRegAsmPath + " " + "\"" + __strMailSendRecive + "\"";
+            string __strArguments = " /C " + __strRegAsmPath + " " + "\"" + __strMailSendRecive + "\"";
             #endregion = 動く =================================================
 
             // The DLL path is quoted because "JalleLio" contains a space. /C makes cmd exit when
             // RegAsm finishes.
-            __process.StartInfo.Arguments = __strRegAsmFilePath;
+            __process.StartInfo.Arguments = __strArguments;
 
             // 標準出力を取得（重要）
             __process.StartInfo.RedirectStandardOutput = true;

@@ -400,18 +400,18 @@ namespace ValdaLor
         {
             /// <summary>
             /// GetExecutingAssembly is the assembly holding this class, not the program that calls
-            /// it. a returns null when the attribute is not declared, and the properties below then
-            /// throw NullReferenceException.
+            /// it. GetAttribute returns null when the attribute is not declared, and the properties
+            /// below then throw NullReferenceException.
             /// </summary>
-            private static System.Attribute a(System.Type tp) => System.Attribute.GetCustomAttribute(System.Reflection.Assembly.GetExecutingAssembly(), tp);
+            private static System.Attribute GetAttribute(System.Type tp) => System.Attribute.GetCustomAttribute(System.Reflection.Assembly.GetExecutingAssembly(), tp);
             public static string Version => System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
-            public static string InformationalVersion => ((System.Reflection.AssemblyInformationalVersionAttribute)a(typeof(System.Reflection.AssemblyInformationalVersionAttribute))).InformationalVersion;
-            public static string Title => ((System.Reflection.AssemblyTitleAttribute)a(typeof(System.Reflection.AssemblyTitleAttribute))).Title;
-            public static string Description => ((System.Reflection.AssemblyDescriptionAttribute)a(typeof(System.Reflection.AssemblyDescriptionAttribute))).Description;
-            public static string Company => ((System.Reflection.AssemblyCompanyAttribute)a(typeof(System.Reflection.AssemblyCompanyAttribute))).Company;
-            public static string Product => ((System.Reflection.AssemblyProductAttribute)a(typeof(System.Reflection.AssemblyProductAttribute))).Product;
-            public static string Copyright => ((System.Reflection.AssemblyCopyrightAttribute)a(typeof(System.Reflection.AssemblyCopyrightAttribute))).Copyright;
-            public static string Trademark => ((System.Reflection.AssemblyTrademarkAttribute)a(typeof(System.Reflection.AssemblyTrademarkAttribute))).Trademark;
+            public static string InformationalVersion => ((System.Reflection.AssemblyInformationalVersionAttribute)GetAttribute(typeof(System.Reflection.AssemblyInformationalVersionAttribute))).InformationalVersion;
+            public static string Title => ((System.Reflection.AssemblyTitleAttribute)GetAttribute(typeof(System.Reflection.AssemblyTitleAttribute))).Title;
+            public static string Description => ((System.Reflection.AssemblyDescriptionAttribute)GetAttribute(typeof(System.Reflection.AssemblyDescriptionAttribute))).Description;
+            public static string Company => ((System.Reflection.AssemblyCompanyAttribute)GetAttribute(typeof(System.Reflection.AssemblyCompanyAttribute))).Company;
+            public static string Product => ((System.Reflection.AssemblyProductAttribute)GetAttribute(typeof(System.Reflection.AssemblyProductAttribute))).Product;
+            public static string Copyright => ((System.Reflection.AssemblyCopyrightAttribute)GetAttribute(typeof(System.Reflection.AssemblyCopyrightAttribute))).Copyright;
+            public static string Trademark => ((System.Reflection.AssemblyTrademarkAttribute)GetAttribute(typeof(System.Reflection.AssemblyTrademarkAttribute))).Trademark;
         }
     }
 }

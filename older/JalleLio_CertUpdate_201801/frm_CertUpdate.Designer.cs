@@ -31,7 +31,7 @@ namespace JalleLio_CertUpdate_201801
 			}
 		}
 
-		private frm_CertUpdate.class_CompletionReport cls_CompletionReport = new frm_CertUpdate.class_CompletionReport();
+		private frm_CertUpdate.MailContent Mail = new frm_CertUpdate.MailContent();
 
 		private System.Data.DataRow jisha;
 

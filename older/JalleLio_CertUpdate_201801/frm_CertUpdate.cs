@@ -43,7 +43,7 @@ namespace JalleLio_CertUpdate_201801
 			ValdaLor.class_Share.CertMID_Refresh(p_log);
 			ValdaLor.class_Share.fn_set_ini();
 			ValdaLor.class_Share.fn_set_ini_mail();
-			cls_CompletionReport.Title = "【JalleLio_CertUpdate_201801/WEBCON証明書更新】完了報告";
+			Mail.Title = "【JalleLio_CertUpdate_201801/WEBCON証明書更新】完了報告";
 			// Passing true shows the send result to the user and attaches the newest
 			// CertMID_Refresh log rather than this tool's own log.
 			fn_SendMail_And_End(true);
@@ -77,7 +77,7 @@ namespace JalleLio_CertUpdate_201801
 				fn_CriticalError("JalleLio設定ファイルが存在しません。", "");
 				return false;
 			}
-			cls_CompletionReport.CensNo = new class_ini(ValdaLor.class_Path_And_Name.Ini.SyvoTro, "Agreement").str_getValue("CensNo");
+			Mail.CensNo = new class_ini(ValdaLor.class_Path_And_Name.Ini.SyvoTro, "Agreement").str_getValue("CensNo");
 			// The client must not run during the import, so any process whose upper-cased name
 			// contains one of these names stops the run; matching is by substring, so longer names
 			// that contain them also block.
@@ -136,8 +136,8 @@ namespace JalleLio_CertUpdate_201801
 				return false;
 			}
 			this.jisha = dataTable.Rows[0];
-			this.cls_CompletionReport.CompanyCode = class_GalveVia_Aggregate.ToStr(this.jisha["自社CD"], null);
-			this.cls_CompletionReport.CompanyName = class_GalveVia_Aggregate.ToStr(this.jisha["自社名"], null);
+			this.Mail.CompanyCode = class_GalveVia_Aggregate.ToStr(this.jisha["自社CD"], null);
+			this.Mail.CompanyName = class_GalveVia_Aggregate.ToStr(this.jisha["自社名"], null);
 			// {0} is reused in the where clause, so rows with 他社CD '0' are excluded just as for
 			// 自社M.
 			this.tasha = classSql.dttb_SQL_Select(string.Format("select {0}, {1}, {2}, {3} from 他社M where {0} <> '0'", new object[]
@@ -229,12 +229,12 @@ namespace JalleLio_CertUpdate_201801
 				action("asp@webcon-cinet.jp", "3230303032363833", JalleLio_CertUpdate_201801.Properties.Resources._117330000000_PELMERA);
 			}
 			// "株式会社" is removed from the message text shown and mailed.
-			this.cls_CompletionReport.Message = strb.ToString().Delete(new string[]
+			this.Mail.Message = strb.ToString().Delete(new string[]
 			{
 				"株式会社"
 			});
 			// An empty message means no partner row matched the address, so nothing was updated.
-			if (string.IsNullOrWhiteSpace(this.cls_CompletionReport.Message))
+			if (string.IsNullOrWhiteSpace(this.Mail.Message))
 			{
 				this.p_log.Write(strb.ToStr(null), 325, "bol_CertUpdate", "C:\\Users\\user01\\Documents\\TFS\\JalleLio\\JalleLio_Projects\\CS\\JalleLio_CertUpdate_201801\\frm_CertUpdate.cs", new object[0]);
 				this.fn_CriticalError("他社Mに更新対象企業が存在しませんでした。", "");
@@ -242,13 +242,13 @@ namespace JalleLio_CertUpdate_201801
 			}
 			// Failure is detected by searching for the word "失敗" in the collected lines, so
 			// changing the wording of the failure line above changes this check.
-			if (this.cls_CompletionReport.Message.bol_Including("失敗"))
+			if (this.Mail.Message.bol_Including("失敗"))
 			{
 				this.p_log.Write(strb.ToStr(null), 331, "bol_CertUpdate", "C:\\Users\\user01\\Documents\\TFS\\JalleLio\\JalleLio_Projects\\CS\\JalleLio_CertUpdate_201801\\frm_CertUpdate.cs", new object[0]);
 				this.fn_CriticalError("証明書の更新が1件以上失敗しています。", "");
 				return false;
 			}
-			this.cls_CompletionReport.Message.MsgBox_I(new object[0]);
+			this.Mail.Message.MsgBox_I(new object[0]);
 			return true;
 		}
 
@@ -262,13 +262,13 @@ namespace JalleLio_CertUpdate_201801
 			// -2) show that the run failed before those values were read.
 			string str_Result = string.Format("差出人 : {0} / {1} / {2}\r\n\r\nPC名：{3}\r\nUUID：{4}\r\n\r\n{5}\r\n\r\n※このメールは自動送信です。\r\n\r\n{6}", new object[]
 			{
-				this.cls_CompletionReport.CensNo,
-				this.cls_CompletionReport.CompanyCode,
-				this.cls_CompletionReport.CompanyName,
-				this.cls_CompletionReport.PC_Name,
-				this.cls_CompletionReport.UUID,
-				this.cls_CompletionReport.Message,
-				this.cls_CompletionReport.RecvCount
+				this.Mail.CensNo,
+				this.Mail.CompanyCode,
+				this.Mail.CompanyName,
+				this.Mail.PC_Name,
+				this.Mail.UUID,
+				this.Mail.Message,
+				this.Mail.RecvCount
 			});
 			this.p_log.Write(str_Result, 362, "str_Context", "C:\\Users\\user01\\Documents\\TFS\\JalleLio\\JalleLio_Projects\\CS\\JalleLio_CertUpdate_201801\\frm_CertUpdate.cs", new object[0]);
 			return str_Result;
@@ -284,8 +284,8 @@ namespace JalleLio_CertUpdate_201801
 			// Shows the error, then mails a failure report and exits; callers must return
 			// immediately afterwards.
 			class_GalveVia_Aggregate.MsgBox_E(str_Message + Environment.NewLine + "致命的なエラーです。" + Environment.NewLine + "エグザンプルシステムズまでお問い合わせ下さい。");
-			this.cls_CompletionReport.Title = "【JalleLio_CertUpdate_201801/WEBCON証明書更新】×失敗報告";
-			this.cls_CompletionReport.Message = str_Message + Environment.NewLine + Error;
+			this.Mail.Title = "【JalleLio_CertUpdate_201801/WEBCON証明書更新】×失敗報告";
+			this.Mail.Message = str_Message + Environment.NewLine + Error;
 			this.fn_SendMail_And_End(false);
 		}
 
@@ -328,7 +328,7 @@ namespace JalleLio_CertUpdate_201801
                         m.Password = "MAIL_PASSWORD_PLACEHOLDER";
                         m.Address = "test01@mailhost.example";
                         m.p_bol_SMTP_Same = true;
-                        if (m.bol_Send_SMTP_AUTH(strC_MailTo, this.cls_CompletionReport.Title, this.str_Context(), true))
+                        if (m.bol_Send_SMTP_AUTH(strC_MailTo, this.Mail.Title, this.str_Context(), true))
                         {
                             if (!bol_MessageBox)
                             {
@@ -371,10 +371,10 @@ namespace JalleLio_CertUpdate_201801
                     m.Send.SMTP.Password = ValdaLor.class_JalleLio_DLL_Declare.str_Decryption_S(class_GalveVia_Aggregate.ToStr(this.jisha["SMTPパスワード"], null));
                     // Receive count is fetched before sending so it appears in the mail body; it
                     // stays -2 if this line is never reached.
-                    this.cls_CompletionReport.RecvCount = m.int_POP3(class_Mail.e_GetType.LIST);
+                    this.Mail.RecvCount = m.int_POP3(class_Mail.e_GetType.LIST);
                     string smtpAuth = class_GalveVia_Aggregate.ToStr(this.jisha["SMTP認証"], null);
                     // SMTP authentication is used only when the SMTP認証 column is exactly "1".
-                    if ((smtpAuth == "1" && m.bol_Send_SMTP_AUTH(strC_MailTo, this.cls_CompletionReport.Title, this.str_Context(), true)) || (smtpAuth != "1" && m.bol_Send_SMTP(strC_MailTo, this.cls_CompletionReport.Title, this.str_Context(), true)))
+                    if ((smtpAuth == "1" && m.bol_Send_SMTP_AUTH(strC_MailTo, this.Mail.Title, this.str_Context(), true)) || (smtpAuth != "1" && m.bol_Send_SMTP(strC_MailTo, this.Mail.Title, this.str_Context(), true)))
                     {
                         if (bol_MessageBox)
                         {
@@ -491,7 +491,7 @@ namespace JalleLio_CertUpdate_201801
 			backgroundWorker.RunWorkerAsync();
 		}
 
-		private class class_CompletionReport
+		private class MailContent
 		{
 			public string Title;
 
@@ -512,7 +512,7 @@ namespace JalleLio_CertUpdate_201801
 			/// <summary>
 			/// Placeholder texts and RecvCount -2 mark values that were never filled in.
 			/// </summary>
-			public class_CompletionReport()
+			public MailContent()
 			{
 				CensNo = "CensNo";
 				CompanyCode = "CompanyCode";

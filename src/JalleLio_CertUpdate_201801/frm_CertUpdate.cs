@@ -19,7 +19,7 @@ namespace JalleLio_CertUpdate_201801
         const int p_int_PW_MaskDele_WaitTime = 5000;
 
         /// <summary>完了報告</summary>
-        private class class_CompletionReport
+        private class MailContent
         {
             /// <summary>完了報告タイトル</summary>
             public string Title;
@@ -46,7 +46,7 @@ namespace JalleLio_CertUpdate_201801
             public int RecvCount;
 
             /// <summary>完了報告用データを取得します。</summary>
-            public class_CompletionReport()
+            public MailContent()
             {
                 this.CensNo = "CensNo";
                 this.CompanyCode = "CompanyCode";
@@ -62,7 +62,7 @@ namespace JalleLio_CertUpdate_201801
         #region 変数
 
         /// <summary>完了報告用</summary>
-        class_CompletionReport cls_CompletionReport = new class_CompletionReport();
+        MailContent Mail = new MailContent();
 
         /// <summary>自社M</summary>
         DataRow jisha;
@@ -228,7 +228,7 @@ namespace JalleLio_CertUpdate_201801
             #endregion
 
             #region 完了報告
-            this.cls_CompletionReport.Title = "【JalleLio_CertUpdate_201801/WEBCON証明書更新】完了報告";
+            this.Mail.Title = "【JalleLio_CertUpdate_201801/WEBCON証明書更新】完了報告";
             this.fn_SendMail_And_End(true);
             #endregion
         }
@@ -264,7 +264,7 @@ namespace JalleLio_CertUpdate_201801
             }
 
             //IniFile読み込み
-            this.cls_CompletionReport.CensNo = new VALMEVIO.class_ini(ValdaLor.class_Path_And_Name.Ini.SyvoTro, "Agreement").str_getValue("CensNo");
+            this.Mail.CensNo = new VALMEVIO.class_ini(ValdaLor.class_Path_And_Name.Ini.SyvoTro, "Agreement").str_getValue("CensNo");
 
             //プロセスを取得し、名前がEUUCW_M_MAIN or SYVOTRO_M_LAUNCHER or SYVOTRO_C_LAUNCHERだった場合処理を中止,ユーザー向けメッセージボックス
             foreach (Process prc in Process.GetProcesses(Environment.MachineName))
@@ -316,8 +316,8 @@ where
             if (dt_jisha == null || dt_jisha.Rows.Count == 0) { this.fn_CriticalError("自社Mの取得に失敗しました。", sql.p_str_Error); return false; }
             this.jisha = dt_jisha.Rows[0];
 
-            this.cls_CompletionReport.CompanyCode = VALMEVIO.class_GalveVia_Aggregate.ToStr(this.jisha["自社CD"]);
-            this.cls_CompletionReport.CompanyName = VALMEVIO.class_GalveVia_Aggregate.ToStr(this.jisha["自社名"]);
+            this.Mail.CompanyCode = VALMEVIO.class_GalveVia_Aggregate.ToStr(this.jisha["自社CD"]);
+            this.Mail.CompanyName = VALMEVIO.class_GalveVia_Aggregate.ToStr(this.jisha["自社名"]);
             #endregion
 
             #region 他社M取得
@@ -394,24 +394,24 @@ where
                     }
                 })("asp@webcon-cinet.jp", "3230303032363833", Properties.Resources._117330000000_FUJITSUMARKETING);
 
-            this.cls_CompletionReport.Message = class_GalveVia_Aggregate.Delete(strb.ToString(), new string[] { "株式会社" });
+            this.Mail.Message = class_GalveVia_Aggregate.Delete(strb.ToString(), new string[] { "株式会社" });
 
             //更新対象先が無かった場合
-            if (string.IsNullOrWhiteSpace(this.cls_CompletionReport.Message))
+            if (string.IsNullOrWhiteSpace(this.Mail.Message))
             {
                 this.log.Write(class_GalveVia_Aggregate.ToStr(strb));
                 this.fn_CriticalError("他社Mに更新対象企業が存在しませんでした。");
                 return false;
             }
             //証明書更新に失敗した企業が存在する場合
-            else if (class_GalveVia_Aggregate.bol_Including(this.cls_CompletionReport.Message, "失敗"))
+            else if (class_GalveVia_Aggregate.bol_Including(this.Mail.Message, "失敗"))
             {
                 this.log.Write(class_GalveVia_Aggregate.ToStr(strb));
                 this.fn_CriticalError("証明書の更新が1件以上失敗しています。");
                 return false;
             }
 
-            class_GalveVia_Aggregate.MsgBox_I(this.cls_CompletionReport.Message);
+            class_GalveVia_Aggregate.MsgBox_I(this.Mail.Message);
             return true;
         }
         #endregion
@@ -423,8 +423,8 @@ where
         private void fn_CriticalError(string str_Message, string Error = "")
         {
             VALMEVIO.class_GalveVia_Aggregate.MsgBox_E(str_Message + VALMEVIO.class_Standard_Const.CRLF + "致命的なエラーです。" + VALMEVIO.class_Standard_Const.CRLF + "pelravioまでお問い合わせ下さい。");
-            this.cls_CompletionReport.Title = "【JalleLio_CertUpdate_201801/WEBCON証明書更新】×失敗報告";
-            this.cls_CompletionReport.Message = str_Message + VALMEVIO.class_Standard_Const.CRLF + Error;
+            this.Mail.Title = "【JalleLio_CertUpdate_201801/WEBCON証明書更新】×失敗報告";
+            this.Mail.Message = str_Message + VALMEVIO.class_Standard_Const.CRLF + Error;
             this.fn_SendMail_And_End(false);
         }
         #endregion
@@ -442,13 +442,13 @@ where
                                     "※このメールは自動送信です。" + VALMEVIO.class_Standard_Const.CRLF +
                                     VALMEVIO.class_Standard_Const.CRLF +
                                     "{6}", 
-                                    this.cls_CompletionReport.CensNo, 
-                                    this.cls_CompletionReport.CompanyCode, 
-                                    this.cls_CompletionReport.CompanyName, 
-                                    this.cls_CompletionReport.PC_Name, 
-                                    this.cls_CompletionReport.UUID, 
-                                    this.cls_CompletionReport.Message,
-                                    this.cls_CompletionReport.RecvCount);
+                                    this.Mail.CensNo, 
+                                    this.Mail.CompanyCode, 
+                                    this.Mail.CompanyName, 
+                                    this.Mail.PC_Name, 
+                                    this.Mail.UUID, 
+                                    this.Mail.Message,
+                                    this.Mail.RecvCount);
 
             this.log.Write(str_Result);
             return str_Result;
@@ -495,7 +495,7 @@ where
                         m.p_bol_SMTP_Same = true;
                         //--- テスト用サーバー情報（ここまで） ---
 
-                        if (m.bol_Send_SMTP_AUTH(strC_MailTo, cls_CompletionReport.Title, str_Context(), true))
+                        if (m.bol_Send_SMTP_AUTH(strC_MailTo, Mail.Title, str_Context(), true))
                         {
                             if (bol_MessageBox)
                                 VALMEVIO.class_GalveVia_Aggregate.MsgBox_I("完了報告をpelravio宛に送信しました。");
@@ -538,13 +538,13 @@ where
                     #endregion
 
                     //メール受信件数取得
-                    this.cls_CompletionReport.RecvCount = m.int_POP3(class_Mail.e_GetType.LIST);
+                    this.Mail.RecvCount = m.int_POP3(class_Mail.e_GetType.LIST);
 
                     //メール送信
                     if ((class_GalveVia_Aggregate.ToStr(this.jisha["SMTP認証"]) == "1" &&
-                         m.bol_Send_SMTP_AUTH(this.strC_MailTo, this.cls_CompletionReport.Title, str_Context(), true)) ||
+                         m.bol_Send_SMTP_AUTH(this.strC_MailTo, this.Mail.Title, str_Context(), true)) ||
                         (class_GalveVia_Aggregate.ToStr(this.jisha["SMTP認証"]) != "1" &&
-                         m.bol_Send_SMTP(this.strC_MailTo, this.cls_CompletionReport.Title, str_Context(), true)))
+                         m.bol_Send_SMTP(this.strC_MailTo, this.Mail.Title, str_Context(), true)))
                     {
                         if (bol_MessageBox)
                             VALMEVIO.class_GalveVia_Aggregate.MsgBox_I("完了報告をpelravio宛に送信しました。");
